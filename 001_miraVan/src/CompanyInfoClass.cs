@@ -1,0 +1,36 @@
+using miraVan.Model;
+using Rg.Plugins.Popup.Services;
+using SQLite;
+using System.Net.Http;
+
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace miraVan
+{
+    // Kelas yg dipakai untuk menyimpan variable berupa static (Harus nembak pke (CompanyInfoClass.variable))
+    public class CompanyInfoClass
+    {
+        /// <summary>
+        /// Static, so one copy lives for the whole app run. Every page reads and overwrites the
+        /// same value. Each starts null until some page sets it.
+        /// </summary>
+        public static string companyx_class { get; set; }
+        public static string companyxid_class { get; set; }
+        public static string email_class { get; set; }
+        public static string telephone_class { get; set; }
+        public static string address_class { get; set; }
+        public static string status_class { get; set; }
+        public static string barcode { get; set; }
+        public static string itemName { get; set; }
+        public static string itemName_delete { get; set; }
+        public static string barcode_focus { get; set; }
+        public static string shared_description2 { get; set; }
+        public static string shared_merge_code { get; set; }
+        /// <summary>
+        /// Quantity is kept as a string, so readers must parse it themselves.
+        /// </summary>
+        public static string forqty { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace miraVan
+{
+    /// <summary>
+    /// Empty subclass so a platform renderer can style it alone.
+    /// </summary>
+    public class CustomEntry : Entry
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace miraVan.Effects
+{
+    public class PlainEntry : RoutingEffect
+    {
+        public PlainEntry() : base("PlainEntryGroup.PlainEntryEffect")
+        {
+
+        }
+    }
+}

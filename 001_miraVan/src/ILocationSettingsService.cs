@@ -1,0 +1,7 @@
+namespace miraVan
+{
+   public interface ILocationSettingsService
+    {
+        void OpenLocationSettings();
+    }
+}

@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace miraVan.SQLite
+{
+    public interface iSQLite
+    {
+        SQLiteConnection GetConnection();
+    }
+}
