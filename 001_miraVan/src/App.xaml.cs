@@ -1,7 +1,6 @@
 using miraVan.SQLite;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using miraVan.Class;
 
 namespace miraVan
 {
@@ -33,11 +32,6 @@ namespace miraVan
             conDB.CreateTable<Models.pelvatra_acct_arrangement>();
             conDB.CreateTable<Models.pelvatra_acct_arrangement2>();
             conDB.CreateTable<Models.pelvatra_acct_arrangement_save>();
-        }
-
-        protected override void OnStart()
-        {
-            // Handle when your app starts
         }
 
         protected override void OnSleep()

@@ -10,7 +10,6 @@ using System.Net.NetworkInformation;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static miraVan.econtract;
 namespace miraVan
 {
     public partial class Cloud_Savings : ContentPage
@@ -115,7 +114,7 @@ namespace miraVan
                     $"{item.FRsize1} | {item.FRsize4} | {item.FRsize5} | {item.FRsize6} | {item.FRsize7} | {item.FRsize8} | {item.FRsize9} | {item.FRsize10} | {item.FRsize11}",
                     async (color, size) => await AddItemToReceiptRight(item, color, size),
                     async (deletedLine) =>
-                    await deleteLetest(deletedLine),
+                    await Deleteselection(deletedLine),
                     CompanyInfoClass.currencystaff.ToString() +"" + item.Price2,
                     item.FullName2
                     );
@@ -145,10 +144,29 @@ namespace miraVan
                     $"{item.FRsize1} | {item.FRsize4} | {item.FRsize5} | {item.FRsize6} | {item.FRsize7} | {item.FRsize8} | {item.FRsize9} | {item.FRsize10} | {item.FRsize11}",
                     async (color, size) => await AddItemToReceipt(item, color, size),
                     async (deletedLine) =>
-                    await deleteLetest(deletedLine),
+                    await Deleteselection(deletedLine),
                     CompanyInfoClass.currencystaff.ToString() +"" + item.Price1,
                     item.FullName1
                     );
+            }
+        }
+
+        /// <summary>
+        /// Asks what to do with a receipt line: tag it with a colour and size, or delete it.
+        /// </summary>
+        private async void ShowPopup(string title, string message, Func<string, string, Task> onSelect, Func<string, Task> onDelete, string price, string line)
+        {
+            var action = await DisplayActionSheet(line + " " + price, "Cancel", "Delete", title);
+            if (action == "Delete")
+            {
+                await onDelete(line);
+            }
+            else if (action == title)
+            {
+                var color = await DisplayPromptAsync("Color", message);
+                var size = await DisplayPromptAsync("Size", message);
+                if (color != null && size != null)
+                    await onSelect(color, size);
             }
         }
         /// <summary>

@@ -9,6 +9,33 @@ namespace miraVan
 {
 	public partial class Cloud_Savings : ContentPage
 	{
+		private global::Xamarin.Forms.Button pay_later;
+		private global::Xamarin.Forms.Button save_record;
+		private global::Xamarin.Forms.Button save_record2;
+		private global::Xamarin.Forms.Button save_record3;
+		private global::Xamarin.Forms.Button post_sale;
+		private global::Xamarin.Forms.Button minusButton;
+		private global::miraVan.CustomEntry qty;
+		private global::Xamarin.Forms.Button menu_click;
+		private global::Xamarin.Forms.Button EntryFullName;
+		private global::Xamarin.Forms.ListView MyListView;
+		private global::Xamarin.Forms.ListView AutoCompleteListView;
+		private global::Xamarin.Forms.CheckBox uploadCheckbox;
+		private global::Xamarin.Forms.Switch extraSwitch;
+		private global::Xamarin.Forms.Label subtotal;
+		private global::Xamarin.Forms.Label others;
+		private global::Xamarin.Forms.Label total;
+		private global::Xamarin.Forms.Button discount;
+		private global::Xamarin.Forms.Frame MenuFrame;
+		private global::Xamarin.Forms.Button block_page;
+		private global::Xamarin.Forms.Button delete_all;
+		private global::Xamarin.Forms.ActivityIndicator activ;
+		private global::Xamarin.Forms.Entry printerNameEntry;
+		private global::Xamarin.Forms.Label unitprice;
+		private global::Xamarin.Forms.Label itemname;
+		private global::Xamarin.Forms.Label username;
+		private global::Xamarin.Forms.Label clientname;
+
 		/// <summary>
 		/// Builds the sale screen in code and registers each named control so it can be found by
 		/// name.
@@ -47,10 +74,10 @@ namespace miraVan
 			menu_click = new global::Xamarin.Forms.Button();
 			EntryFullName = new global::Xamarin.Forms.Button();
 			var grid4 = new global::Xamarin.Forms.Grid();
-			var dataTemplate1 = new global::Xamarin.Forms.DataTemplate();
+			var dataTemplate1 = CreateCardPairTemplate();
 			MyListView = new global::Xamarin.Forms.ListView();
 			var grid5 = new global::Xamarin.Forms.Grid();
-			var dataTemplate2 = new global::Xamarin.Forms.DataTemplate();
+			var dataTemplate2 = CreateTextTemplate();
 			AutoCompleteListView = new global::Xamarin.Forms.ListView();
 			var grid6 = new global::Xamarin.Forms.Grid();
 			var relativeLayout1 = new global::Xamarin.Forms.RelativeLayout();
@@ -505,16 +532,11 @@ namespace miraVan
 
 			MyListView.SetValue(global::Xamarin.Forms.ListView.SeparatorVisibilityProperty, (object)(global::Xamarin.Forms.SeparatorVisibility.None));
 
-			var myListViewTemplate = new MyListViewTemplate();
-			myListViewTemplate.parentValues = new object[] { dataTemplate1, MyListView, grid5, relativeLayout1, grid9, stackLayout4, this };
-			myListViewTemplate.root = this;
-			((global::Xamarin.Forms.Internals.IDataTemplate)dataTemplate1).LoadTemplate = myListViewTemplate.LoadDataTemplate;
-
 			MyListView.SetValue(global::Xamarin.Forms.ItemsView<global::Xamarin.Forms.Cell>.ItemTemplateProperty, dataTemplate1);
 
 			grid5.Children.Add(MyListView);
 
-			relativeLayout1.Children.Add(grid5);
+			relativeLayout1.Children.Add(grid5, (global::Xamarin.Forms.Constraint)null);
 
 			grid6.SetValue(global::Xamarin.Forms.VisualElement.BackgroundColorProperty, (object)global::Xamarin.Forms.Color.Transparent);
 
@@ -526,16 +548,11 @@ namespace miraVan
 
 			AutoCompleteListView.SetValue(global::Xamarin.Forms.VisualElement.IsVisibleProperty, ((global::Xamarin.Forms.VisualElement.VisibilityConverter)new global::Xamarin.Forms.VisualElement.VisibilityConverter()).ConvertFromInvariantString("False"));
 
-			var autoCompleteListViewTemplate = new AutoCompleteListViewTemplate();
-			autoCompleteListViewTemplate.parentValues = new object[] { dataTemplate2, AutoCompleteListView, grid6, relativeLayout1, grid9, stackLayout4, this };
-			autoCompleteListViewTemplate.root = this;
-			((global::Xamarin.Forms.Internals.IDataTemplate)dataTemplate2).LoadTemplate = autoCompleteListViewTemplate.LoadDataTemplate;
-
 			AutoCompleteListView.SetValue(global::Xamarin.Forms.ItemsView<global::Xamarin.Forms.Cell>.ItemTemplateProperty, dataTemplate2);
 
 			grid6.Children.Add(AutoCompleteListView);
 
-			relativeLayout1.Children.Add(grid6);
+			relativeLayout1.Children.Add(grid6, (global::Xamarin.Forms.Constraint)null);
 
 			grid9.Children.Add(relativeLayout1);
 

@@ -1,7 +1,4 @@
 using miraVan.Models;
-using miraVan.Popup;
-using miraVan.SecureStorage;
-using miraVan.ViewModels;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;
 using SQLite;
@@ -17,7 +14,6 @@ using miraVan.Services;
 
 namespace miraVan
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Cloud_Savings : ContentPage
     {
 
@@ -46,6 +42,26 @@ namespace miraVan
 
             public string FullName2 { get; set; }
             public string Address2 { get; set; }
+            public string Price1 { get; set; }
+            public string Price2 { get; set; }
+            public string FRcolor1 { get; set; }
+            public string FRcolor4 { get; set; }
+            public string FRcolor5 { get; set; }
+            public string FRcolor6 { get; set; }
+            public string FRcolor7 { get; set; }
+            public string FRcolor8 { get; set; }
+            public string FRcolor9 { get; set; }
+            public string FRcolor10 { get; set; }
+            public string FRcolor11 { get; set; }
+            public string FRsize1 { get; set; }
+            public string FRsize4 { get; set; }
+            public string FRsize5 { get; set; }
+            public string FRsize6 { get; set; }
+            public string FRsize7 { get; set; }
+            public string FRsize8 { get; set; }
+            public string FRsize9 { get; set; }
+            public string FRsize10 { get; set; }
+            public string FRsize11 { get; set; }
         }
         public class SaleItem
         {

@@ -4,14 +4,8 @@ using Xamarin.Forms.Xaml;
 
 namespace miraVan
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Cloud_Savings : ContentPage
     {
-        public Cloud_Savings()
-        {
-            InitializeComponent();
-        }
-
         private DataTemplate CreateCardPairTemplate()
         {
             // The factory runs once per realized cell, so every row gets its own grid, labels and

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Rg.Plugins.Popup.Extensions;
 using SQLite;
 using miraVan.Classes;
 using miraVan.Models;
@@ -18,7 +17,6 @@ using System.Net;
 using System.Net.Http;
 using Xamarin.Forms.Xaml;
 using Encoding = System.Text.Encoding;
-using miraVan.Pages;
 
 
 namespace miraVan

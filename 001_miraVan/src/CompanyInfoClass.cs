@@ -32,5 +32,13 @@ namespace miraVan
         /// Quantity is kept as a string, so readers must parse it themselves.
         /// </summary>
         public static string forqty { get; set; }
+        /// <summary>
+        /// The currency sign put before prices.
+        /// </summary>
+        public static string currencystaff { get; set; } = "N";
+        /// <summary>
+        /// The company web server's base address (scheme and host). Null keeps each request's own host.
+        /// </summary>
+        public static string server_url { get; set; }
     }
 }

@@ -1,5 +1,4 @@
 using miraVan.Classes;
-using Rg.Plugins.Popup.Events;
 using Rg.Plugins.Popup.Pages;
 using System;
 using System.Threading.Tasks;

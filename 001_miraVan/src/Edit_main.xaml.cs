@@ -1,7 +1,6 @@
 using miraVan.Classes;
 using miraVan.SQLite;
 using Newtonsoft.Json;
-using Rg.Plugins.Popup.Extensions;
 using SQLite;
 using System;
 using System.Collections.Generic;
@@ -11,9 +10,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static miraVan.Models.StockModel;
-using static miraVan.Salesinfo_main;
-using static miraVan.useraccount;
 using Color = Xamarin.Forms.Color;
 
 namespace miraVan

@@ -12,8 +12,6 @@ using System.Threading;
 using Newtonsoft.Json;
 using static miraVan.GreetPage2;
 using miraVan.Models;
-using miraVan.Interface;
-using static miraVan.RequestData;
 using System.Net.Http.Headers;
 using miraVan.Classes;
 using Xamarin.Essentials;

@@ -2,9 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace miraVan
 {
-[System.ComponentModel.DesignTimeVisible(false)]
-[XamlCompilation(XamlCompilationOptions.Compile)]
-[global::Xamarin.Forms.Xaml.XamlFilePath("GreetPage.xaml")]
 public partial class GreetPage : global::Xamarin.Forms.ContentPage
 {
 /// <summary>

@@ -137,6 +137,7 @@ namespace miraVan
             try
             {
                 InitializeComponent();
+                MyListView.ItemTemplate = new DataTemplate(() => new ViewCell { View = CreatePersonCardsView() });
                 nameSuggestions = new List<string>();
                 _sqLiteConnection = DependencyService.Get<iSQLite>().GetConnection();
                 LoadCompanyInfo();
@@ -769,10 +770,29 @@ namespace miraVan
                 foreach (var invoiceNo in uniqueInvoiceNumbers)
                 {
                     await UPdateholdrecords(invoiceNo);
-                    await DeleteArrangementAndStaffAsync(invoiceNo);
+                    await DeleteInvoiceHeaderAndStaffRecordsAsync(invoiceNo);
                     await ShowRecordCount();
                 }
             }
+        }
+
+        /// <summary>
+        /// Removes the invoice's arrangement rows and its receipt lines.
+        /// </summary>
+        async Task DeleteInvoiceHeaderAndStaffRecordsAsync(string invoiceNo)
+        {
+            _sqLiteConnection.Table<pelvatra_acct_arrangement>().Where(x => x.invoiceno == invoiceNo).Delete();
+            _sqLiteConnection.Table<StaffTable>().Where(x => x.Address == invoiceNo).Delete();
+            await Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Marks the invoice's held lines done, so the save-list upload sends them.
+        /// </summary>
+        async Task UPdateholdrecords(string invoiceNo)
+        {
+            _sqLiteConnection.Execute("UPDATE pelvatra_acct_arrangement_save SET accounttype = ? WHERE invoiceno = ?", "done", invoiceNo);
+            await Task.CompletedTask;
         }
 
     }

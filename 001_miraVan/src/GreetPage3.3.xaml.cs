@@ -9,10 +9,32 @@ using SQLite;
 
 namespace miraVan
 {
-    [DesignTimeVisible(false)]
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GreetPage3 : ContentPage
     {
+        private global::Xamarin.Forms.Button pay_later;
+        private global::Xamarin.Forms.Label totalpaidtxt;
+        private global::Xamarin.Forms.Label itemcount;
+        private global::Xamarin.Forms.Button save_record;
+        private global::Xamarin.Forms.Button save_record2;
+        private global::Xamarin.Forms.Button save_record3;
+        private global::Xamarin.Forms.Button post_sale;
+        private global::Xamarin.Forms.ListView MyListView;
+        private global::Xamarin.Forms.ActivityIndicator activ;
+        private global::Xamarin.Forms.CheckBox uploadCheckbox;
+        private global::Xamarin.Forms.Switch extraSwitch;
+        private global::Xamarin.Forms.Label subtotal;
+        private global::Xamarin.Forms.Label others;
+        private global::Xamarin.Forms.Label total;
+        private global::Xamarin.Forms.Button discount;
+        private global::Xamarin.Forms.Frame MenuFrame;
+        private global::Xamarin.Forms.Button block_page;
+        private global::Xamarin.Forms.Button delete_all;
+        private global::Xamarin.Forms.Entry printerNameEntry;
+        private global::Xamarin.Forms.Label unitprice;
+        private global::Xamarin.Forms.Label itemname;
+        private global::Xamarin.Forms.Label username;
+        private global::Xamarin.Forms.Label clientname;
+
         /// <summary>
         /// Builds the page in code; the named fields assigned here must exist before any handler
         /// runs.
@@ -241,11 +263,7 @@ namespace miraVan
                 BackgroundColor = Color.White,
                 SelectionMode = ListViewSelectionMode.None
             };
-            var templateLoader = new ListItemTemplate();
-            var itemTemplate = new DataTemplate(templateLoader.LoadDataTemplate);
-            templateLoader.parentValues = new object[] { itemTemplate, MyListView, listGrid, mainGrid, rootLayout, this };
-            templateLoader.root = this;
-            MyListView.ItemTemplate = itemTemplate;
+            MyListView.ItemTemplate = CreateInvoiceTemplate();
             listGrid.Children.Add(MyListView);
 
             activ = new ActivityIndicator

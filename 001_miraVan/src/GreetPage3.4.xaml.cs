@@ -10,14 +10,11 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using Xamarin.Essentials;
 using miraVan.Views;
-using Rg.Plugins.Popup.Extensions;
 using System.Threading.Tasks;
 using miraVan.Services;
 
 namespace miraVan
 {
-    [DesignTimeVisible(false)]
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GreetPage3 : ContentPage
     {
         private class CloudRecord
@@ -39,6 +36,8 @@ namespace miraVan
         }
         public class SaleItem
         {
+            public string Description { get; set; }
+            public string SQL { get; set; }
             public string _date { get; set; }
             public string _sn { get; set; }
             public string _clientname { get; set; }
@@ -67,7 +66,7 @@ namespace miraVan
 
             }
         }
-        private async Task ClearCart()
+        private async Task Deleteall()
         {
 
             try

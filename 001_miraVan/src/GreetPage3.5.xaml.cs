@@ -1,4 +1,3 @@
-using miraVan.DB;
 using Rg.Plugins.Popup.Services;
 using System.ComponentModel;
 using Xamarin.Essentials;
@@ -7,15 +6,8 @@ using Xamarin.Forms.Xaml;
 
 namespace miraVan
 {
-    [DesignTimeVisible(false)]
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GreetPage3 : ContentPage
     {
-        public GreetPage3()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds one card per record: a five-column row of bound labels above three action
         /// buttons, wrapped in a framed ViewCell. The factory runs once per cell, so handlers and

@@ -15,7 +15,6 @@ using Xamarin.Forms.Xaml;
 using miraVan.SQLite;
 using miraVan.Models;
 using miraVan.Views;
-using Rg.Plugins.Popup.Extensions;
 using System.Net;
 using miraVan.Classes;
 using Newtonsoft.Json;
@@ -29,12 +28,6 @@ namespace miraVan
 
     public partial class GreetPage3 : ContentPage
     {
-        public class SaleItem
-        {
-            public string Description { get; set; }
-            public string SQL { get; set; }
-        }
-
         public ObservableCollection<SaleItem> Sales { get; } = new ObservableCollection<SaleItem>();
 
         private List<string> nameSuggestions;
@@ -611,7 +604,7 @@ namespace miraVan
             var connectivity = Connectivity.NetworkAccess;
             if (connectivity == NetworkAccess.Internet)
             {
-                string invoiceNo2 = Salesinfo_class.invoiceno;
+                string invoiceNo2 = Salesinfo_class._invoiceno;
 
                 try
                 {

@@ -12,7 +12,6 @@ using miraVan.Models;
 using Xamarin.Essentials;
 using System.Collections.ObjectModel;
 using Rg.Plugins.Popup.Services;
-using Rg.Plugins.Popup.Extensions;
 using Newtonsoft.Json;
 using miraVan.Classes;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using miraVan.Models;
-using miraVan.Views.TicketViews;
 
 namespace miraVan
 {

@@ -6,7 +6,6 @@ using System.Text;
 using miraVan.Models;
 using miraVan.SQLite;
 using miraVan.Classes;
-using miraVan.helper;
 using Rg.Plugins.Popup.Services;
 using SQLite;
 using Xamarin.Forms;

@@ -21,7 +21,7 @@ namespace miraVan
                     NameScope.SetNameScope(viewCell, new NameScope());
                     var stackLayout = new StackLayout();
                     // A single value pads both sides: 10 left and right, 10 top and bottom.
-                    stackLayout.SetValue(Layout.PaddingProperty, new Thickness(10, 10));
+                    stackLayout.SetValue(global::Xamarin.Forms.Layout.PaddingProperty, new Thickness(10, 10));
                     {
                         var descriptionLabel = new Label();
                         var descriptionBinding = new Binding();
@@ -58,7 +58,7 @@ namespace miraVan
                     NameScope.SetNameScope(viewCell, new NameScope());
 
                     var stackLayout = new StackLayout();
-                    stackLayout.SetValue(Layout.PaddingProperty, new Thickness(10, 10));
+                    stackLayout.SetValue(global::Xamarin.Forms.Layout.PaddingProperty, new Thickness(10, 10));
                     {
                         var descriptionLabel = new Label();
                         var descriptionBinding = new Binding();
@@ -91,7 +91,7 @@ namespace miraVan
                     var stackLayout = new StackLayout();
                     // Tighter rows than the description lists: 10 on the sides, 6 above and below,
                     // and only 2.0 between the two labels.
-                    stackLayout.SetValue(Layout.PaddingProperty, new Thickness(10, 6));
+                    stackLayout.SetValue(global::Xamarin.Forms.Layout.PaddingProperty, new Thickness(10, 6));
                     stackLayout.SetValue(StackLayout.SpacingProperty, 2.0);
                     { 
                         var fullNameLabel = new Label();

@@ -15,17 +15,37 @@ namespace miraVan
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class bundle : ContentPage
     {
-        /// <summary>
-        /// The navigation bar is hidden, so the title view set during layout is not shown while
-        /// this page has no bar.
-        /// </summary>
-        public bundle()
-        
-        {
-            InitializeComponent ();
-            NavigationPage.SetHasNavigationBar(this, false);
-
-        }
+        private global::Xamarin.Forms.Button save_record;
+        private global::Xamarin.Forms.Button Post_Inventory_Main;
+        private global::Xamarin.Forms.Button menu_click;
+        private global::Xamarin.Forms.Entry qty;
+        private global::miraVan.CustomEntry EntryFullName;
+        private global::Xamarin.Forms.Grid autoback;
+        private global::Xamarin.Forms.ListView AutoCompleteListView;
+        private global::miraVan.CustomEntry3 raw_name;
+        private global::Xamarin.Forms.Grid autoback2;
+        private global::Xamarin.Forms.ListView AutoCompleteListView2;
+        private global::miraVan.CustomEntry3 description;
+        private global::Xamarin.Forms.Grid autoback1;
+        private global::Xamarin.Forms.ListView AutoCompleteListView1;
+        private global::Xamarin.Forms.Button select_bundle;
+        private global::miraVan.CustomEntry3 description2;
+        private global::Xamarin.Forms.Entry costprice;
+        private global::Xamarin.Forms.Entry price;
+        private global::Xamarin.Forms.Entry unitqty;
+        private global::miraVan.CustomEntry3 barcode;
+        private global::Xamarin.Forms.Label unittotal;
+        private global::Xamarin.Forms.ListView MyListView;
+        private global::Xamarin.Forms.Label subtotal;
+        private global::Xamarin.Forms.Label total;
+        private global::Xamarin.Forms.ActivityIndicator activ;
+        private global::Xamarin.Forms.Entry printerNameEntry;
+        private global::Xamarin.Forms.Label unitprice;
+        private global::Xamarin.Forms.Label itemname;
+        private global::Xamarin.Forms.Label username;
+        private global::miraVan.CustomEntry clientname;
+        private global::Xamarin.Forms.Grid expiryPopup;
+        private global::Xamarin.Forms.DatePicker expiryDatePicker;
 
         /// <summary>
         /// Builds the page in code; the expiry popup spans all three rows so it overlays buttons,
@@ -598,21 +618,10 @@ namespace miraVan
             mainGrid.Children.Add(expiryPopup);
 
             // Item templates
-            var autoCompleteTemplate = new bo { root = this };
-            AutoCompleteListView.ItemTemplate = new DataTemplate(autoCompleteTemplate.LoadDataTemplate);
-            autoCompleteTemplate.parentValues = new object[] { AutoCompleteListView.ItemTemplate, AutoCompleteListView, autoCompleteFrame, autoback, searchStack, searchCard, content, scroll, mainGrid, this };
-
-            var rawNameTemplate = new bp { root = this };
-            AutoCompleteListView2.ItemTemplate = new DataTemplate(rawNameTemplate.LoadDataTemplate);
-            rawNameTemplate.parentValues = new object[] { AutoCompleteListView2.ItemTemplate, AutoCompleteListView2, rawNameFrame, autoback2, detailsStack, detailsCard, content, scroll, mainGrid, this };
-
-            var descriptionTemplate = new bq { root = this };
-            AutoCompleteListView1.ItemTemplate = new DataTemplate(descriptionTemplate.LoadDataTemplate);
-            descriptionTemplate.parentValues = new object[] { AutoCompleteListView1.ItemTemplate, AutoCompleteListView1, descriptionFrame, autoback1, detailsStack, detailsCard, content, scroll, mainGrid, this };
-
-            var itemTemplate = new br { root = this };
-            MyListView.ItemTemplate = new DataTemplate(itemTemplate.LoadDataTemplate);
-            itemTemplate.parentValues = new object[] { MyListView.ItemTemplate, MyListView, itemsStack, itemsCard, content, scroll, mainGrid, this };
+            AutoCompleteListView.ItemTemplate = new DataTemplate(LoadDataTemplate);
+            AutoCompleteListView2.ItemTemplate = new DataTemplate(LoadDataTemplate);
+            AutoCompleteListView1.ItemTemplate = new DataTemplate(LoadDataTemplate2);
+            MyListView.ItemTemplate = new DataTemplate(LoadDataTemplate3);
 
             Content = mainGrid;
         }

@@ -36,9 +36,14 @@ namespace miraVan
         const int RequestBluetoothPermissionId = 0;
           private const string Urlinv = "https://www.salesbackend.example/insert_inventory2.asmx/Addcustomer";
 
+        /// <summary>
+        /// The navigation bar is hidden, so the title view set during layout is not shown while
+        /// this page has no bar.
+        /// </summary>
         public bundle()
         {
             InitializeComponent();
+            NavigationPage.SetHasNavigationBar(this, false);
             nameSuggestions = new List<string>();
             this._sqLiteConnection = DependencyService.Get<miraVan.SQLite.iSQLite>().GetConnection();
             // The constructor clears the item table and the arrangement table, so each page
@@ -75,11 +80,11 @@ namespace miraVan
             if (companyinfoTable.Any())
             {
                 var info = companyinfoTable.First();
-                Classes.CompanyInfoClass.companyxid_class = info.companyxid ?? "";
-                Classes.CompanyInfoClass.companyx_class = info.companyx ?? "";
-                Classes.CompanyInfoClass.address_class = info.address ?? ""; // Returns empty if address is null
-                Classes.CompanyInfoClass.telephone_class = info.telephone ?? "";
-                Classes.CompanyInfoClass.email_class = info.email ?? "";
+                CompanyInfoClass.companyxid_class = info.companyxid ?? "";
+                CompanyInfoClass.companyx_class = info.companyx ?? "";
+                CompanyInfoClass.address_class = info.address ?? ""; // Returns empty if address is null
+                CompanyInfoClass.telephone_class = info.telephone ?? "";
+                CompanyInfoClass.email_class = info.email ?? "";
             }
         }
 
@@ -93,8 +98,8 @@ namespace miraVan
             int randomNumber = random.Next(1000, 9999); // Random 4-digit number
 
             // Combine timestamp and random number
-            Classes.EnterList_Class.invoiceno = $"{randomNumber}-{CompanyInfoClass.companyxid_class}-{timestamp}";
-            return Classes.EnterList_Class.invoiceno; ;
+            EnterList_Class.invoiceno = $"{randomNumber}-{CompanyInfoClass.companyxid_class}-{timestamp}";
+            return EnterList_Class.invoiceno; ;
         }
 
         public void LoadUser()
@@ -255,10 +260,10 @@ namespace miraVan
             // Printing and posting happen when another page sets print_request to "Print" before
             // this page reappears. Setting it to "Done" afterwards stops a repeat on the next
             // appearance.
-            if (Classes.EnterList_Class.print_request == "Print")
+            if (EnterList_Class.print_request == "Print")
             {
                 await printdoc();
-                Classes.EnterList_Class.print_request = "Done";
+                EnterList_Class.print_request = "Done";
             }
         }
 
@@ -268,8 +273,8 @@ namespace miraVan
 
 
             string caller = username.Text;
-            string companyxid = Classes.CompanyInfoClass.companyxid_class;
-            string username_class = Classes.UserInfo_Class.username;
+            string companyxid = CompanyInfoClass.companyxid_class;
+            string username_class = UserInfo_Class.username;
             string page = "new_pos2";
 
             // The check runs only when both a company id and a username are loaded. Otherwise the
@@ -430,7 +435,7 @@ namespace miraVan
                 save_table.ddate = cust.ddate.ToString("yyyy-MM-dd");
                 save_table.invoiceno = cust.invoiceno;
                 save_table.companyxid = cust.companyxid;
-                save_table.users = Classes.UserInfo_Class.username;
+                save_table.users = UserInfo_Class.username;
                 // An empty or null customer name is saved back as "General Customer", so later
                 // requests in the same sale send that name too.
                 if (Classes.Salesinfo_class._customername == "" || Classes.Salesinfo_class._customername == null) { Classes.Salesinfo_class._customername = "General Customer"; }
@@ -488,8 +493,8 @@ namespace miraVan
 
                 var payload = new
                 {
-                    users = Classes.UserInfo_Class.username,
-                    companyxid = Classes.CompanyInfoClass.companyxid_class
+                    users = UserInfo_Class.username,
+                    companyxid = CompanyInfoClass.companyxid_class
                 };
                 HttpClient client = new HttpClient();
                 string json = JsonConvert.SerializeObject(payload);
@@ -515,9 +520,9 @@ namespace miraVan
             {
                 var payload = new
                 {
-                    users = Classes.UserInfo_Class.username,
-                    companyxid = Classes.CompanyInfoClass.companyxid_class,
-                    invoiceno = Classes.EnterList_Class.invoiceno,
+                    users = UserInfo_Class.username,
+                    companyxid = CompanyInfoClass.companyxid_class,
+                    invoiceno = EnterList_Class.invoiceno,
                     totalpaid = Classes.Salesinfo_class.total_paid,
                     totalpayable = Classes.Salesinfo_class.total_payable,
                     clientname = Classes.Salesinfo_class._customername
@@ -628,7 +633,7 @@ namespace miraVan
             // becomes "1,234.50". Any later double.Parse of this text depends on that same
             // culture.
             var unittotal_to_two_decimal = unittotal_.ToString("N");
-            Classes.EnterList_Class.unittotal = unittotal_.ToString("N");
+            EnterList_Class.unittotal = unittotal_.ToString("N");
 
             //retrieve subtotal
             var subtotal_ = double.Parse(subtotal.Text) + unittotal_;
@@ -636,7 +641,7 @@ namespace miraVan
             //compute total
             total.Text = subtotal.Text;
 
-            Classes.EnterList_Class.currentDate = DateTime.Now;
+            EnterList_Class.currentDate = DateTime.Now;
 
             // Max over an empty table yields null through the int? cast, so the first row gets
             // SerialNumber 2 while its label is numbered 1. Each later row is labelled with the

@@ -255,14 +255,7 @@ namespace miraVan {
                 HeightRequest = 220
             };
             AutoCompleteListView.ItemSelected += this.OnAutoCompleteListViewItemSelected;
-            var mylistdatatemplate = new DataTemplate();
-            var mylistdatatemplateLoader = new qo {
-                parentValues = new object[] {
-                    mylistdatatemplate, AutoCompleteListView, autoframe4, autoback, searchStack,
-                    searchFrame, innerGridRowStack, scrollView, mainGrid, this },
-                root = this
-            };
-            ((IDataTemplate)mylistdatatemplate).LoadTemplate = mylistdatatemplateLoader.LoadDataTemplate;
+            var mylistdatatemplate = CreateDescriptionTemplate("_description2");
             AutoCompleteListView.ItemTemplate = mylistdatatemplate;
             autoframe4.Content = AutoCompleteListView;
             autoback.Children.Add(autoframe4);
@@ -314,14 +307,7 @@ namespace miraVan {
                 HeightRequest = 220
             };
             AutoCompleteListView2.ItemSelected += this.description2_selectedchange;
-            var itemNameTemplate = new DataTemplate();
-            var itemNameTemplateLoader = new qp {
-                parentValues = new object[] {
-                    itemNameTemplate, AutoCompleteListView2, itemNameSuggestionsFrame, autoback2, itemNameStack,
-                    itemFrame, innerGridRowStack, scrollView, mainGrid, this },
-                root = this
-            };
-            ((IDataTemplate)itemNameTemplate).LoadTemplate = itemNameTemplateLoader.LoadDataTemplate;
+            var itemNameTemplate = CreateDescriptionTemplate("_description2");
             AutoCompleteListView2.ItemTemplate = itemNameTemplate;
             itemNameSuggestionsFrame.Content = AutoCompleteListView2;
             autoback2.Children.Add(itemNameSuggestionsFrame);
@@ -362,14 +348,7 @@ namespace miraVan {
                 HeightRequest = 220
             };
             AutoCompleteListView1.ItemSelected += this.description_selectedchange;
-            var categoryTemplate = new DataTemplate();
-            var categoryTemplateLoader = new qq {
-                parentValues = new object[] {
-                    categoryTemplate, AutoCompleteListView1, categorySuggestionsFrame, autoback1, itemNameStack,
-                    itemFrame, innerGridRowStack, scrollView, mainGrid, this },
-                root = this
-            };
-            ((IDataTemplate)categoryTemplate).LoadTemplate = categoryTemplateLoader.LoadDataTemplate;
+            var categoryTemplate = CreateDescriptionTemplate();
             AutoCompleteListView1.ItemTemplate = categoryTemplate;
             categorySuggestionsFrame.Content = AutoCompleteListView1;
             autoback1.Children.Add(categorySuggestionsFrame);
@@ -553,14 +532,7 @@ namespace miraVan {
                 HeightRequest = 260
             };
             MyListView.ItemSelected += this.MyListView_ItemSelected;
-            var mylistdata = new DataTemplate();
-            var mylistdataLoader = new qr {
-                parentValues = new object[] {
-                    mylistdata, MyListView, itemListStack, itemListFrame,
-                    innerGridRowStack, scrollView, mainGrid, this },
-                root = this
-            };
-            ((IDataTemplate)mylistdata).LoadTemplate = mylistdataLoader.LoadDataTemplate;
+            var mylistdata = CreatePersonTemplate();
             MyListView.ItemTemplate = mylistdata;
             itemListStack.Children.Add(MyListView);
             itemListFrame.Content = itemListStack;

@@ -1,6 +1,3 @@
-using miraVan.BusinessLogic;
-using miraVan.Entities;
-using miraVan.DataAccess;
 
 using Rg.Plugins.Popup.Services;
 using System.Net.NetworkInformation;

@@ -8,14 +8,13 @@ using static Xamarin.Essentials.Permissions;
 
 namespace miraVan
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class inventory : ContentPage
     {
         /// <summary>
         /// Builds a fresh Label and layout for each cell via the factory lambda; a shared view
         /// instance cannot sit in several cells at once.
         /// </summary>
-        private static DataTemplate CreateDescriptionTemplate()
+        private static DataTemplate CreateDescriptionTemplate(string path = "_description")
         {
             return new DataTemplate(() =>
             {
@@ -27,7 +26,7 @@ namespace miraVan
                 };
                 // Binds by string path, so renaming the item's _description member silently leaves
                 // the label empty instead of failing to compile.
-                descriptionLabel.SetBinding(Label.TextProperty, "_description");
+                descriptionLabel.SetBinding(Label.TextProperty, path);
 
                 var layout = new StackLayout
                 {

@@ -1,7 +1,6 @@
 using miraVan.Classes;
 using miraVan.Models;
 using miraVan.SQLite;
-using miraVan.View;
 using Newtonsoft.Json;
 using SQLite;
 using System;
@@ -12,8 +11,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static miraVan.Classes.SalesItem_class;
-using static miraVan.Views.sales;
 
 namespace miraVan
 {

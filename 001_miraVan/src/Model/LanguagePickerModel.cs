@@ -8,6 +8,11 @@ namespace miraVan.Model
     public partial class LanguagePickerModel
     {
         /// <summary>
+        /// The language model shared by every page; created once by the first page that needs it.
+        /// </summary>
+        public static LanguagePickerModel Language { get; set; }
+
+        /// <summary>
         /// The list is static, so every instance shares it, and index 0 is rewritten by each
         /// constructor call.
         /// </summary>

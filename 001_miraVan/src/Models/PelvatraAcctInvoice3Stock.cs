@@ -92,6 +92,9 @@ namespace miraVan.Models
         public string barcode { get; set; }
         public string raw_type { get; set; }
         public string merge_code { get; set; }
+        public string image_url { get; set; }
+        public string image_updated_at { get; set; }
+        public byte[] image_bytes { get; set; }
     }
 
     public class pelvatra_acct_arrangement

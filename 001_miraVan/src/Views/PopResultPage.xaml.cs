@@ -7,7 +7,7 @@ using Xamarin.Forms;
 
 namespace miraVan.Views
 {
-    public partial class PopResultPage : PopupPage
+    public partial class PopResultPage : Rg.Plugins.Popup.Pages.PopupPage
     {
         string filename;
 

@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 namespace miraVan.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class SelectColorSizePopup : PopupPage
+    public partial class SelectColorSizePopup : Rg.Plugins.Popup.Pages.PopupPage
     {
         private TaskCompletionSource<(string Color, string Size, int Quantity)> _taskCompletion;
         private GreetPage.TwoCardsRow _row;
