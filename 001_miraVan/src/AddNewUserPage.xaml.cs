@@ -22,7 +22,7 @@ namespace miraVan
         private async void OnAddUserClicked(object sender, EventArgs e)
         {
             activ.IsRunning = true;
-            var url = $"https://www.portal.example/add_new_user.ashx?companyx={Uri.EscapeDataString(companyx.Text ?? "")}&companyxid={Uri.EscapeDataString(companyid.Text ?? "")}&companyxgroup={Uri.EscapeDataString(companyxgroup.Text ?? "")}&fileno={Uri.EscapeDataString(fileno.Text ?? "")}&username={Uri.EscapeDataString(username.Text ?? "")}&password={Uri.EscapeDataString(password.Text ?? "")}";
+            var url = CompanyInfoClass.ServerUrl($"https://www.portal.example/add_new_user.ashx?companyx={Uri.EscapeDataString(companyx.Text ?? "")}&companyxid={Uri.EscapeDataString(companyid.Text ?? "")}&companyxgroup={Uri.EscapeDataString(companyxgroup.Text ?? "")}&fileno={Uri.EscapeDataString(fileno.Text ?? "")}&username={Uri.EscapeDataString(username.Text ?? "")}&password={Uri.EscapeDataString(password.Text ?? "")}");
             var client = new HttpClient();
             var response = await client.GetAsync(url);
             activ.IsRunning = false;

@@ -57,7 +57,7 @@ namespace miraVan
             {
                 try
                 {
-                    var url = $"https://portal.example/ChangePasswordHandler.ashx?companyid={Uri.EscapeDataString(companyId)}&username={Uri.EscapeDataString(username)}&oldpassword={Uri.EscapeDataString(oldPassword)}&newpassword={Uri.EscapeDataString(newPassword)}";
+                    var url = CompanyInfoClass.ServerUrl($"https://portal.example/ChangePasswordHandler.ashx?companyid={Uri.EscapeDataString(companyId)}&username={Uri.EscapeDataString(username)}&oldpassword={Uri.EscapeDataString(oldPassword)}&newpassword={Uri.EscapeDataString(newPassword)}");
 
                     var httpResponse = await client.GetStringAsync(url);
                     var response = Newtonsoft.Json.Linq.JObject.Parse(httpResponse);

@@ -84,7 +84,7 @@ namespace miraVan
                             };
 
                             var client = HttpClientHelper.GetInsecureHttpClient();
-                            var apiUrl = "https://sales.example/salesinsert2022.asmx/Addsales";
+                            var apiUrl = CompanyInfoClass.ServerUrl("https://sales.example/salesinsert2022.asmx/Addsales");
 
                             var json = JsonConvert.SerializeObject(new { jsonData = data });
                             using (var content = new StringContent(json, Encoding.UTF8, "application/json"))

@@ -270,7 +270,7 @@ namespace miraVan
 
                 // Both terms are URL-escaped, so spaces and symbols in a name reach the server
                 // intact.
-                var response = await client.GetAsync("https://www.search-service.example/SeachHandler3y.ashx?term1=" + Uri.EscapeDataString(term1) + "&term2=" + Uri.EscapeDataString(term2));
+                var response = await client.GetAsync(CompanyInfoClass.ServerUrl("https://www.search-service.example/SeachHandler3y.ashx?term1=") + Uri.EscapeDataString(term1) + "&term2=" + Uri.EscapeDataString(term2));
                 // If the status is not a success, the list keeps whatever it showed before.
                 if (response.IsSuccessStatusCode)
                 {

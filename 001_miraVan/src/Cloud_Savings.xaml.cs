@@ -54,8 +54,8 @@ namespace miraVan
         private readonly SemaphoreSlim _uploadGate_save = new SemaphoreSlim(1, 1);
         private static readonly HttpClient _uploadClient_save = new HttpClient();
 
-        private const string Url3 = "https://www.salesbackend.example/insert_into_payment_from_arrangement.asmx/Insertpay";
-        private const string Url4 = "https://www.salesbackend.example/update_arrangement.asmx/updatearrangement";
+        private static string Url3 => CompanyInfoClass.ServerUrl("https://www.salesbackend.example/insert_into_payment_from_arrangement.asmx/Insertpay");
+        private static string Url4 => CompanyInfoClass.ServerUrl("https://www.salesbackend.example/update_arrangement.asmx/updatearrangement");
         private const int RequestBluetoothPermissionId = 0;
         private int _alertCount;
         public bool checkpost = true;
@@ -128,7 +128,7 @@ namespace miraVan
         private readonly SemaphoreSlim _uploadGate = new SemaphoreSlim(1, 1);
         private Timer _uploadTimer;
 
-        private const string Url2 = "https://www.salesbackend.example/insertsales.asmx/Insertsales";
+        private static string Url2 => CompanyInfoClass.ServerUrl("https://www.salesbackend.example/insertsales.asmx/Insertsales");
 
 
         public async Task UpdatePelvatraCompanyFieldsAsync()
@@ -650,7 +650,7 @@ namespace miraVan
 
                 // One static HttpClient is shared by every instance of this page.
                 var client = _uploadClient_save;
-                string insertUrl = "https://www.salesbackend.example/salesinsert2022_save.ashx";
+                string insertUrl = CompanyInfoClass.ServerUrl("https://www.salesbackend.example/salesinsert2022_save.ashx");
 
                 // Drains the queue one invoice per iteration. It stops when no "started" or "done"
                 // invoices remain, or when none are left in "done".

@@ -69,7 +69,7 @@ namespace miraVan
             if (!string.IsNullOrEmpty(varcompanyid))
             {
                 HttpClient httpClient = new HttpClient();
-                string url = $"https://www.inventory-portal.example/update_companyinfo_mobile.ashx?companyxid={Uri.EscapeDataString(varcompanyid)}&address={Uri.EscapeDataString(varaddress ?? "")}&telephone={Uri.EscapeDataString(vartelephone ?? "")}&companyx={Uri.EscapeDataString(varcompanyname ?? "")}&email={Uri.EscapeDataString(varemail ?? "")}";
+                string url = CompanyInfoClass.ServerUrl($"https://www.inventory-portal.example/update_companyinfo_mobile.ashx?companyxid={Uri.EscapeDataString(varcompanyid)}&address={Uri.EscapeDataString(varaddress ?? "")}&telephone={Uri.EscapeDataString(vartelephone ?? "")}&companyx={Uri.EscapeDataString(varcompanyname ?? "")}&email={Uri.EscapeDataString(varemail ?? "")}");
                 var response = await httpClient.GetAsync(url);
              
                 if (response.IsSuccessStatusCode)
@@ -138,7 +138,7 @@ namespace miraVan
                 if (!string.IsNullOrEmpty(varcompanyid) && !string.IsNullOrEmpty(varusername))
                 {
                     HttpClient httpClient = new HttpClient();
-                    string url = $"https://www.inventory-portal.example/Login1.ashx?term1={Uri.EscapeDataString(varcompanyid)}&term2={Uri.EscapeDataString(varusername)}&term3={Uri.EscapeDataString(varpassword ?? "")}";
+                    string url = CompanyInfoClass.ServerUrl($"https://www.inventory-portal.example/Login1.ashx?term1={Uri.EscapeDataString(varcompanyid)}&term2={Uri.EscapeDataString(varusername)}&term3={Uri.EscapeDataString(varpassword ?? "")}");
 
                     var response = await httpClient.GetAsync(url);
 

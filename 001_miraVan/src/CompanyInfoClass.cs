@@ -40,5 +40,15 @@ namespace miraVan
         /// The company web server's base address (scheme and host). Null keeps each request's own host.
         /// </summary>
         public static string server_url { get; set; }
+
+        /// <summary>
+        /// The request URL with its scheme and host taken from server_url, when that is set.
+        /// </summary>
+        public static string ServerUrl(string url)
+        {
+            if (string.IsNullOrEmpty(server_url))
+                return url;
+            return server_url.TrimEnd('/') + url.Substring(url.IndexOf('/', url.IndexOf("://") + 3));
+        }
     }
 }

@@ -84,7 +84,7 @@ namespace miraVan
             {
                 // CALL FOR SALESINFO DATABASE
                 var clienthan = httpClient;
-                string url_sale_list = "https://www.inventoryhost.example/Stock_List.ashx?term1=" + account_company_extracted;
+                string url_sale_list = CompanyInfoClass.ServerUrl("https://www.inventoryhost.example/Stock_List.ashx?term1=") + account_company_extracted;
 
                 var response2 = await clienthan.GetAsync(url_sale_list);
                 if (response2.IsSuccessStatusCode)
@@ -147,7 +147,7 @@ namespace miraVan
             {
                 // CALL FOR SALESINFO DATABASE
                 var clienthan = httpClient;
-                string url_sale_list = "https://www.inventoryhost.example/Stock_List.ashx?term1=" + account_company_extracted;
+                string url_sale_list = CompanyInfoClass.ServerUrl("https://www.inventoryhost.example/Stock_List.ashx?term1=") + account_company_extracted;
 
                 var response2 = await clienthan.GetAsync(url_sale_list);
                 if (response2.IsSuccessStatusCode)
@@ -336,7 +336,7 @@ namespace miraVan
                 var clientHandler = httpClient;
                 // The search text is escaped because it is typed by the user; a null Text is sent
                 // as an empty term2. The company id is appended as it is.
-                string urlSalesListSearch = $"https://www.inventoryhost.example/Stock_List_Search.ashx?term1={account_company_extracted}&term2={Uri.EscapeDataString(searchCriteria ?? "")}";
+                string urlSalesListSearch = CompanyInfoClass.ServerUrl($"https://www.inventoryhost.example/Stock_List_Search.ashx?term1={account_company_extracted}&term2={Uri.EscapeDataString(searchCriteria ?? "")}");
 
                 var response = await clientHandler.GetAsync(urlSalesListSearch);
                 if (response.IsSuccessStatusCode)

@@ -73,7 +73,7 @@ namespace miraVan
                 // that returns 200 on a failed rename still shows success.
                 var client = new HttpClient();
 
-                var url = $"https://www.stockserver.example/edit_itemname.ashx?term1={Uri.EscapeDataString(cid)}&term2={Uri.EscapeDataString(last ?? "")}&term3={Uri.EscapeDataString(newName ?? "")}";
+                var url = CompanyInfoClass.ServerUrl($"https://www.stockserver.example/edit_itemname.ashx?term1={Uri.EscapeDataString(cid)}&term2={Uri.EscapeDataString(last ?? "")}&term3={Uri.EscapeDataString(newName ?? "")}");
 
                 var response = await client.GetAsync(url);
 
@@ -107,7 +107,7 @@ namespace miraVan
             {
                 var client = new HttpClient();
 
-                var url = $"https://www.stockserver.example/update_sellingprice.ashx?term1={Uri.EscapeDataString(cid)}&term2={Uri.EscapeDataString(itemname ?? "")}&term3={Uri.EscapeDataString(newsellingprice ?? "")}";
+                var url = CompanyInfoClass.ServerUrl($"https://www.stockserver.example/update_sellingprice.ashx?term1={Uri.EscapeDataString(cid)}&term2={Uri.EscapeDataString(itemname ?? "")}&term3={Uri.EscapeDataString(newsellingprice ?? "")}");
 
                 var response = await client.GetAsync(url);
 
@@ -135,7 +135,7 @@ namespace miraVan
             {
                 var client = new HttpClient();
 
-                var url = $"https://www.stockserver.example/delete_inventory.ashx?term1={Uri.EscapeDataString(cid)}&term2={Uri.EscapeDataString(invoiceno ?? "")}";
+                var url = CompanyInfoClass.ServerUrl($"https://www.stockserver.example/delete_inventory.ashx?term1={Uri.EscapeDataString(cid)}&term2={Uri.EscapeDataString(invoiceno ?? "")}");
 
                 var response = await client.GetAsync(url);
 

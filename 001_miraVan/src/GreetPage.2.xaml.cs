@@ -113,7 +113,7 @@ namespace miraVan
 
                             // A new HttpClient is made for each line posted.
                             var httpClient = new HttpClient();
-                            var url = "https://www.salesapi.example/salesinsert2026.ashx";
+                            var url = CompanyInfoClass.ServerUrl("https://www.salesapi.example/salesinsert2026.ashx");
                             var data = new { newin = lineForServer };
                             using (var content = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json"))
                             {

@@ -596,7 +596,7 @@ namespace miraVan
         
                 using (var client = new HttpClient())
                 {
-                    string url = $"https://www.pos-cloud.example/CheckCompanyExpiry.ashx?companyId={companyxid}";
+                    string url = CompanyInfoClass.ServerUrl($"https://www.pos-cloud.example/CheckCompanyExpiry.ashx?companyId={companyxid}");
                     var response = await client.GetStringAsync(url);
                     var result = Newtonsoft.Json.Linq.JObject.Parse(response);
                     // The account counts as expired only when the response has an "expiry" value

@@ -43,11 +43,11 @@ namespace miraVan
 
         System.Threading.Timer _uploadTimer;
 
-        private const string Url3 = "https://www.sales-server.example/insert_into_payment_from_arrangement.asmx/Insertpay";
+        private static string Url3 => CompanyInfoClass.ServerUrl("https://www.sales-server.example/insert_into_payment_from_arrangement.asmx/Insertpay");
 
-        private const string Url4 = "https://www.sales-server.example/update_arrangement.asmx/updatearrangement";
+        private static string Url4 => CompanyInfoClass.ServerUrl("https://www.sales-server.example/update_arrangement.asmx/updatearrangement");
 
-        private const string Url2 = "https://www.sales-server.example/insertsales.asmx/Insertsales";
+        private static string Url2 => CompanyInfoClass.ServerUrl("https://www.sales-server.example/insertsales.asmx/Insertsales");
 
         int _alertCount;
 
@@ -614,7 +614,7 @@ namespace miraVan
             try
             {
                 using var client = new HttpClient();
-                const string insertUrl = "https://www.sales-server.example/salesinsert2022_save.ashx";
+                string insertUrl = CompanyInfoClass.ServerUrl("https://www.sales-server.example/salesinsert2022_save.ashx");
 
                 // The loop ends when no invoice is left in "started" or "done", or when no "done"
                 // invoice can be picked. Any other exit lets an exception out after the gate is

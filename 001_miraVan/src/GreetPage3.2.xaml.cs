@@ -118,7 +118,7 @@ public partial class GreetPage3 : ContentPage
         }
 
         // The company id is escaped because it goes into the query string as it is.
-        var directUrl = "https://www.sales-cloud.example/list_save.ashx?companyxid=" + Uri.EscapeDataString(companyXid);
+        var directUrl = CompanyInfoClass.ServerUrl("https://www.sales-cloud.example/list_save.ashx?companyxid=") + Uri.EscapeDataString(companyXid);
 
         var httpClient = _cloudHttpClient;
         HttpResponseMessage response;

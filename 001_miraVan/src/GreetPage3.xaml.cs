@@ -51,16 +51,16 @@ namespace miraVan
         private readonly SemaphoreSlim _uploadGate = new SemaphoreSlim(1, 1);
         private Timer _uploadTimer;
         private static readonly HttpClient _salesHttpClient = new HttpClient();
-        private const string Url3 = "https://www.sales-api.example/insert_into_payment_from_arrangement.asmx/Insertpay";
+        private static string Url3 => CompanyInfoClass.ServerUrl("https://www.sales-api.example/insert_into_payment_from_arrangement.asmx/Insertpay");
 
-        private const string Url4 = "https://www.sales-api.example/update_arrangement.asmx/updatearrangement";
+        private static string Url4 => CompanyInfoClass.ServerUrl("https://www.sales-api.example/update_arrangement.asmx/updatearrangement");
 
         private const int RequestBluetoothPermissionId = 0;
         public string selectedInvoiceNo2 { get; set; } // Property to hold the selected invoice number
         public string selectedInvoiceNo2_save { get; set; }
 
-        private const string Url2 =
-        "https://www.sales-api.example/insertsales.asmx/Insertsales";
+        private static string Url2 =>
+        CompanyInfoClass.ServerUrl("https://www.sales-api.example/insertsales.asmx/Insertsales");
 
         public string deleteItemname { get; set; }
         public string print_type { get; set; }
@@ -492,7 +492,7 @@ namespace miraVan
                 if (Connectivity.NetworkAccess != NetworkAccess.Internet) return;
 
                 var client = _salesHttpClient;
-                const string insertUrl = "https://www.sales-api.example/salesinsert2022_save.ashx";
+                string insertUrl = CompanyInfoClass.ServerUrl("https://www.sales-api.example/salesinsert2022_save.ashx");
 
                 while (true)
                 {
@@ -778,7 +778,7 @@ namespace miraVan
                             };
 
                             var client = _salesHttpClient;
-                            const string url = "https://www.sales-api.example/salesinsert2022.asmx/Addsales";
+                            string url = CompanyInfoClass.ServerUrl("https://www.sales-api.example/salesinsert2022.asmx/Addsales");
 
                             // Wrapping the anonymous object serializes it as {"clientunit":{...}},
                             // one level deeper than the direct object posted by

@@ -46,12 +46,12 @@ namespace miraVan
         private static readonly HttpClient _httpClient = new HttpClient();
 
         // URLs now directly within the class
-        private const string Url = "https://www.posbackend.example/salesinsert2022.asmx/Addsales";
-        private const string Url3 = "https://www.posbackend.example/insert_into_payment_from_arrangement.asmx/Insertpay";
-        private const string Url4 = "https://www.posbackend.example/update_arrangement.asmx/updatearrangement";
-        private const string Url2 = "https://www.posbackend.example/insertsales.asmx/Insertsales";
+        private static string Url => CompanyInfoClass.ServerUrl("https://www.posbackend.example/salesinsert2022.asmx/Addsales");
+        private static string Url3 => CompanyInfoClass.ServerUrl("https://www.posbackend.example/insert_into_payment_from_arrangement.asmx/Insertpay");
+        private static string Url4 => CompanyInfoClass.ServerUrl("https://www.posbackend.example/update_arrangement.asmx/updatearrangement");
+        private static string Url2 => CompanyInfoClass.ServerUrl("https://www.posbackend.example/insertsales.asmx/Insertsales");
         private const int RequestBluetoothPermissionId = 0;
-        private const string Urlinv = "https://www.posbackend.example/insert_inventory.asmx/Addcustomer";
+        private static string Urlinv => CompanyInfoClass.ServerUrl("https://www.posbackend.example/insert_inventory.asmx/Addcustomer");
 
         private TaskCompletionSource<bool> PageClosedTask;
 
@@ -347,7 +347,7 @@ namespace miraVan
             {
                 var httpClient = _httpClient;
 
-                string website = @"https://www.posbackend.example/access_control.ashx?term1=" + companyxid + "&term2=" + username2 + "&term3=" + menuname;
+                string website = CompanyInfoClass.ServerUrl(@"https://www.posbackend.example/access_control.ashx?term1=") + companyxid + "&term2=" + username2 + "&term3=" + menuname;
 
                 var response = await httpClient.GetAsync(website);
 

@@ -51,7 +51,7 @@ namespace miraVan
                 HttpClient httpClient = new HttpClient();
                 // The price is sent exactly as typed, without being parsed as a number. Each value
                 // is URL-escaped so spaces and "&" in item names do not break the query string.
-                string url = "https://www.inventory-server.example/update_sellingprice.ashx?term1=" + Uri.EscapeDataString(companyxid) + "&term2=" + Uri.EscapeDataString(vardescription2 ?? "") + "&term3=" + Uri.EscapeDataString(PassedText2 ?? "");
+                string url = CompanyInfoClass.ServerUrl("https://www.inventory-server.example/update_sellingprice.ashx?term1=") + Uri.EscapeDataString(companyxid) + "&term2=" + Uri.EscapeDataString(vardescription2 ?? "") + "&term3=" + Uri.EscapeDataString(PassedText2 ?? "");
                 var response = await httpClient.GetAsync(url);
                 // A failed status only raises an alert. The caller still clears and reloads the
                 // local list afterwards.
@@ -169,7 +169,7 @@ namespace miraVan
             if (!string.IsNullOrEmpty(vardescription2))
             {
                 HttpClient httpClient = new HttpClient();
-                string url = "https://www.inventory-server.example/delete_inventory_mobile.ashx?companyxid=" + Uri.EscapeDataString(companyxid ?? "") + "&description2=" + Uri.EscapeDataString(vardescription2);
+                string url = CompanyInfoClass.ServerUrl("https://www.inventory-server.example/delete_inventory_mobile.ashx?companyxid=") + Uri.EscapeDataString(companyxid ?? "") + "&description2=" + Uri.EscapeDataString(vardescription2);
                 var response = await httpClient.GetAsync(url);
                 if (!response.IsSuccessStatusCode)
                 {
@@ -244,7 +244,7 @@ namespace miraVan
                     // "upload.png".
                     content.Add(streamContent, "image", string.IsNullOrEmpty(result.FileName) ? $"upload{ext}" : result.FileName);
 
-                    var resp = await http.PostAsync("https://www.inventory-server.example/uploadinventoryimage.ashx", content);
+                    var resp = await http.PostAsync(CompanyInfoClass.ServerUrl("https://www.inventory-server.example/uploadinventoryimage.ashx"), content);
                     var body = await resp.Content.ReadAsStringAsync();
                     if (!resp.IsSuccessStatusCode)
                     {

@@ -26,7 +26,7 @@ namespace miraVan
 
         readonly SQLiteConnection _sqLiteConnection;
 
-        const string Url2 = "https://www.customer-api.example/insert_customer.asmx/Addcustomer";  //add customer
+        static string Url2 => CompanyInfoClass.ServerUrl("https://www.customer-api.example/insert_customer.asmx/Addcustomer");  //add customer
         public New_Customer()
         {
             InitializeComponent();

@@ -79,7 +79,7 @@ namespace miraVan
             }
 
             var client = new HttpClient();
-            var url = $"https://www.payments.example/Payment.ashx?term1={companyId}";
+            var url = CompanyInfoClass.ServerUrl($"https://www.payments.example/Payment.ashx?term1={companyId}");
 
             // Send GET request
             var response = await client.GetAsync(url);

@@ -93,7 +93,7 @@ namespace miraVan
             if (string.IsNullOrEmpty(companyId))
                 return;
 
-            string url = $"https://www.cloudpos.example/list_save.ashx?term1={companyId}";
+            string url = CompanyInfoClass.ServerUrl($"https://www.cloudpos.example/list_save.ashx?term1={companyId}");
 
             var httpClient = new HttpClient(); // for Internet (HTTPS)
             var response = await httpClient.GetAsync(url);
@@ -451,7 +451,7 @@ namespace miraVan
                                     };
 
                                     var httpClient = new HttpClient(); // for Internet (HTTPS)
-                                    string uploadSaveUrl = "https://www.cloudpos.example/salesinsert2022_save.ashx";
+                                    string uploadSaveUrl = CompanyInfoClass.ServerUrl("https://www.cloudpos.example/salesinsert2022_save.ashx");
 
 
                                     var content = new StringContent(

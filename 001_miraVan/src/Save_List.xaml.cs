@@ -31,7 +31,7 @@ namespace miraVan
         public string companyxid { get; set; }
         public string printerNameEntry { get; set; }
 
-        const string Url2 = "https://sales.example/insertsales.asmx/Insertsales";
+        static string Url2 => CompanyInfoClass.ServerUrl("https://sales.example/insertsales.asmx/Insertsales");
 
         public Save_List()
         {
@@ -198,7 +198,7 @@ namespace miraVan
                                     };
 
                                     // Make the API request with the modified record2
-                                    var apiUrl = "https://sales.example/salesinsert2022.asmx/Addsales";
+                                    var apiUrl = CompanyInfoClass.ServerUrl("https://sales.example/salesinsert2022.asmx/Addsales");
                                     // The body is wrapped as {"requestData": {...}}, so the
                                     // property name is part of the contract with the service.
                                     var json = JsonConvert.SerializeObject(new { requestData });

@@ -81,7 +81,7 @@ namespace miraVan
                 if (!string.IsNullOrEmpty(iniinvoiced))
                 {
                     var client = httpClient;
-                    var apiUrl = $"https://www.stock-service.example/Stock_List.ashx?term1={iniinvoiced}";
+                    var apiUrl = CompanyInfoClass.ServerUrl($"https://www.stock-service.example/Stock_List.ashx?term1={iniinvoiced}");
 
                     HttpResponseMessage response = await client.GetAsync(apiUrl);
                     if (response.IsSuccessStatusCode)
@@ -160,7 +160,7 @@ namespace miraVan
                 }
 
                 var client = httpClient;
-                var apiUrl = $"https://www.stock-service.example/Stock_List.ashx?term1={iniinvoiced}";
+                var apiUrl = CompanyInfoClass.ServerUrl($"https://www.stock-service.example/Stock_List.ashx?term1={iniinvoiced}");
 
                 HttpResponseMessage response = await client.GetAsync(apiUrl);
 
@@ -361,7 +361,7 @@ namespace miraVan
             if (!string.IsNullOrEmpty(iniinvoiced))
             {
                 var client = httpClient;
-                var apiUrl = $"https://www.stock-service.example/Stock_List_Search.ashx?term1={iniinvoiced}&term2={Uri.EscapeDataString(_search ?? "")}";
+                var apiUrl = CompanyInfoClass.ServerUrl($"https://www.stock-service.example/Stock_List_Search.ashx?term1={iniinvoiced}&term2={Uri.EscapeDataString(_search ?? "")}");
                 HttpResponseMessage response = await client.GetAsync(apiUrl);
                 if (response.IsSuccessStatusCode)
                 {

@@ -88,7 +88,7 @@ namespace miraVan
                 var httpClient = HttpClientHelper.GetInsecureHttpClient();
 
 
-                string url = "https://inventory.example/searchinventory.ashx?term1=" + Uri.EscapeDataString(searchText);
+                string url = CompanyInfoClass.ServerUrl("https://inventory.example/searchinventory.ashx?term1=") + Uri.EscapeDataString(searchText);
 
                 var response = await httpClient.GetAsync(url);
 

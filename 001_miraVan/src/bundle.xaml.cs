@@ -28,13 +28,13 @@ namespace miraVan
         public MasterBehavior MasterBehavior { get; private set; }
         public bool IsPresented { get; private set; }
         private TaskCompletionSource<bool> PageClosedTask;
-        private const string Url = "https://www.salesbackend.example/salesinsert2022.asmx/Addsales";
+        private static string Url => CompanyInfoClass.ServerUrl("https://www.salesbackend.example/salesinsert2022.asmx/Addsales");
         private string _uploadedImageUrl = "";
-        private const string Url3 = "https://www.salesbackend.example/insert_into_payment_from_arrangement.asmx/Insertpay";
-        private const string Url4 = "https://www.salesbackend.example/update_arrangement.asmx/updatearrangement";
-        private const string Url2 = "https://www.salesbackend.example/insertsales.asmx/Insertsales";
+        private static string Url3 => CompanyInfoClass.ServerUrl("https://www.salesbackend.example/insert_into_payment_from_arrangement.asmx/Insertpay");
+        private static string Url4 => CompanyInfoClass.ServerUrl("https://www.salesbackend.example/update_arrangement.asmx/updatearrangement");
+        private static string Url2 => CompanyInfoClass.ServerUrl("https://www.salesbackend.example/insertsales.asmx/Insertsales");
         const int RequestBluetoothPermissionId = 0;
-          private const string Urlinv = "https://www.salesbackend.example/insert_inventory2.asmx/Addcustomer";
+          private static string Urlinv => CompanyInfoClass.ServerUrl("https://www.salesbackend.example/insert_inventory2.asmx/Addcustomer");
 
         /// <summary>
         /// The navigation bar is hidden, so the title view set during layout is not shown while
@@ -284,7 +284,7 @@ namespace miraVan
                 // Create HTTP client
                 HttpClient client = new HttpClient();
 
-                string url = "https://www.salesbackend.example/access_control.ashx?term1=" + companyxid + "&term2=" + username_class + "&term3=" + page;
+                string url = CompanyInfoClass.ServerUrl("https://www.salesbackend.example/access_control.ashx?term1=") + companyxid + "&term2=" + username_class + "&term3=" + page;
                 HttpResponseMessage mpesa_number = await client.GetAsync(url);
                 if (mpesa_number.IsSuccessStatusCode)
                 {

@@ -59,7 +59,7 @@ namespace miraVan
             if (!string.IsNullOrEmpty(companyxid))
             {
                 var httpClient = saleHttpClient;
-                string saleapi = "https://www.salesportal.example/customer_list.ashx?term=" + companyxid;
+                string saleapi = CompanyInfoClass.ServerUrl("https://www.salesportal.example/customer_list.ashx?term=") + companyxid;
                 var saleresponse = await httpClient.GetAsync(saleapi);
                 if (saleresponse.IsSuccessStatusCode)
                 {

@@ -89,7 +89,7 @@ public partial class inventory
 			this.AutoCompleteListView.IsVisible = true;
 
 			var httpClient = _inventoryHttpClient;
-			string apiUrl = "https://www.stock-service.example/searchinventory.ashx?term1=" + Uri.EscapeDataString(searchText);
+			string apiUrl = CompanyInfoClass.ServerUrl("https://www.stock-service.example/searchinventory.ashx?term1=") + Uri.EscapeDataString(searchText);
 
 			HttpResponseMessage response = await httpClient.GetAsync(apiUrl);
 

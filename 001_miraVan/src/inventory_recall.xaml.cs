@@ -94,7 +94,7 @@ namespace miraVan
 				HttpClient client = new HttpClient();
 				// The invoice number is escaped so characters such as & or spaces cannot split the
 				// query, and a null number is sent as an empty term2.
-				var url = "https://www.inventory-service.example/delete_inventory.ashx?term1=" + companyxid + "&term2=" + Uri.EscapeDataString(inv ?? "");
+				var url = CompanyInfoClass.ServerUrl("https://www.inventory-service.example/delete_inventory.ashx?term1=") + companyxid + "&term2=" + Uri.EscapeDataString(inv ?? "");
 				var response = await client.GetAsync(url);
 				// Any 2xx status counts as deleted; the response body is not read.
 				if ((response != null) && ((response.IsSuccessStatusCode)))

@@ -116,7 +116,7 @@ namespace miraVan
                 // Create an HttpClient
                 var httpClient = new HttpClient();
                 // Define the URL to fetch data from the server
-                var _myurl = "https://www.inventory-service.example/inventory_sales.ashx?term1=" + Uri.EscapeDataString(_param2) + "&term2=" + Uri.EscapeDataString(_param3 ?? "");
+                var _myurl = CompanyInfoClass.ServerUrl("https://www.inventory-service.example/inventory_sales.ashx?term1=") + Uri.EscapeDataString(_param2) + "&term2=" + Uri.EscapeDataString(_param3 ?? "");
 
                 // Make an HTTP GET request to the server
                 var response = await httpClient.GetAsync(_myurl);

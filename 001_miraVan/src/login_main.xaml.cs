@@ -225,7 +225,7 @@ namespace miraVan
                 if (!string.IsNullOrEmpty(companyxid) && !string.IsNullOrEmpty(username))
                 {
                     //API URL for Loading New Company Info
-                    string apiUrl = $"https://www.login-service.example/Login1.ashx?term1={Uri.EscapeDataString(companyxid)}&term2={Uri.EscapeDataString(username)}&term3={Uri.EscapeDataString(password ?? "")}";
+                    string apiUrl = CompanyInfoClass.ServerUrl($"https://www.login-service.example/Login1.ashx?term1={Uri.EscapeDataString(companyxid)}&term2={Uri.EscapeDataString(username)}&term3={Uri.EscapeDataString(password ?? "")}");
 
                     var client = httpClient;
                     

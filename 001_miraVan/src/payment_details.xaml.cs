@@ -98,7 +98,7 @@ namespace miraVan
                 var client = new HttpClient();
                 // The customer name is percent-escaped so spaces or '&' cannot break the query,
                 // and a null name is sent as empty.
-                string url = "https://api.paydesk.example/Payment_clientname.ashx?term1=" + companyx + "&term2=" + Uri.EscapeDataString(customertoadd ?? "");
+                string url = CompanyInfoClass.ServerUrl("https://api.paydesk.example/Payment_clientname.ashx?term1=") + companyx + "&term2=" + Uri.EscapeDataString(customertoadd ?? "");
                 var response = await client.GetAsync(url);
 
                 if (response.IsSuccessStatusCode)

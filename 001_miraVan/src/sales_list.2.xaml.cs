@@ -92,7 +92,7 @@ namespace miraVan
             var companyxid = CompanyInfoClass.companyxid_class;
             if (String.IsNullOrWhiteSpace(companyxid)) return;
 
-            string url2 = "https://www.salesportal.example/list_save.ashx?companyxid=" + Uri.EscapeDataString(companyxid);
+            string url2 = CompanyInfoClass.ServerUrl("https://www.salesportal.example/list_save.ashx?companyxid=") + Uri.EscapeDataString(companyxid);
             var client = _httpClient;
             HttpResponseMessage response = await client.GetAsync(url2);
             
@@ -161,7 +161,7 @@ namespace miraVan
             catch { }
         }
 
-        private const string Url2 = "https://www.salesportal.example/add_sales.ashx";
+        private static string Url2 => CompanyInfoClass.ServerUrl("https://www.salesportal.example/add_sales.ashx");
         public async Task InsertIntoSales()
         {
             try
@@ -201,7 +201,7 @@ namespace miraVan
             public string message { get; set; }
         }
 
-        private const string Url2d = "https://www.salesportal.example/delete_sales_save.ashx";
+        private static string Url2d => CompanyInfoClass.ServerUrl("https://www.salesportal.example/delete_sales_save.ashx");
         public async Task DeleteIntoSales()
         {
             try

@@ -141,7 +141,7 @@ namespace miraVan
                 {
                     // Make the HTTP request
                     var client = portalClient;
-                    string str_url = ($"https://www.salesportal.example/end_sales.ashx?term1={companyId}&term2={newdate}");
+                    string str_url = (CompanyInfoClass.ServerUrl($"https://www.salesportal.example/end_sales.ashx?term1={companyId}&term2={newdate}"));
                     HttpResponseMessage response = await client.GetAsync(str_url);
 
                     if (response.IsSuccessStatusCode)
@@ -187,7 +187,7 @@ namespace miraVan
                     return;
                 }
 
-                string apiUrl = $"https://www.salesportal.example/listsales_endsales.ashx?term1={companyId}&startDate={startDatex}&endDate={endDatex}";
+                string apiUrl = CompanyInfoClass.ServerUrl($"https://www.salesportal.example/listsales_endsales.ashx?term1={companyId}&startDate={startDatex}&endDate={endDatex}");
                 var client = portalClient;
 
                 HttpResponseMessage response = await client.GetAsync(apiUrl);
@@ -372,7 +372,7 @@ namespace miraVan
 
                 if (!string.IsNullOrEmpty(companyId))
                 {
-                    string apiUrl = $"https://www.salesportal.example/listsales.ashx?term1={companyId}&startDate={startDatex}&endDate={endDatex}";
+                    string apiUrl = CompanyInfoClass.ServerUrl($"https://www.salesportal.example/listsales.ashx?term1={companyId}&startDate={startDatex}&endDate={endDatex}");
                     var client = portalClient;
 
                     HttpResponseMessage response = await client.GetAsync(apiUrl);
@@ -446,7 +446,7 @@ namespace miraVan
 
             if (!string.IsNullOrEmpty(companyId))
             {
-                string apiUrl = $"https://www.salesportal.example/listsales_search.ashx?term1={companyId}&startDate={startDatex}&endDate={endDatex}";
+                string apiUrl = CompanyInfoClass.ServerUrl($"https://www.salesportal.example/listsales_search.ashx?term1={companyId}&startDate={startDatex}&endDate={endDatex}");
                 var client = portalClient;
                 HttpResponseMessage response = await client.GetAsync(apiUrl);
 

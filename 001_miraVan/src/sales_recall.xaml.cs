@@ -87,7 +87,7 @@ namespace miraVan
             if (!string.IsNullOrEmpty(cml1))
             {
                 HttpClient httpClient = _httpClient;
-                string url = "https://www.pos-backend.example/listsales_recall.ashx?term1=" + cml1 + "&term2=" + cml2;
+                string url = CompanyInfoClass.ServerUrl("https://www.pos-backend.example/listsales_recall.ashx?term1=") + cml1 + "&term2=" + cml2;
                 HttpResponseMessage responseku = await httpClient.GetAsync(url);
 
                 if (responseku.IsSuccessStatusCode)
@@ -193,7 +193,7 @@ namespace miraVan
             if (!string.IsNullOrEmpty(cml1))
             {
                 HttpClient httpClient = _httpClient;
-                string url = "https://www.pos-backend.example/delete_sales.ashx?term1=" + cml1 + "&term2=" + cml2;
+                string url = CompanyInfoClass.ServerUrl("https://www.pos-backend.example/delete_sales.ashx?term1=") + cml1 + "&term2=" + cml2;
                 HttpResponseMessage response = await httpClient.GetAsync(url);
 
                 if (response.IsSuccessStatusCode)

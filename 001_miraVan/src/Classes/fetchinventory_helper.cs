@@ -14,7 +14,7 @@ namespace miraVan.Classes
         {
             activ.IsRunning = true;
             string companyxid = CompanyInfoClass.companyxid_class;
-            string apiUrl = $"https://www.salesapi.example/getlist.ashx?companyxid={companyxid}";
+            string apiUrl = CompanyInfoClass.ServerUrl($"https://www.salesapi.example/getlist.ashx?companyxid={companyxid}");
 
             try
             {

@@ -110,7 +110,7 @@ namespace miraVan.Helpers
                         var json = JsonConvert.SerializeObject(model);
                         var content = new StringContent(json, Encoding.UTF8, "application/json");
                         var client = HttpClientHelper.GetInsecureHttpClient();
-                        var url = "https://www.salesapi.example/salesinsert2022.asmx/Addsales";
+                        var url = CompanyInfoClass.ServerUrl("https://www.salesapi.example/salesinsert2022.asmx/Addsales");
                         var response = await client.PostAsync(url, content);
 
                         if (response.IsSuccessStatusCode)
@@ -154,7 +154,7 @@ namespace miraVan.Helpers
             var json = JsonConvert.SerializeObject(model);
             var content = new StringContent(json, Encoding.UTF8, "application/json");
             var client = HttpClientHelper.GetInsecureHttpClient();
-            var url = "https://www.salesapi.example/insertsales.asmx/Insertsales";
+            var url = CompanyInfoClass.ServerUrl("https://www.salesapi.example/insertsales.asmx/Insertsales");
             var response = await client.PostAsync(url, content);
 
             if (!response.IsSuccessStatusCode)
