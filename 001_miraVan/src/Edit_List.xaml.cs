@@ -96,11 +96,11 @@ namespace miraVan
                     {
                         var saleItems = new List<SaleItem>();                
                         
-                        // The service returns one flat list in which every three strings form one
-                        // item: serial number, name, quantity. For example ["A1","Bolt","12"]
-                        // gives one row showing quantity 12.00. If the count is not a multiple of
-                        // three, reading i + 1 or i + 2 throws ArgumentOutOfRangeException.
-                        for (int i = 0; i < customerValuesList.Count; i += 3)
+                        // The service returns one flat list in which every five strings form one
+                        // item: serial number, name, quantity, selling price, cost price; the
+                        // first three are shown. For example ["A1","Bolt","12","5","4"] gives one
+                        // row showing quantity 12.00.
+                        for (int i = 0; i < customerValuesList.Count; i += 5)
                         {
                             var saleItem = new SaleItem
                             {
@@ -161,9 +161,9 @@ namespace miraVan
 
                         decimal totalBalance = 0;
 
-                        // Same three-strings-per-item layout as Listsalesdb. The total is summed
+                        // Same five-strings-per-item layout as Listsalesdb. The total is summed
                         // in the same pass, so it always matches the printed rows.
-                        for (int i = 0; i < customerValuesList.Count; i += 3)
+                        for (int i = 0; i < customerValuesList.Count; i += 5)
                         {
                             var saleItem = new SaleItem
                             {

@@ -793,7 +793,7 @@ namespace miraVan
 
         private async void save_record3_Clicked(object sender, EventArgs e)
         {
-            await Navigation.PushAsync(new Save_List_save());
+            await Navigation.PushModalAsync(new Save_List_save());
         }
 
         

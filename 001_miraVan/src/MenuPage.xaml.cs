@@ -123,7 +123,7 @@ namespace miraVan
             await System.Threading.Tasks.Task.Delay(100);
             EditItemFrame.BackgroundColor = Color.FromHex("#f0f0f0");
 
-            await Navigation.PushAsync(new inventory_recall());
+            await Navigation.PushModalAsync(new inventory_recall());
 
         }
         async void Discount_Tapped(object sender, EventArgs e)
