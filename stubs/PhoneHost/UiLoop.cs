@@ -185,7 +185,7 @@ namespace PhoneHost
                     if (queue.Count == 0 && !running)
                     {
                         var quiet = now - lastActivity;
-                        bool http = HttpWatch.Open > 0;
+                        bool http = HttpWatch.Open > 0 || HttpWatch.Answered.Elapsed < HttpWatch.Reading;
                         bool inFlight = (Volatile.Read(ref operations) > 0 && !waitingOnUser()) || http;
                         if (!inFlight && quiet >= grace)
                             return Settled.Done;
@@ -225,6 +225,10 @@ namespace PhoneHost
 
         public static int Open => Volatile.Read(ref open);
 
+        // Since the last answer came in; for a while after it the app is still reading the body and handling it.
+        public static readonly Stopwatch Answered = new Stopwatch();
+        public static readonly TimeSpan Reading = TimeSpan.FromMilliseconds(300);
+
         public static void Start()
         {
             if (started)
@@ -238,7 +242,10 @@ namespace PhoneHost
                         if (e.Key == "System.Net.Http.Request")
                             Interlocked.Increment(ref open);
                         else if (e.Key == "System.Net.Http.Response")
+                        {
+                            Answered.Restart();
                             Interlocked.Decrement(ref open);
+                        }
                     }), name => name == "System.Net.Http.Request" || name == "System.Net.Http.Response");
             }));
         }
