@@ -83,6 +83,15 @@ namespace miraVan.Tests
             return last;
         }
 
+        // Lets the app's background work run until the screen shows the text; returns all that was printed meanwhile.
+        public string Until(string text, int seconds = 20)
+        {
+            var seen = new StringBuilder();
+            for (int i = 0; i < seconds * 2 && !seen.ToString().Contains(text); i++)
+                seen.Append(Run("wait 0.5"));
+            return seen.ToString();
+        }
+
         // The phone's own database, as the app keeps it.
         public SQLiteConnection Local() => new SQLiteConnection(Path.Combine(dir, "phone", "miraVan.db3"));
 
