@@ -73,6 +73,7 @@ namespace PhoneHost
         public TimeSpan Grace { get; set; } = TimeSpan.FromMilliseconds(50);
         public TimeSpan IdleCutoff { get; set; } = TimeSpan.FromSeconds(1.5);
         public TimeSpan Cap { get; set; } = TimeSpan.FromSeconds(30);
+        public TimeSpan Steady { get; set; } = TimeSpan.FromSeconds(2);
 
         public Application App => app;
         public bool HasQuit { get; private set; }
@@ -214,11 +215,21 @@ namespace PhoneHost
             Print($"!!! {where} in the app: {e.GetType().Name}: {e.Message}\n" + string.Join("\n", lines));
         }
 
+        // A page that polls the server keeps the app busy for good: once the screen has held steady for two spells of
+        // Steady while it does, that counts as settled.
         void Settle()
         {
-            var result = loop.Settle(() => { lock (dialogs) return dialogs.Count > 0; }, Grace, IdleCutoff, Cap);
-            if (result == UiLoop.Settled.Cap)
-                Print($"(the app is still busy after {Cap.TotalSeconds:0} s)");
+            string last = null;
+            for (var waited = TimeSpan.Zero; waited < Cap; waited += Steady)
+            {
+                if (loop.Settle(() => { lock (dialogs) return dialogs.Count > 0; }, Grace, IdleCutoff, Steady) != UiLoop.Settled.Cap)
+                    return;
+                var now = Snapshot();
+                if (now == last)
+                    return;
+                last = now;
+            }
+            Print($"(the app is still busy after {Cap.TotalSeconds:0} s)");
         }
 
         string Snapshot()
