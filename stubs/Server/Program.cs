@@ -557,10 +557,11 @@ namespace miraVanServer
                     .SelectMany(l => new[] { l.Invoiceno, l.Description2, l.Ddate, Store.Qty(l.UnitQty) }));
             }));
 
-            // Deletes the stock received under that invoice number.
+            // Deletes the stock received or sold (inventory_sales.ashx's lines) under that invoice number.
             app.MapGet("/delete_inventory.ashx", (HttpRequest r) => Locked(() =>
             {
-                int n = db.Execute("DELETE FROM StockIn WHERE Companyxid = ? AND Invoiceno = ?", Q(r, "term1"), Q(r, "term2"));
+                int n = db.Execute("DELETE FROM StockIn WHERE Companyxid = ? AND Invoiceno = ?", Q(r, "term1"), Q(r, "term2"))
+                    + db.Execute("DELETE FROM SaleLine WHERE Companyxid = ? AND Invoiceno = ?", Q(r, "term1"), Q(r, "term2"));
                 return n == 0 ? Fail(404, "No stock was received under that invoice.") : Done(n + " stock line(s) deleted.");
             }));
 
