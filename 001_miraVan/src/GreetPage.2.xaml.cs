@@ -276,7 +276,7 @@ namespace miraVan
                 {
                     // save to stafftable
                     await insertstafftable();
-
+                    EnterList_Class.print_request = "Done";
                 }
 
                 await RefeshListView();
@@ -876,6 +876,8 @@ namespace miraVan
                     Console.WriteLine(ex.Message);
                 }
             });
+            // The labels above are posted to the main thread: let them land before the caller reads them.
+            await Task.Yield();
         }
         public async Task insertintostafftable()
         {
