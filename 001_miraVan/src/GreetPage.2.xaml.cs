@@ -411,7 +411,7 @@ namespace miraVan
 
                 string invoice = EnterList_Class.invoiceno ?? "";
                 string date = DateTime.Now.ToString("dd MMM yyyy hh:mm tt");
-                string customer = Salesinfo_class._customername ?? "General Customer";
+                string customer = string.IsNullOrEmpty(Salesinfo_class._customername) ? "General Customer" : Salesinfo_class._customername;
 
                 // shorten invoice & date if needed
                 if (invoice.Length > 19) invoice = invoice.Substring(0, 19);
@@ -553,7 +553,7 @@ namespace miraVan
 
                 // Invoice No / Date / Customer
                 string invoice = EnterList_Class.invoiceno ?? "";
-                string customer = Salesinfo_class._customername ?? "General Customer";
+                string customer = string.IsNullOrEmpty(Salesinfo_class._customername) ? "General Customer" : Salesinfo_class._customername;
 
                 printText.AppendLine("Invoice No : " + invoice);
                 printText.AppendLine("Date       : " + DateTime.Now.ToString("dd MMM yyyy hh:mm tt"));

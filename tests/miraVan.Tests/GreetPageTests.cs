@@ -211,6 +211,10 @@ namespace miraVan.Tests
             var printed = rig.Do("tap PayCashContainer", "answer " + Printer);
 
             Assert.Contains("Customer   : ADA STORES", printed);
+            // The next sale, with no customer picked, is the general customer's again.
+            rig.Run("tap No");
+            Add(rig, 3);
+            Assert.Contains("Customer   : GENERAL CUSTOMER", rig.Run("tap PayCashContainer"));
         }
 
         [Fact]
