@@ -216,9 +216,19 @@ namespace PhoneHost
 
         void Settle()
         {
-            var result = loop.Settle(() => { lock (dialogs) return dialogs.Count > 0; }, Grace, IdleCutoff, Cap);
-            if (result == UiLoop.Settled.Cap)
-                Print($"(the app is still busy after {Cap.TotalSeconds:0} s)");
+            // A page that polls (a refresh loop every second) is never idle: in steps of IdleCutoff, the app has settled
+            // once no HTTP request is open and the screen stayed the same for a whole step.
+            string seen = null;
+            for (var waited = TimeSpan.Zero; waited < Cap; waited += IdleCutoff)
+            {
+                if (loop.Settle(() => { lock (dialogs) return dialogs.Count > 0; }, Grace, IdleCutoff, IdleCutoff) != UiLoop.Settled.Cap)
+                    return;
+                var screen = Snapshot();
+                if (screen == seen && HttpWatch.Open == 0 && HttpWatch.Answered.Elapsed >= HttpWatch.Reading)
+                    return;
+                seen = screen;
+            }
+            Print($"(the app is still busy after {Cap.TotalSeconds:0} s)");
         }
 
         string Snapshot()
