@@ -598,7 +598,6 @@ public partial class Save_List_save : ContentPage
                     return;
                 }
 
-                EnterList_Class.invoiceno = invoice;
                 EnterList_Class.paymenttype = "Cash";
 
                 // fallback to General Customer if empty/null/whitespace

@@ -462,7 +462,6 @@ namespace miraVan
 
             var invoice = row._invoiceno;
 
-            EnterList_Class.invoiceno = invoice;
             EnterList_Class.paymenttype = "Cash";
             Salesinfo_class._customername = string.IsNullOrWhiteSpace(row._clientName) ? "General Customer" : row._clientName;
             Salesinfo_class.total_payable = row._totalPaid;
