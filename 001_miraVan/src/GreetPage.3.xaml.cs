@@ -69,6 +69,7 @@ namespace miraVan
         {
             try
             {
+                EnterList_Class.total = total.Text;
                 await Navigation.PushAsync(new MenuPage());
             }
 

@@ -106,7 +106,7 @@ namespace miraVan
             await System.Threading.Tasks.Task.Delay(100);
             PayLaterFrame.BackgroundColor = Color.FromHex("#f0f0f0");
 
-            await Navigation.PushAsync(new Pay_later());
+            await Navigation.PushModalAsync(new Pay_later());
         }
         async void SalesList_Tapped(object sender, EventArgs e)
         {
@@ -132,7 +132,7 @@ namespace miraVan
             await System.Threading.Tasks.Task.Delay(100);
             DiscountFrame.BackgroundColor = Color.FromHex("#f0f0f0");
 
-            await Navigation.PushAsync(new Discount());
+            await Navigation.PushModalAsync(new Discount());
         }
         async void StockList_Tapped(object sender, EventArgs e)
         {
