@@ -215,8 +215,8 @@ namespace PhoneHost
             Print($"!!! {where} in the app: {e.GetType().Name}: {e.Message}\n" + string.Join("\n", lines));
         }
 
-        // A page that polls the server keeps the app busy for good: once the screen has held steady for two spells of
-        // Steady while it does, that counts as settled.
+        // A page that polls the server keeps the app busy for good: once the screen has held steady for a whole spell
+        // of Steady, with no HTTP request open or just answered, that counts as settled.
         void Settle()
         {
             string last = null;
@@ -225,7 +225,7 @@ namespace PhoneHost
                 if (loop.Settle(() => { lock (dialogs) return dialogs.Count > 0; }, Grace, IdleCutoff, Steady) != UiLoop.Settled.Cap)
                     return;
                 var now = Snapshot();
-                if (now == last)
+                if (now == last && HttpWatch.Open == 0 && HttpWatch.Answered.Elapsed >= HttpWatch.Reading)
                     return;
                 last = now;
             }
