@@ -216,7 +216,7 @@ namespace PhoneHost
         }
 
         // A page that polls the server keeps the app busy for good: once the screen has held steady for a whole spell
-        // of Steady, with no HTTP request open or just answered, that counts as settled.
+        // of Steady while it does, that counts as settled.
         void Settle()
         {
             string last = null;
@@ -225,7 +225,7 @@ namespace PhoneHost
                 if (loop.Settle(() => { lock (dialogs) return dialogs.Count > 0; }, Grace, IdleCutoff, Steady) != UiLoop.Settled.Cap)
                     return;
                 var now = Snapshot();
-                if (now == last && HttpWatch.Open == 0 && HttpWatch.Answered.Elapsed >= HttpWatch.Reading)
+                if (now == last)
                     return;
                 last = now;
             }

@@ -86,7 +86,7 @@ namespace miraVan.Tests
         // Lets the app's background work run until the screen shows the text; returns all that was printed meanwhile.
         public string Until(string text, int seconds = 20)
         {
-            var seen = new StringBuilder();
+            var seen = new StringBuilder(Run("show"));
             for (int i = 0; i < seconds * 2 && !seen.ToString().Contains(text); i++)
                 seen.Append(Run("wait 0.5"));
             return seen.ToString();
