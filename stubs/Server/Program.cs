@@ -411,17 +411,7 @@ namespace miraVanServer
                     {
                         return Fail(409, "A customer of that name exists.");
                     }
-                    db.Insert(new Customer
-                    {
-                        Companyxid = cid,
-                        CustomerId = f["customerid"],
-                        CustomerName = f["clientname"],
-                        Email = f["customeremail"],
-                        Mobile = f["mobilenumber"],
-                        Address = f["address"],
-                        Note = f["note"],
-                        RunningBalance = Store.Num(f["runningbalance"]),
-                    });
+                    db.Insert(Customer.From(cid, f));
                 }
                 return Done("Customer added.");
             }));

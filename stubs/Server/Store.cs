@@ -131,6 +131,19 @@ namespace miraVanServer
         public string Address { get; set; }
         public string Note { get; set; }
         public double RunningBalance { get; set; }
+
+        // A customer of the company from the fields the app (or the seed) sends.
+        public static Customer From(string companyxid, Fields f) => new Customer
+        {
+            Companyxid = companyxid,
+            CustomerId = f["customerid"],
+            CustomerName = f["clientname"],
+            Email = f["customeremail"],
+            Mobile = f["mobilenumber"],
+            Address = f["address"],
+            Note = f["note"],
+            RunningBalance = Store.Num(f["runningbalance"]),
+        };
     }
 
     /// <summary>One invoice as the lists show it, computed from sales, sold lines, arrangements and payments.</summary>
@@ -472,17 +485,7 @@ namespace miraVanServer
                 }
                 foreach (var c in Records(root["customers"]))
                 {
-                    Db.Insert(new Customer
-                    {
-                        Companyxid = cid,
-                        CustomerId = c["customerid"],
-                        CustomerName = c["clientname"],
-                        Email = c["customeremail"],
-                        Mobile = c["mobilenumber"],
-                        Address = c["address"],
-                        Note = c["note"],
-                        RunningBalance = Num(c["runningbalance"]),
-                    });
+                    Db.Insert(Customer.From(cid, c));
                 }
             });
         }

@@ -19,26 +19,12 @@ namespace miraVan.Tests
             return rig;
         }
 
-        static string Add(Rig rig, int row) => rig.Do("tap EntryFullName", "item ItemsListView " + row);
-
         // Taps a control by what `show` prints for it, e.g. Button "More Options" (texts of more than one word).
         static string Tap(Rig rig, string shown)
         {
             var m = Regex.Match(rig.Run("show"), @"(\d+)\. " + Regex.Escape(shown));
             Assert.True(m.Success, shown);
             return rig.Run("tap " + m.Groups[1].Value);
-        }
-
-        // Lets the app's background work run until the server's answer holds the text.
-        static async Task<string> Served(Rig rig, string path, string text)
-        {
-            var body = "";
-            for (int i = 0; i < 40 && !body.Contains(text); i++)
-            {
-                rig.Run("wait 0.5");
-                body = await rig.Get(path);
-            }
-            return body;
         }
 
         static string Invoice(Rig rig)
@@ -60,7 +46,7 @@ namespace miraVan.Tests
 
             Assert.Contains("Label #username \"Administrator\"", screen);
             Assert.DoesNotContain("Hosting Limit", screen + rig.Run("wait 1"));
-            Assert.Contains("Milk Tin 400g -|- 1200.00 x 1 = 1,200.00", Add(rig, 2));
+            Assert.Contains("Milk Tin 400g -|- 1200.00 x 1 = 1,200.00", rig.Sell(2));
         }
 
         [Fact]
@@ -68,8 +54,8 @@ namespace miraVan.Tests
         {
             await using var rig = await LoggedIn();
 
-            Assert.Contains("1. Milk Tin 400g -|- 1200.00 x 1 = 1,200.00", Add(rig, 2));
-            var screen = Add(rig, 3);
+            Assert.Contains("1. Milk Tin 400g -|- 1200.00 x 1 = 1,200.00", rig.Sell(2));
+            var screen = rig.Sell(3);
             rig.Do("tap EntryFullName", "tap Close");
 
             Assert.Contains("2. Rice 1kg -|- 1500.00 x 1 = 1,500.00", screen);
@@ -102,7 +88,7 @@ namespace miraVan.Tests
             await using var rig = await LoggedIn();
 
             Assert.Contains("#qty \"2\"", rig.Do("tap +", "tap +", "tap -"));
-            var screen = Add(rig, 2);
+            var screen = rig.Sell(2);
 
             Assert.Contains("Milk Tin 400g -|- 1200.00 x 2 = 2,400.00", screen);
             Assert.Contains("#total \"2,400.00\"", screen);
@@ -113,8 +99,8 @@ namespace miraVan.Tests
         public async Task A_line_card_opens_the_popup_whose_save_changes_the_quantity_and_whose_delete_removes_the_line()
         {
             await using var rig = await LoggedIn();
-            Add(rig, 2);
-            Add(rig, 3);
+            rig.Sell(2);
+            rig.Sell(3);
 
             Assert.Contains("[SelectColorSizePopup]", rig.Run("item MyListView 1 1"));
             var saved = rig.Do("type QtyEntry 3", "tap Save");
@@ -134,12 +120,12 @@ namespace miraVan.Tests
         public async Task New_empties_the_receipt_after_the_confirm_and_makes_a_new_invoice()
         {
             await using var rig = await LoggedIn();
-            Add(rig, 1);
+            rig.Sell(1);
             var first = Invoice(rig);
 
             Assert.Contains("Delete all record", rig.Run("tap New"));
             var screen = rig.Run("answer Yes");
-            Add(rig, 1);
+            rig.Sell(1);
 
             Assert.DoesNotContain("MyListView", screen);
             Assert.Contains("#total \"00.00\"", screen);
@@ -150,8 +136,8 @@ namespace miraVan.Tests
         public async Task Pay_cash_prints_the_receipt_offers_a_reprint_resets_the_screen_and_uploads_the_sale()
         {
             await using var rig = await LoggedIn();
-            Add(rig, 2);
-            Add(rig, 3);
+            rig.Sell(2);
+            rig.Sell(3);
             var invoice = Invoice(rig);
 
             Assert.Contains("*** action sheet \"Select printer device.\"", rig.Run("tap PayCashContainer"));
@@ -165,7 +151,7 @@ namespace miraVan.Tests
             Assert.Contains("Invoice No : " + invoice, again);
             Assert.Contains("[GreetPage]", screen);
             Assert.DoesNotContain("MyListView", screen);
-            Assert.Contains("2700.00", await Served(rig, "/listsales.ashx?term1=" + Rig.Company, invoice));
+            Assert.Contains("2700.00", await rig.ServerHas("/listsales.ashx?term1=" + Rig.Company, invoice));
             Assert.Contains("Rice 1kg", await rig.Get("/listsales_endsales.ashx?term1=" + Rig.Company));
             using var db = rig.Local();
             Assert.Equal(0, db.Table<pelvatra_acct_arrangement>().Count());
@@ -175,7 +161,7 @@ namespace miraVan.Tests
         public async Task Pay_later_takes_an_amount_and_pay_cash_posts_the_arrangement_and_the_payment()
         {
             await using var rig = await LoggedIn();
-            Add(rig, 3);
+            rig.Sell(3);
 
             Assert.Contains("Total Payable: 1,500.00", Tap(rig, "Button \"More Options\""));
             Tap(rig, "Button \"Customer gen\"");
@@ -192,7 +178,7 @@ namespace miraVan.Tests
         public async Task Discount_opens_with_the_total_due()
         {
             await using var rig = await LoggedIn();
-            Add(rig, 3);
+            rig.Sell(3);
 
             var screen = rig.Run("tap Discount");
 
@@ -204,7 +190,7 @@ namespace miraVan.Tests
         public async Task A_customer_picked_from_the_list_is_on_the_receipt()
         {
             await using var rig = await LoggedIn();
-            Add(rig, 3);
+            rig.Sell(3);
 
             Assert.Contains("[customer_list]", rig.Run("tap Customer"));
             rig.Run("item MyListView 1");
@@ -213,7 +199,7 @@ namespace miraVan.Tests
             Assert.Contains("Customer   : ADA STORES", printed);
             // The next sale, with no customer picked, is the general customer's again.
             rig.Run("tap No");
-            Add(rig, 3);
+            rig.Sell(3);
             Assert.Contains("Customer   : GENERAL CUSTOMER", rig.Run("tap PayCashContainer"));
         }
 
@@ -221,9 +207,9 @@ namespace miraVan.Tests
         public async Task Held_sales_are_listed_and_a_pick_brings_the_lines_back_once()
         {
             await using var rig = await LoggedIn();
-            Add(rig, 3);
+            rig.Sell(3);
             Assert.DoesNotContain("MyListView", rig.Run("tap SAVE"));
-            Add(rig, 1);
+            rig.Sell(1);
             Tap(rig, "Button \"Save and Print\"");
             Assert.Contains("Bottled Water 75cl -|- 200.00 x 1 = 200.00", rig.Run("answer " + Printer));
             rig.Run("tap No");
@@ -256,11 +242,11 @@ namespace miraVan.Tests
         public async Task Held_sales_go_to_the_cloud_when_save_to_cloud_is_checked()
         {
             await using var rig = await LoggedIn();
-            Add(rig, 3);
+            rig.Sell(3);
             var invoice = Invoice(rig);
             rig.Do("tap SAVE", "tap VIEW", "toggle chkSaveToCloud", "tap closebtn");
 
-            Assert.Contains("1500.00", await Served(rig, "/list_save.ashx?companyxid=" + Rig.Company, invoice));
+            Assert.Contains("1500.00", await rig.ServerHas("/list_save.ashx?companyxid=" + Rig.Company, invoice));
             Assert.Contains(invoice, Tap(rig, "Button \"Cloud List\""));
             using var db = rig.Local();
             Assert.Equal(0, db.Table<pelvatra_acct_arrangement_save>().Count());

@@ -92,6 +92,18 @@ namespace miraVan.Tests
             return seen.ToString();
         }
 
+        // Picks row N of the item picker (1 Bottled Water 200, 2 Milk Tin 1200, 3 Rice 1500, 4 Sugar 800) into the sale.
+        public string Sell(int row) => Do("tap EntryFullName", "item ItemsListView " + row);
+
+        // Asks the server until its answer has the text (the phone uploads on its own timers).
+        public async Task<string> ServerHas(string path, string text)
+        {
+            string answer = "";
+            for (int i = 0; i < 40 && !(answer = await Get(path)).Contains(text); i++)
+                await Task.Delay(500);
+            return answer;
+        }
+
         // The phone's own database, as the app keeps it.
         public SQLiteConnection Local() => new SQLiteConnection(Path.Combine(dir, "phone", "miraVan.db3"));
 

@@ -16,10 +16,10 @@ namespace miraVan.Tests
         {
             await using var rig = await Rig.StartAsync();
             rig.Login();
-            Sell(rig, 3);
+            rig.Sell(3);
             rig.Do("tap PayCashContainer", "answer BlueTooth Printer", "tap No");
             string sales = $"/listsales.ashx?term1=1001&startDate={Today}&endDate={Today}";
-            string invoice = JsonSerializer.Deserialize<string[]>(await ServerHas(rig, sales, "1500.00"))[5];
+            string invoice = JsonSerializer.Deserialize<string[]>(await rig.ServerHas(sales, "1500.00"))[5];
             string tomorrow = DateTime.Today.AddDays(1).ToString("yyyy-MM-dd");
 
             var list = rig.Run("tap saleslist") + rig.Until(invoice);
@@ -74,7 +74,7 @@ namespace miraVan.Tests
         {
             await using var rig = await Rig.StartAsync();
             rig.Login();
-            Sell(rig, 3);
+            rig.Sell(3);
 
             var discount = rig.Run("tap Discount");
             Assert.Contains("Total Payable: 1,500.00", discount);
@@ -86,9 +86,9 @@ namespace miraVan.Tests
             Assert.Contains("[GreetPage]", rig.Run("tap pay_posp"));
             // The sale goes with the choice made: Ada Stores pays 1,400 of 1,500 later.
             rig.Do("tap PayCashContainer", "answer OK", "answer BlueTooth Printer", "tap No");
-            Assert.Contains("\"Ada Stores\",\"1\",\"1400.00\",\"1500.00\",\"100.00\"", await ServerHas(rig, "/Payment.ashx?term1=1001", "1400.00"));
+            Assert.Contains("\"Ada Stores\",\"1\",\"1400.00\",\"1500.00\",\"100.00\"", await rig.ServerHas("/Payment.ashx?term1=1001", "1400.00"));
 
-            Sell(rig, 4);
+            rig.Sell(4);
             rig.Run("tap Menu");
             var payLater = rig.Run("tap 12");
             Assert.Contains("[Pay_later]", payLater);

@@ -10,18 +10,6 @@ namespace miraVan.Tests
     // sales of the sale screen's VIEW, the drafts waiting for the cloud, and the cloud list.
     public class SavedListsTests
     {
-        // Picks row N of the item picker (1 Bottled Water 200, 2 Milk Tin 1200, 3 Rice 1500, 4 Sugar 800) into the sale.
-        internal static string Sell(Rig rig, int row) => rig.Do("tap EntryFullName", "item ItemsListView " + row);
-
-        // Asks the server until its answer has the text (the phone uploads on its own timers).
-        internal static async Task<string> ServerHas(Rig rig, string path, string text)
-        {
-            string answer = "";
-            for (int i = 0; i < 40 && !(answer = await rig.Get(path)).Contains(text); i++)
-                await Task.Delay(500);
-            return answer;
-        }
-
         internal static string Today => DateTime.Today.ToString("yyyy-MM-dd");
 
         static string Held(Rig rig)
@@ -63,10 +51,10 @@ namespace miraVan.Tests
         {
             await using var rig = await Rig.StartAsync();
             rig.Login();
-            Sell(rig, 3);
+            rig.Sell(3);
             rig.Run("tap SAVE");
             string rice = Held(rig);
-            Sell(rig, 1);
+            rig.Sell(1);
             rig.Run("tap SAVE");
             string water = Held(rig);
 
@@ -82,7 +70,7 @@ namespace miraVan.Tests
 
             Assert.Contains("Grand Total: 1,500.00", rig.Do("item RecordsListView 1 4", "answer BlueTooth Printer"));
             Assert.Contains("Sum: 0.00", rig.Run("show"));
-            var sales = await ServerHas(rig, $"/listsales.ashx?term1=1001&startDate={Today}&endDate={Today}", rice);
+            var sales = await rig.ServerHas($"/listsales.ashx?term1=1001&startDate={Today}&endDate={Today}", rice);
             Assert.Contains("\"" + rice + "\",\"1500.00\"", sales);
             Assert.DoesNotContain(water, sales);
             using (var db = rig.Local())
@@ -90,7 +78,7 @@ namespace miraVan.Tests
 
             // The next sale on the sale screen is a new invoice, not the one just paid.
             Assert.Contains("[GreetPage]", rig.Run("tap closebtn"));
-            Sell(rig, 4);
+            rig.Sell(4);
             rig.Run("tap SAVE");
             Assert.NotEqual(rice, Held(rig));
             Assert.Contains("1 row", rig.Run("tap VIEW"));
@@ -104,7 +92,7 @@ namespace miraVan.Tests
         {
             await using var rig = await Rig.StartAsync();
             rig.Login();
-            Sell(rig, 3);
+            rig.Sell(3);
             Assert.Contains("#total \"00.00\"", rig.Run("tap SAVE"));
             Assert.Contains("[GreetPage]", rig.Do("tap VIEW", "tap closebtn"));
 
@@ -121,7 +109,7 @@ namespace miraVan.Tests
         {
             await using var rig = await Rig.StartAsync();
             rig.Login();
-            Sell(rig, 3);
+            rig.Sell(3);
             rig.Run("tap SAVE");
             string rice = Held(rig);
 
@@ -134,7 +122,7 @@ namespace miraVan.Tests
             Assert.Contains("\"Invoiceno\":\"" + rice + "\",\"Ddate\":\"" + Today + "\",\"Totalpayable\":\"1500.00\"", await rig.Get("/list_save.ashx?companyxid=1001"));
 
             rig.Do("back", "tap closebtn");
-            Sell(rig, 1);
+            rig.Sell(1);
             rig.Run("tap SAVE");
             Assert.Contains("1 row", rig.Do("tap VIEW", "tap Draft"));
             Assert.Contains("All records deleted.", rig.Do("tap 3", "answer Yes"));
@@ -148,10 +136,10 @@ namespace miraVan.Tests
             await using var rig = await Rig.StartAsync();
             rig.Login();
             rig.Do("tap VIEW", "toggle chkSaveToCloud", "tap closebtn");
-            Sell(rig, 3);
+            rig.Sell(3);
             rig.Run("tap SAVE");
             string rice = Held(rig);
-            await ServerHas(rig, "/list_save.ashx?companyxid=1001", rice);
+            await rig.ServerHas("/list_save.ashx?companyxid=1001", rice);
 
             var cloud = rig.Do("tap VIEW", "tap 5");
             Assert.Contains("[sales_list_save]", cloud);
@@ -163,13 +151,13 @@ namespace miraVan.Tests
             Assert.Contains("Sales Posted Successfully", rig.Run("item MyListView 1 3"));
             Assert.Contains("0 rows", rig.Do("answer OK", "tap refresh_button"));
             Assert.DoesNotContain(rice, await rig.Get("/list_save.ashx?companyxid=1001"));
-            Assert.Contains("\"" + rice + "\",\"1500.00\"", await ServerHas(rig, $"/listsales.ashx?term1=1001&startDate={Today}&endDate={Today}", rice));
+            Assert.Contains("\"" + rice + "\",\"1500.00\"", await rig.ServerHas($"/listsales.ashx?term1=1001&startDate={Today}&endDate={Today}", rice));
 
             rig.Do("tap closebtn", "tap closebtn");
-            Sell(rig, 1);
+            rig.Sell(1);
             rig.Run("tap SAVE");
             string water = Held(rig);
-            await ServerHas(rig, "/list_save.ashx?companyxid=1001", water);
+            await rig.ServerHas("/list_save.ashx?companyxid=1001", water);
             Assert.Contains(water, rig.Do("tap VIEW", "tap 5"));
             Assert.Contains("All records deleted", rig.Do("tap end_sales", "answer Yes"));
             Assert.Contains("0 rows", rig.Run("answer OK"));
@@ -181,7 +169,7 @@ namespace miraVan.Tests
         {
             await using var rig = await Rig.StartAsync();
             rig.Login("Seller1", "seller123");
-            Sell(rig, 3);
+            rig.Sell(3);
             rig.Run("tap SAVE");
 
             Assert.Contains("Only administrator can delete records", rig.Do("tap VIEW", "tap 9", "answer Yes"));
