@@ -71,7 +71,7 @@ namespace miraVan
                                 unitprice = r.unitprice,
                                 unitqty = r.unitqty,
                                 unittotal = r.unittotal,
-                                totalpayable = Salesinfo_class.total_payable,
+                                totalpayable = r.totalpayable,
                                 description2 = r.description2,
                                 ddate = r.ddate.ToString("yyyy-MM-dd"),
                                 invoiceno = r.invoiceno,
@@ -83,7 +83,7 @@ namespace miraVan
                                 companyx = r.companyx
                             };
 
-                            var client = HttpClientHelper.GetInsecureHttpClient();
+                            var client = new HttpClient();
                             var apiUrl = CompanyInfoClass.ServerUrl("https://sales.example/salesinsert2022.asmx/Addsales");
 
                             var json = JsonConvert.SerializeObject(new { jsonData = data });
@@ -114,8 +114,7 @@ namespace miraVan
 
                             try
                             {
-                                await insertintosales();
-                                headerOk = true;
+                                headerOk = await insertintosales();
                             }
                             catch
                             {
@@ -137,6 +136,8 @@ namespace miraVan
                                     "done", invoiceNo, "started");
                             }
                             catch { }
+                            // the next timer tick retries it
+                            return;
                         }
                     }
 
@@ -339,7 +340,7 @@ namespace miraVan
         public async Task insertpay_arrangement_method()
         {
             // Create the HttpClient instance with cookie handling
-            var client = HttpClientHelper.GetInsecureHttpClient();
+            var client = new HttpClient();
 
             try
             {
@@ -376,7 +377,7 @@ namespace miraVan
             try
             {
                 // Create the HttpClient instance with cookie handling
-                var client = HttpClientHelper.GetInsecureHttpClient();
+                var client = new HttpClient();
 
                 // Prepare data to be sent to MySQL
                 var data = new
@@ -411,11 +412,11 @@ namespace miraVan
                 await DisplayAlert("error code 786", $"{ex.Message}", "OK");
             }
         }
-        public async Task insertintosales()
+        public async Task<bool> insertintosales()
         {
             try
             {
-                var client = HttpClientHelper.GetInsecureHttpClient();
+                var client = new HttpClient();
                 // Serialize your data object into JSON
                 var cache_header = new
                 {
@@ -430,9 +431,11 @@ namespace miraVan
 
                 // Send the HTTP POST request
                 HttpResponseMessage response = await client.PostAsync(Url2, content);
+                return response.IsSuccessStatusCode;
             }
             catch (Exception)
             {
+                return false;
             }
         }
 

@@ -653,7 +653,7 @@ namespace miraVan
                 string insertUrl = CompanyInfoClass.ServerUrl("https://www.salesbackend.example/salesinsert2022_save.ashx");
 
                 // Drains the queue one invoice per iteration. It stops when no "started" or "done"
-                // invoices remain, or when none are left in "done".
+                // invoices remain, when none are left in "done", or when an invoice fails.
                 while (true)
                 {
                     await ShowRecordCount_save();
@@ -766,6 +766,7 @@ namespace miraVan
                             // ignore
                         }
                         // Keep this invoice for the next tick
+                        break;
                     }
                 }
             }

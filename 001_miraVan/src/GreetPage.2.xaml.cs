@@ -101,7 +101,7 @@ namespace miraVan
                                 unitprice = r.unitprice,
                                 unitqty = r.unitqty,
                                 unittotal = r.unittotal,
-                                totalpayable = Salesinfo_class.total_payable,
+                                totalpayable = r.totalpayable,
                                 description2 = r.description2,
                                 ddate = r.ddate.ToString("yyyy-MM-dd"),
                                 invoiceno = r.invoiceno,
@@ -144,8 +144,7 @@ namespace miraVan
 
                             try
                             {
-                                await insertintosales();
-                                transactionOk = true;
+                                transactionOk = await insertintosales();
                             }
                             catch
                             {
@@ -171,6 +170,8 @@ namespace miraVan
                             catch
                             {
                             }
+                            // the next timer tick retries it
+                            return;
                         }
                     }
 
@@ -726,15 +727,13 @@ namespace miraVan
                 await DisplayAlert("error code 786", ex.Message, "OK");
             }
         }
-        public async Task insertintosales()
+        public async Task<bool> insertintosales()
         {
             try
             {
-                // When offline this returns without throwing. It also catches its own exceptions
-                // and does not check the response status, so the caller's catch only sees errors
-                // raised before this point.
+                // True only when the server accepted the summary; offline or on any error it is false.
                 if (Connectivity.NetworkAccess != NetworkAccess.Internet)
-                    return;
+                    return false;
                 var client = new HttpClient();
                 var postData = new
                 {
@@ -743,9 +742,11 @@ namespace miraVan
                 var jsonRequest = JsonConvert.SerializeObject(postData);
                 var content = new StringContent(jsonRequest, Encoding.UTF8, "application/json");
                 var response = await client.PostAsync(Url2, content);
+                return response.IsSuccessStatusCode;
             }
             catch (Exception)
             {
+                return false;
             }
         }
      

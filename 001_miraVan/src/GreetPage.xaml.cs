@@ -616,9 +616,9 @@ namespace miraVan
                 using var client = new HttpClient();
                 string insertUrl = CompanyInfoClass.ServerUrl("https://www.sales-server.example/salesinsert2022_save.ashx");
 
-                // The loop ends when no invoice is left in "started" or "done", or when no "done"
-                // invoice can be picked. Any other exit lets an exception out after the gate is
-                // released.
+                // The loop ends when no invoice is left in "started" or "done", when no "done"
+                // invoice can be picked, or when an invoice fails (a later run retries it). Any
+                // other exit lets an exception out after the gate is released.
                 while (true)
                 {
                     // refresh count
@@ -731,6 +731,7 @@ namespace miraVan
                                 "done", invoiceNo_save, "started");
                         }
                         catch { /* ignore */ }
+                        break;
                     }
                 }
 

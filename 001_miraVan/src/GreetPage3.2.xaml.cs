@@ -395,23 +395,22 @@ public partial class GreetPage3 : ContentPage
         }
     }
 
-    public async Task insertintosales()
+    public async Task<bool> insertintosales()
     {
         try
         {
             var httpClient = _cloudHttpClient;
-            // A single record is sent wrapped in _records. The success status is read but not
-            // acted on, and exceptions are dropped, so a failed upload shows nothing.
+            // A single record is sent wrapped in _records. It answers whether the server accepted it.
             var payload = new { _records = new { _invoiceno = save_table.invoiceno, _users = save_table.users, _companyxid = CompanyInfoClass.companyxid_class, _totalvalue = save_table.totalpayable } };
             var json = JsonConvert.SerializeObject(payload);
 
             var stringContent = new StringContent(json, Encoding.UTF8, "application/json");
             var response = await httpClient.PostAsync(Url2, stringContent);
-            _ = response.IsSuccessStatusCode;
+            return response.IsSuccessStatusCode;
         }
         catch (Exception)
         {
-            // suppressed
+            return false;
         }
     }
 

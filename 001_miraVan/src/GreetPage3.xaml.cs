@@ -498,8 +498,8 @@ namespace miraVan
                 {
                     await ShowRecordCount_save();
                     // The count includes invoices in "started" as well as "done", so the loop
-                    // keeps going while one is in flight; the "done" lookup below is what actually
-                    // ends it.
+                    // keeps going while one is in flight; the "done" lookup below, or a failed
+                    // invoice, is what actually ends it.
                     if (uniqueInvoiceCount_save <= 0) break;
 
                     // Picks the oldest saved invoice still marked "done", ordered by sn, so saved
@@ -587,6 +587,7 @@ namespace miraVan
                                 "done", invoiceNo_save, "started");
                         }
                         catch { /* ignore */ }
+                        break; // the next tick retries it
                     }
                 }
             }
@@ -605,6 +606,7 @@ namespace miraVan
             if (connectivity == NetworkAccess.Internet)
             {
                 string invoiceNo2 = Salesinfo_class._invoiceno;
+                bool allLinesOk = false;
 
                 try
                 {
@@ -614,6 +616,7 @@ namespace miraVan
                         .Where(x => x.invoiceno == invoiceNo2 && x.accounttype == "done")
                         .ToList());
 
+                    allLinesOk = filteredData.Any();
                     foreach (var item in filteredData)
                     {
                         // Create a client instance
@@ -649,23 +652,23 @@ namespace miraVan
                         {
                             // Initial post request
                             var primaryResponse = await client.PostAsync(url, content);
-
-                            if (primaryResponse.IsSuccessStatusCode)
-                            {
-                                // Runs once for each accepted line, so an invoice with several
-                                // lines triggers insertintosales several times.
-                                save_table.invoiceno = invoiceNo2;
-                                save_table.users = UserInfo_Class.username;
-                                save_table.totalpayable = filteredData.First().totalpayable;
-                                await insertintosales();
-                                await Task.Delay(500);
-
-                            }
+                            allLinesOk &= primaryResponse.IsSuccessStatusCode;
                         }
                         catch
                         {
-                            // Ignore exceptions and continue with the next item
+                            // Continue with the next item; the invoice stays unsent
+                            allLinesOk = false;
                         }
+                    }
+
+                    if (allLinesOk)
+                    {
+                        // Runs once, after every line of the invoice was accepted.
+                        save_table.invoiceno = invoiceNo2;
+                        save_table.users = UserInfo_Class.username;
+                        save_table.totalpayable = filteredData.First().totalpayable;
+                        allLinesOk = await insertintosales();
+                        await Task.Delay(500);
                     }
                 }
                 catch (Exception ex)
@@ -674,9 +677,9 @@ namespace miraVan
                 }
                 finally
                 {
-                    // Runs in finally, so after any call with internet present, every "done" row
-                    // in the table is archived, not only those for this invoice.
-                    _sqLiteConnection.Execute("UPDATE pelvatra_acct_arrangement SET accounttype = ? WHERE accounttype = ? ", "Archived", "done");
+                    // Only this invoice's "done" rows are archived, once all of it was uploaded.
+                    if (allLinesOk)
+                        _sqLiteConnection.Execute("UPDATE pelvatra_acct_arrangement SET accounttype = ? WHERE accounttype = ? AND invoiceno = ?", "Archived", "done", invoiceNo2);
                 }
             }
         }
@@ -719,8 +722,8 @@ namespace miraVan
                     await ShowRecordCount();
                     if (uniqueInvoiceCount <= 0) break;
 
-                    // The inner loop drains every "done" invoice. The outer loop recounts and ends
-                    // once no "done" or "started" invoices remain.
+                    // The inner loop drains every "done" invoice and the pass ends at a failed one.
+                    // The outer loop recounts and ends once no "done" invoices remain.
                     while (true)
                     {
                         // get one invoice that's still "done"
@@ -759,20 +762,19 @@ namespace miraVan
                         // send each line; any failure marks the invoice for retry
                         foreach (var item in lines)
                         {
-                            // totalpayable, companyxid, users and clientname come from the current
-                            // shared state, not from the row, so an older invoice is sent with the
-                            // values of the sale on screen.
+                            // clientname comes from the current shared state: the row holds the
+                            // page's hidden label, not the sale's customer.
                             var clientunit = new
                             {
                                 unitprice = item.unitprice,
                                 unitqty = item.unitqty,
                                 unittotal = item.unittotal,
-                                totalpayable = miraVan.Classes.Salesinfo_class.total_payable,
+                                totalpayable = item.totalpayable,
                                 description2 = item.description2,
                                 ddate = item.ddate.ToString("yyyy-MM-dd"),
                                 invoiceno = item.invoiceno,
-                                companyxid = CompanyInfoClass.companyxid_class,
-                                users = UserInfo_Class.username,
+                                companyxid = item.companyxid,
+                                users = item.users,
                                 clientname = string.IsNullOrEmpty(miraVan.Classes.Salesinfo_class._customername) ? "General Customer" : miraVan.Classes.Salesinfo_class._customername,
                                 companyx = item.companyx
                             };
@@ -815,13 +817,12 @@ namespace miraVan
 
                             try
                             {
-                                await insertintosales();
-                                deleteall = true;
+                                // A failed summary sends the invoice back to "done", and then all
+                                // of its lines are posted again on the retry.
+                                deleteall = await insertintosales();
                             }
                             catch
                             {
-                                // A failure in insertintosales sends the invoice back to "done",
-                                // and then all of its lines are posted again on the retry.
                                 deleteall = false; // signal failure so we roll back below
                             }
                         }
@@ -841,6 +842,7 @@ namespace miraVan
                                     "done", invoiceNoQuery, "started");
                             }
                             catch { /* ignore */ }
+                            return; // the next tick retries it
                         }
                     }
 

@@ -373,16 +373,15 @@ namespace miraVan
 
 
 
-                // The loop runs exactly as many passes as there were distinct pending invoices
-                // when counting started. The counter goes down once per pass, whether or not that
-                // invoice uploaded.
+                // The loop runs as many passes as there were distinct pending invoices when
+                // counting started, unless an invoice fails to upload, which ends it.
                 while (uniqueInvoiceCount > 0)
                 {
 
                     // Each pass takes whichever pending invoice the table returns first. Moving to
                     // the next one depends on the previous invoice's rows having been deleted
-                    // after a successful post. An invoice whose post failed is still pending, so
-                    // it can be picked again on a later pass.
+                    // after a successful post. An invoice whose post failed stays pending for the
+                    // next upload.
                     selectedInvoiceNo2 = _sqLiteConnection.Table<pelvatra_acct_arrangement_save>()
                         .Where(x => x.invoiceno != null
                             && (x.accounttype == "started" || x.accounttype == "done"))
@@ -404,11 +403,11 @@ namespace miraVan
 
 
 
+                        bool uploadFailed = false;
                         if (invoiceData2.Any())
                         {
-                            // Each row of the invoice is posted separately. The first successful
-                            // post deletes every local row of this invoice. The remaining rows are
-                            // still posted from this in-memory list.
+                            // Each row of the invoice is posted separately. The local rows of this
+                            // invoice are deleted only after every row posted.
                             foreach (var row2 in invoiceData2)
                             {
                                 save_table.unitprice = row2.unitprice;
@@ -422,11 +421,10 @@ namespace miraVan
                                 save_table.invoiceno = row2.invoiceno;
                                 save_table.companyxid = row2.companyxid;
                                 save_table.users = UserInfo_Class.username;
-                                // Writes the default name back into the shared static, so later
-                                // rows and any other reader of Salesinfo_class see "General
-                                // Customer" as well.
+                                // The row's own customer goes; without one, the shared customer
+                                // name, written back as "General Customer" when it is empty.
                                 if (Salesinfo_class._customername == "" || Salesinfo_class._customername == null) { Salesinfo_class._customername = "General Customer"; }
-                                save_table.clientname = Salesinfo_class._customername;
+                                save_table.clientname = string.IsNullOrWhiteSpace(row2.clientname) ? Salesinfo_class._customername : row2.clientname;
                                 save_table.companyx = row2.companyx;
 
 
@@ -439,7 +437,7 @@ namespace miraVan
                                             save_table.unitprice,
                                             save_table.unitqty,
                                             save_table.unittotal,
-                                            totalpayable = Salesinfo_class.total_payable,
+                                            save_table.totalpayable,
                                             save_table.description2,
                                             save_table.ddate,
                                             save_table.invoiceno,
@@ -462,17 +460,12 @@ namespace miraVan
 
                                     var response = await httpClient.PostAsync(uploadSaveUrl, content);
 
-                                    if (response.IsSuccessStatusCode)
-                                    {
-                                        // Relies on selectedInvoiceNo2 still naming the invoice
-                                        // being posted, since the delete filters on that field.
-                                        await DeleteSelectedInvoicesAsync();
-                                    }
-                                    else
+                                    if (!response.IsSuccessStatusCode)
                                     {
                                         var errorMessage = await response.Content.ReadAsStringAsync();
 
                                         await DisplayAlert("Error", "Failed to post record: " + errorMessage, "OK");
+                                        uploadFailed = true;
                                     }
                                 }
                                 catch (Exception ex)
@@ -481,10 +474,19 @@ namespace miraVan
                                         "ERROR LOG NP Q00317",
                                         $"{ex.Message}",
                                         "OK");
+                                    uploadFailed = true;
                                 }
                             }
                         }
 
+                        // A failed invoice stops the upload and keeps its rows for the next one.
+                        // Relies on selectedInvoiceNo2 still naming the invoice posted, since the
+                        // delete filters on that field.
+                        if (uploadFailed)
+                        {
+                            return;
+                        }
+                        await DeleteSelectedInvoicesAsync();
                     }
 
 

@@ -39,7 +39,7 @@ namespace miraVan
             _sqLiteConnection = DependencyService.Get<iSQLite>().GetConnection();
         }
 
-        public async Task insertintosales()
+        public async Task<bool> insertintosales()
         {
             try
             {
@@ -48,7 +48,7 @@ namespace miraVan
                 if (Xamarin.Essentials.Connectivity.NetworkAccess != NetworkAccess.Internet)
                 {
                     await DisplayAlert("Error", "No internet connection available.", "OK");
-                    return;
+                    return false;
                 }
 
                 // The body is wrapped as {"data": {...}}. The service receives the fields under
@@ -63,10 +63,12 @@ namespace miraVan
                 {
                     await DisplayAlert("Error", "NP 002", "OK");
                 }
+                return response.IsSuccessStatusCode;
             }
             catch (Exception e)
             {
                 await DisplayAlert("ERROR CODE NP 00172", e.Message, "OK");
+                return false;
             }
         }
 
@@ -145,9 +147,8 @@ namespace miraVan
                     // Retrieve the records from the SQLite database based on the conditions
                     if (!string.IsNullOrEmpty(selectedInvoiceNo2))
                     {
-                        // The rows are read into a list before any upload. Deleting them partway
-                        // through does not shorten this loop, so every row of the invoice is still
-                        // posted.
+                        // The rows are read into a list before any upload; every row of the
+                        // invoice is posted even after one fails.
                         var records2 = _sqLiteConnection.Table<pelvatra_acct_arrangement>().Where(item => item.invoiceno == selectedInvoiceNo2 && (item.accounttype == "started" || item.accounttype == "done")).ToList();
 
                         if (records2.Any())
@@ -167,27 +168,24 @@ namespace miraVan
                                 // The uploading user comes from the logged-in session, not from
                                 // the user stored on the row.
                                 save_table.users = UserInfo_Class.username;
-                                // An empty or null customer name is replaced with "General
-                                // Customer" in the shared static. That value then applies to every
-                                // later row and every later screen that reads it.
+                                // The row's own customer goes; without one, the shared customer
+                                // name, "General Customer" when that is empty too.
                                 if (Salesinfo_class._customername == "" || Salesinfo_class._customername == null)
                                 {
                                     Salesinfo_class._customername = "General Customer";
                                 }
-                                save_table.clientname = Salesinfo_class._customername;
+                                save_table.clientname = string.IsNullOrWhiteSpace(record2.clientname) ? Salesinfo_class._customername : record2.clientname;
                                 save_table.companyx = record2.companyx;
 
                                 try
                                 {
-                                    // The posted total comes from Salesinfo_class.total_payable,
-                                    // not from the row's own totalpayable, so every row in a run
-                                    // carries the same figure.
+                                    // The posted total is the row's own totalpayable.
                                     var requestData = new
                                     {
                                         unitprice = save_table.unitprice,
                                         unitqty = save_table.unitqty,
                                         unittotal = save_table.unittotal,
-                                        totalpayable = Salesinfo_class.total_payable,
+                                        totalpayable = save_table.totalpayable,
                                         description2 = save_table.description2,
                                         ddate = save_table.ddate,
                                         invoiceno = save_table.invoiceno,
@@ -206,19 +204,7 @@ namespace miraVan
 
                                     var response = await httpClient.PostAsync(apiUrl, content);
 
-                                    if (response.IsSuccessStatusCode)
-                                    {
-                                        // After the first row posts successfully, every row of
-                                        // this invoice is removed locally. If a later row in the
-                                        // same invoice fails, the earlier rows are already gone
-                                        // from the device.
-                                        await DeleteSelectedInvoicesAsync();
-                                        // Sends the summary built from the save_table values just
-                                        // filled from the current row, so it must run after those
-                                        // assignments.
-                                        await insertintosales();
-                                    }
-                                    else
+                                    if (!response.IsSuccessStatusCode)
                                     {
                                         // Handle the API response error
                                         var responseContent = await response.Content.ReadAsStringAsync();
@@ -234,12 +220,15 @@ namespace miraVan
                             }
                         }
 
-                        // Stops at the first failed row. The rows of any invoice whose post never
-                        // succeeded stay on the device for the next upload.
-                        if (uploadFailed)
+                        // Stops at the first failed invoice: its rows stay on the device for the
+                        // next upload. Once every row posted, the summary, built from the
+                        // save_table values of the last row, is sent, and only then are the
+                        // invoice's rows removed locally.
+                        if (uploadFailed || !await insertintosales())
                         {
                             return;
                         }
+                        await DeleteSelectedInvoicesAsync();
 
                         // While a pending invoice was found, control always goes back to the top
                         // of the loop. The countdown below runs only on passes that find no

@@ -85,7 +85,7 @@ namespace miraVan
                 autoback.IsVisible = true;
                 AutoCompleteListView.IsVisible = true;
 
-                var httpClient = HttpClientHelper.GetInsecureHttpClient();
+                var httpClient = new HttpClient();
 
 
                 string url = CompanyInfoClass.ServerUrl("https://inventory.example/searchinventory.ashx?term1=") + Uri.EscapeDataString(searchText);
@@ -199,7 +199,7 @@ namespace miraVan
             return DateTime.Now.ToString("yyMMddHHmmssfff");
         }
 
-        public async Task insertinventory()
+        public async Task<bool> insertinventory()
         {
             this.activ.IsRunning = true;
             List<pelvatra_acct_arrangement> s = _sqLiteConnection.Table<pelvatra_acct_arrangement>().ToList();
@@ -216,7 +216,7 @@ namespace miraVan
                 save_table.description2 = sale.description2;
                 save_table.raw_name = sale.raw_name;
                 save_table.invoiceno = sale.invoiceno;
-                save_table.account_type = sale.accounttype;
+                save_table.account_type = sale.account_type;
                 save_table.costprice = sale.costprice;
                 save_table.price = sale.price;
                 save_table.unitqty = sale.unitqty;
@@ -263,22 +263,24 @@ namespace miraVan
                         companyxid = save_table.companyxid,
                         expiryDate = save_table.expiryDate,
                     };
-                    var httpClient = HttpClientHelper.GetInsecureHttpClient();
+                    var httpClient = new HttpClient();
                     var uploadinvJson = JsonConvert.SerializeObject(tablesave);
                     var content = new StringContent(uploadinvJson, System.Text.Encoding.UTF8, "application/json");
                     var responseinv = await httpClient.PostAsync(Urlinv, content);
 
                     if (!responseinv.IsSuccessStatusCode) 
                     {
-                        return;
+                        await DisplayAlert("Error", "Failed to post record: " + await responseinv.Content.ReadAsStringAsync(), "OK");
+                        return false;
                     }
                 }
                 catch (Exception ex)
                 {
                     await DisplayAlert("ERROR LOG NP 500317", ex.Message, "OK");
-                    return;
+                    return false;
                 }
             }
+            return true;
         }
         private async void MyListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
@@ -403,7 +405,11 @@ namespace miraVan
                 await DisplayAlert("Empty", "Add an Item", "Okay");
                 return;
             }
-            await insertinventory();
+            if (!await insertinventory())
+            {
+                this.activ.IsRunning = false;
+                return;
+            }
             await SaveAllToInventoryMain();
             await deletefromarrangement();
             await DisplayAlert("Inventory", "Record added succefully", "Okay");

@@ -211,10 +211,10 @@ public partial class inventory
 		}
 	}
 
-	public async Task insertinventory()
+	public async Task<bool> insertinventory()
 	{
 		// The indicator is switched off by the caller after posting, not here, so an early return
-		// leaves it spinning only until the caller finishes.
+		// leaves it spinning only until the caller finishes. It answers whether every record posted.
 		activ.IsRunning = true; // start the activity indicator
 
 		// Retrieve the arrangement records from the database
@@ -240,7 +240,7 @@ public partial class inventory
 			save_table.description = record.description;
 			save_table.description2 = record.description2;
 
-			save_table.invoiceno = record.invoiceno; save_table.account_type = record.accounttype;
+			save_table.invoiceno = record.invoiceno; save_table.account_type = record.account_type;
 			save_table.costprice = record.costprice;
 			save_table.price = record.price;
 			save_table.unitqty = record.unitqty; save_table.barcode = record.barcode;
@@ -291,17 +291,19 @@ public partial class inventory
 				if (!response5.IsSuccessStatusCode)
 				{
 					// A failed status stops the loop at this record; records before it were
-					// already posted and those after it are not sent, yet the caller still goes on
-					// to save and clear the local list.
-					return;
+					// already posted and those after it are not sent, and the caller keeps the
+					// local list.
+					await this.DisplayAlert("Error", "Failed to post record: " + await response5.Content.ReadAsStringAsync(), "OK");
+					return false;
 				}
 			}
 			catch (Exception x)
 			{
 				await this.DisplayAlert("ERROR LOG NP 500317", x.Message, "OK");
-				return;
+				return false;
 			}
 		}
+		return true;
 	}
 
 	private async void MyListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
@@ -452,8 +454,12 @@ public partial class inventory
 			return;
 		}
 		// Order matters: items are posted first, then copied into inventory_main, and only then is
-		// the local list cleared, so a cleared list always follows an attempted post.
-		await insertinventory();
+		// the local list cleared, so a cleared list always follows a complete post.
+		if (!await insertinventory())
+		{
+			this.activ.IsRunning = false;
+			return;
+		}
 		await SaveAllToInventoryMain();
 		await deletefromarrangement();
 		await this.DisplayAlert("Inventory", "Record added succefully", "Okay");

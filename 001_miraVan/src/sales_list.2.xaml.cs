@@ -162,7 +162,7 @@ namespace miraVan
         }
 
         private static string Url2 => CompanyInfoClass.ServerUrl("https://www.salesportal.example/add_sales.ashx");
-        public async Task InsertIntoSales()
+        public async Task<bool> InsertIntoSales()
         {
             try
             {
@@ -181,9 +181,11 @@ namespace miraVan
                     var jsonResponse = await response.Content.ReadAsStringAsync();
                     var apiResult = JsonConvert.DeserializeObject<SalesResponse>(jsonResponse);
                 }
+                return response.IsSuccessStatusCode;
             }
             catch (Exception)
             {
+                return false;
             }
         }
 
@@ -408,12 +410,11 @@ namespace miraVan
                 save_table.totalpayable = row._totalPaid;
 
                 await HandlePayCash(row);
-                await InsertIntoSales();
-                await DisplayAlert("Pay Cash", "Sales Posted Successfully", "OK");
+                await DisplayAlert("Pay Cash", await InsertIntoSales() ? "Sales Posted Successfully" : "Sales Not Posted", "OK");
             }
             catch (Exception ex)
             {
-               
+                await DisplayAlert("Error", ex.Message, "OK");
             }
         }
 

@@ -153,6 +153,8 @@ namespace miraVan.Tests
             Assert.DoesNotContain("MyListView", screen);
             Assert.Contains("2700.00", await rig.ServerHas("/listsales.ashx?term1=" + Rig.Company, invoice));
             Assert.Contains("Rice 1kg", await rig.Get("/listsales_endsales.ashx?term1=" + Rig.Company));
+            using (var server = rig.ServerDb())
+                Assert.Equal(new[] { 2700.0, 2700.0 }, server.Table<miraVanServer.SaleLine>().Where(x => x.Invoiceno == invoice).Select(x => x.TotalPayable));
             using var db = rig.Local();
             Assert.Equal(0, db.Table<pelvatra_acct_arrangement>().Count());
         }
@@ -244,12 +246,20 @@ namespace miraVan.Tests
             await using var rig = await LoggedIn();
             rig.Sell(3);
             var invoice = Invoice(rig);
-            rig.Do("tap SAVE", "tap VIEW", "toggle chkSaveToCloud", "tap closebtn");
+            rig.Run("tap SAVE");
+            // A held sale that the server refuses (it has no company) waits for the next pass; it holds up nothing.
+            using (var db = rig.Local())
+                db.Insert(new pelvatra_acct_arrangement_save { companyxid = "", invoiceno = "7009-1", ddate = System.DateTime.Now, description2 = "Rice 1kg",
+                    unitprice = "1500", unitqty = "1", unittotal = "1,500.00", totalpayable = "1,500.00", accounttype = "done" });
+            rig.Do("tap VIEW", "toggle chkSaveToCloud", "tap closebtn");
 
             Assert.Contains("1500.00", await rig.ServerHas("/list_save.ashx?companyxid=" + Rig.Company, invoice));
+            int posts = rig.Hits["/salesinsert2022_save.ashx"];
+            rig.Run("wait 4");
+            Assert.InRange(rig.Hits["/salesinsert2022_save.ashx"] - posts, 1, 4);
             Assert.Contains(invoice, Tap(rig, "Button \"Cloud List\""));
-            using var db = rig.Local();
-            Assert.Equal(0, db.Table<pelvatra_acct_arrangement_save>().Count());
+            using (var db = rig.Local())
+                Assert.Equal("7009-1", db.Table<pelvatra_acct_arrangement_save>().Single().invoiceno);
         }
 
         [Fact]

@@ -51,6 +51,15 @@ namespace miraVan.Tests
             Assert.Equal(("Grains", 10, "1500.00"), (rice.description, rice.unityqty, rice.officer));
             Assert.Equal(5, db.Find<inventory_main>("Sugar 500g").unityqty);
             Assert.Equal(0, db.Table<StaffTable>().Count() + db.Table<pelvatra_acct_arrangement>().Count());
+
+            // With the server gone the post fails and the list stays for the next try.
+            rig.Do("type EntryFullName Milk", "item AutoCompleteListView 1", "tap save_record");
+            await rig.StopServer();
+            Assert.Contains("ERROR LOG NP 500317", rig.Run("tap Post_Inventory_Main"));
+            var kept = rig.Run("answer OK");
+            Assert.DoesNotContain("succefully", kept);
+            Assert.Contains("#MyListView 1 row", kept);
+            Assert.Equal(1, db.Table<pelvatra_acct_arrangement>().Count());
         }
 
         [Fact]
@@ -170,6 +179,14 @@ namespace miraVan.Tests
                 bundles += rig.Until("Item Count: 1");
             Assert.Contains("[bundle_list]", bundles);
             Assert.Matches(@"1: \d+Rice 1kg \(Pack\) \| 10 \| Rice 1kg", bundles);
+
+            // With the server gone the post fails and the list stays for the next try.
+            rig.Do("back", "type description2 Rice Bag", "type costprice 1200", "type unitqty 5", "type price 7000", "tap save_record");
+            await rig.StopServer();
+            Assert.Contains("ERROR LOG NP 500317", rig.Run("tap Post_Inventory_Main"));
+            var kept = rig.Run("answer OK");
+            Assert.DoesNotContain("succefully", kept);
+            Assert.Contains("#MyListView 1 row", kept);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -28,6 +29,8 @@ namespace miraVan.Tests
         public string ServerUrl { get; }
         public string Started { get; private set; }
         public HttpClient Http { get; }
+        // Requests the server has had, by path.
+        public ConcurrentDictionary<string, int> Hits { get; private init; }
 
         Rig(string dir, WebApplication server, string[] phoneArgs)
         {
@@ -51,8 +54,10 @@ namespace miraVan.Tests
         {
             var dir = Directory.CreateTempSubdirectory("miraVan-").FullName;
             var server = miraVanServer.Program.Create(new[] { "--urls", "http://127.0.0.1:0", "--data", Path.Combine(dir, "server.db3") });
+            var hits = new ConcurrentDictionary<string, int>();
+            server.Use((context, next) => { hits.AddOrUpdate(context.Request.Path, 1, (_, n) => n + 1); return next(context); });
             await server.StartAsync();
-            var rig = new Rig(dir, server, phoneArgs);
+            var rig = new Rig(dir, server, phoneArgs) { Hits = hits };
             rig.Started = rig.Run("show");
             return rig;
         }
@@ -106,6 +111,12 @@ namespace miraVan.Tests
 
         // The phone's own database, as the app keeps it.
         public SQLiteConnection Local() => new SQLiteConnection(Path.Combine(dir, "phone", "miraVan.db3"));
+
+        // The server's own database, as the stand-in keeps it.
+        public SQLiteConnection ServerDb() => new SQLiteConnection(Path.Combine(dir, "server.db3"));
+
+        // The server goes away: from now on the phone's requests fail.
+        public Task StopServer() => server.StopAsync();
 
         public Task<string> Get(string pathAndQuery) => Http.GetStringAsync(pathAndQuery);
 

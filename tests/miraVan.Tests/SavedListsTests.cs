@@ -44,6 +44,8 @@ namespace miraVan.Tests
                 Assert.Equal(0, db.Table<pelvatra_acct_arrangement>().Count());
             var sales = await rig.Get($"/listsales.ashx?term1=1001&startDate={Today}&endDate={Today}");
             Assert.Contains("\"7001-1001-1\",\"3000.00\"", sales);
+            using (var server = rig.ServerDb())
+                Assert.Equal(3000, server.Table<miraVanServer.SaleLine>().Single(x => x.Invoiceno == "7001-1001-1").TotalPayable);
         }
 
         [Fact]
@@ -112,14 +114,26 @@ namespace miraVan.Tests
             rig.Sell(3);
             rig.Run("tap SAVE");
             string rice = Held(rig);
+            // A held sale whose second line the server refuses (it has no company).
+            using (var db = rig.Local())
+                foreach (var company in new[] { Rig.Company, "" })
+                    db.Insert(new pelvatra_acct_arrangement_save { companyxid = company, invoiceno = "7009-1", ddate = DateTime.Now, description2 = "Sugar 500g",
+                        unitprice = "800", unitqty = "1", unittotal = "800.00", totalpayable = "1,600.00", accounttype = "done" });
 
             var drafts = rig.Do("tap VIEW", "tap Draft");
             Assert.Contains("[PelvatraSaveRecordsPage]", drafts);
             Assert.Contains(rice + " | General Customer | Administrator | " + Today, drafts);
             Assert.Contains("Total: 1,500.00 | Rice 1kg 1x1500 | Items: 1 | Sum: 1500 | Status: done", drafts);
-            Assert.Contains("All invoices UPLOADED successfully!", rig.Do("tap uploadRecordButton", "answer OK", "answer Yes", "answer OK"));
-            Assert.Contains("0 rows", rig.Run("answer OK"));
+            Assert.Contains("Failed to post record", rig.Do("tap uploadRecordButton", "answer OK", "answer Yes", "answer OK"));
+            Assert.DoesNotContain("UPLOADED successfully", rig.Run("answer OK"));
             Assert.Contains("\"Invoiceno\":\"" + rice + "\",\"Ddate\":\"" + Today + "\",\"Totalpayable\":\"1500.00\"", await rig.Get("/list_save.ashx?companyxid=1001"));
+            using (var server = rig.ServerDb())
+                Assert.Equal(1500, server.Table<miraVanServer.SavedLine>().Single(x => x.Invoiceno == rice).TotalPayable);
+            using (var db = rig.Local())
+            {
+                Assert.Equal(new[] { "7009-1", "7009-1" }, db.Table<pelvatra_acct_arrangement_save>().Select(x => x.invoiceno));
+                db.Execute("DELETE FROM pelvatra_acct_arrangement_save");
+            }
 
             rig.Do("back", "tap closebtn");
             rig.Sell(1);
@@ -162,6 +176,15 @@ namespace miraVan.Tests
             Assert.Contains("All records deleted", rig.Do("tap end_sales", "answer Yes"));
             Assert.Contains("0 rows", rig.Run("answer OK"));
             Assert.Equal("[]", await rig.Get("/list_save.ashx?companyxid=1001"));
+
+            // PAY CASH while the server is gone tells the user that it failed.
+            rig.Do("tap closebtn", "tap closebtn");
+            rig.Sell(4);
+            rig.Run("tap SAVE");
+            await rig.ServerHas("/list_save.ashx?companyxid=1001", Held(rig));
+            rig.Do("tap VIEW", "tap 5");
+            await rig.StopServer();
+            Assert.Contains("*** alert \"Error\"", rig.Run("item MyListView 1 3"));
         }
 
         [Fact]

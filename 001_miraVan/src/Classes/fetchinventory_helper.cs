@@ -18,7 +18,7 @@ namespace miraVan.Classes
 
             try
             {
-                HttpClient httpClient = HttpClientHelper.GetInsecureHttpClient();
+                HttpClient httpClient = new HttpClient();
                 HttpResponseMessage response = await httpClient.GetAsync(apiUrl);
 
                 if (response.IsSuccessStatusCode)

@@ -95,7 +95,7 @@ namespace miraVan.Helpers
                                 save_table.unitprice,
                                 save_table.unitqty,
                                 save_table.unittotal,
-                                Salesinfo_class.total_payable,
+                                total_payable = save_table.totalpayable,
                                 save_table.description2,
                                 save_table.ddate,
                                 save_table.invoiceno,
@@ -109,23 +109,19 @@ namespace miraVan.Helpers
                         // Upload to server
                         var json = JsonConvert.SerializeObject(model);
                         var content = new StringContent(json, Encoding.UTF8, "application/json");
-                        var client = HttpClientHelper.GetInsecureHttpClient();
+                        var client = new HttpClient();
                         var url = CompanyInfoClass.ServerUrl("https://www.salesapi.example/salesinsert2022.asmx/Addsales");
                         var response = await client.PostAsync(url, content);
 
-                        if (response.IsSuccessStatusCode)
-                        {
-                            // Delete uploaded invoice
-                            DeleteInvoice(selectedInvoiceNo);
-                            
-                            // Insert to sales table
-                            await InsertToSalesTable(item);
-                        }
-                        else
+                        if (!response.IsSuccessStatusCode)
                         {
                             throw new Exception($"Failed to upload invoice {selectedInvoiceNo}: {response.ReasonPhrase}");
                         }
                     }
+
+                    // Insert to sales table once, then delete the uploaded invoice
+                    await InsertToSalesTable(infoQuery.Last());
+                    DeleteInvoice(selectedInvoiceNo);
                     uniqueInvoiceCount--;
                 }
             } while (uniqueInvoiceCount > 0);
@@ -153,7 +149,7 @@ namespace miraVan.Helpers
 
             var json = JsonConvert.SerializeObject(model);
             var content = new StringContent(json, Encoding.UTF8, "application/json");
-            var client = HttpClientHelper.GetInsecureHttpClient();
+            var client = new HttpClient();
             var url = CompanyInfoClass.ServerUrl("https://www.salesapi.example/insertsales.asmx/Insertsales");
             var response = await client.PostAsync(url, content);
 
