@@ -971,10 +971,13 @@ namespace miraVan
                 if (recordToDelete != null)
                 {
                     _sqLiteConnection.Delete(recordToDelete);
+                    // The deleted line's amount, after its "=", comes off the totals; the other lines stay.
+                    double.TryParse(subtotal.Text, out double currentSubtotal);
+                    double.TryParse(fullName.Substring(fullName.LastIndexOf('=') + 1), out double amount);
+                    subtotal.Text = (currentSubtotal - amount).ToString("N");
                 }
 
-                total.Text = "00.00";
-                subtotal.Text = "0.00";
+                total.Text = subtotal.Text;
                 others.Text = "0.00";
 
                 await RefeshListView();

@@ -196,9 +196,8 @@ namespace miraVan
                         printBuilder.AppendLine("Total Balance: " + totalBalance.ToString("N"));
                         printBuilder.AppendLine("*******************************");
 
-                        // selectprinter only sets printerNameEntry when a device is chosen.
-                        // Because the value is kept from an earlier run, a later Cancel or "No
-                        // Printer" still prints to the device chosen before.
+                        // selectprinter only sets printerNameEntry when a device is chosen, so
+                        // Cancel or "No Printer" prints nothing.
                         await selectprinter();
                         if (!string.IsNullOrEmpty(printerNameEntry))
                         {
@@ -231,6 +230,8 @@ namespace miraVan
 
         public async Task selectprinter()
         {
+            // A device chosen on an earlier print does not carry over.
+            printerNameEntry = "";
             try
             {
                 var availableDevices = DependencyService.Get<IBluetoothPrinterService>().GetAvailableDevices();

@@ -97,12 +97,13 @@ namespace miraVan
                     decimal totalBalance = 0;
                     decimal totalpaid = 0;
                     decimal totalpayable = 0;
-                    // The service returns one flat list of strings, six per customer: index 1 is
-                    // the name, 3 paid, 4 payable and 5 balance. A 12-item list gives two rows.
+                    // The service returns one flat list of strings, six per customer: index 0 is
+                    // the id, 1 the name, 3 paid, 4 payable and 5 balance. A 12-item list gives two rows.
                     for (int i = 0; i < json.Count; i += 6) // Increment by 6 for each set
                     {
                         var item = new SaleItem
                         {
+                            _customer_id = json[i],
                             _customer_name = json[i + 1],
                             _totalpayable = json[i + 4],
                             _totalpaid = json[i + 3],

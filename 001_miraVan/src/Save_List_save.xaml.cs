@@ -177,6 +177,8 @@ public partial class Save_List_save : ContentPage
     /// </summary>
     public async Task selectprinter()
     {
+        // A device chosen on an earlier print does not carry over.
+        printerNameEntry = "";
         try
         {
             var printerService = DependencyService.Get<IBluetoothPrinterService>();

@@ -368,7 +368,8 @@ namespace miraVan
                     var jsonResponse = await response.Content.ReadAsStringAsync();
                     var items = JsonConvert.DeserializeObject<List<string>>(jsonResponse);
 
-                    if (items != null && items.Count > 0)
+                    // A reply for an older search text is dropped.
+                    if (items != null && items.Count > 0 && _search == running_balance.Text)
                     {
                        
                         List<SaleItem> saleItems = new List<SaleItem>();
@@ -451,7 +452,7 @@ namespace miraVan
             if (customer == null) return;
 
             // ✅ Store values here (this runs BEFORE popup opens)
-            Salesinfo_class._invoiceno = customer._customer_id;
+            Salesinfo_class._invoiceno = customer._sn;
             Salesinfo_class.description2 = customer._description2;
             // ✅ Create page AFTER setting values
             var popupPage = new inventory_sales_page();
@@ -461,8 +462,7 @@ namespace miraVan
         }
         #endregion
         /// <summary>
-        /// Every keystroke starts a new request; responses are not ordered, so a slower earlier
-        /// reply can overwrite the list and total from a later one.
+        /// Every keystroke starts a new request; a reply for an older text is dropped.
         /// </summary>
         private async void running_balance_TextChanged(object sender, TextChangedEventArgs e)
         {

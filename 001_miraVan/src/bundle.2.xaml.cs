@@ -308,6 +308,9 @@ namespace miraVan
                         {
                             _sqLiteConnection.Delete(pelvatraRecord);
                         }
+                        // Its amount comes off the totals.
+                        subtotal.Text = (double.Parse(subtotal.Text) - double.Parse(selectedItem.FullName.Substring(selectedItem.FullName.LastIndexOf('=') + 1))).ToString("N");
+                        total.Text = subtotal.Text;
                         RefeshListView();
                         await DisplayAlert("Deleted", "Item removed successfully", "OK");
                     }

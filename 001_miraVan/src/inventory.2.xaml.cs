@@ -353,6 +353,9 @@ public partial class inventory
 				{
 					_sqLiteConnection.Delete(match);
 				}
+				// Its amount comes off the totals.
+				this.subtotal.Text = (double.Parse(this.subtotal.Text) - double.Parse(selectedItem.FullName.Substring(selectedItem.FullName.LastIndexOf('=') + 1))).ToString("N");
+				this.total.Text = this.subtotal.Text;
 				RefeshListView();
 				await DisplayAlert("Deleted", "Item removed successfully", "OK");
 			}

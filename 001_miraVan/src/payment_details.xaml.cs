@@ -117,14 +117,15 @@ namespace miraVan
                         decimal totalpayable = 0;
 
 
-                        // The service returns a flat list with six strings per invoice. Offset 1
-                        // is the payable, 3 the invoice number, 4 the paid amount and 5 the
-                        // balance. For example, 12 strings give two invoices starting at indexes 0
+                        // The service returns a flat list with six strings per invoice. Offset 0
+                        // is the customer, 1 the payable, 3 the invoice number, 4 the paid amount
+                        // and 5 the balance. For example, 12 strings give two invoices starting at indexes 0
                         // and 6.
                         for (int i = 0; i < sales.Count; i += 6)
                         {
                             var saleItem = new SaleItem
                             {
+                                _customer_name = sales[i],
                                 _invoiceno = sales[i + 3],
                                 _totalpayable = sales[i + 1],
                                 _totalpaid = sales[i+4],

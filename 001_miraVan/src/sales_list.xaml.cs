@@ -266,9 +266,8 @@ namespace miraVan
 
                 await selectprinter();
 
-                // The name is only set by SelectDevice, so it keeps a printer chosen on an earlier
-                // print. Picking "No Printer" or Cancel this time still prints to that earlier
-                // device.
+                // The name is only set by SelectDevice, so picking "No Printer" or Cancel prints
+                // nothing.
                 if (!string.IsNullOrEmpty(printerNameEntry))
                 {
                     try
@@ -314,6 +313,8 @@ namespace miraVan
 
         public async Task selectprinter()
         {
+            // A device chosen on an earlier print does not carry over.
+            printerNameEntry = "";
             try
             {
                 var devices = DependencyService.Get<IBluetoothPrinterService>().GetAvailableDevices();
@@ -381,9 +382,8 @@ namespace miraVan
                         string json = await response.Content.ReadAsStringAsync();
                         List<string> salesData = JsonConvert.DeserializeObject<List<string>>(json);
 
-                        // An empty or null reply leaves the previous rows and total on screen,
-                        // because Clear only runs once there is data.
-                        if (salesData != null && salesData.Count > 0)
+                        // An empty reply clears the previous rows and total; a null one leaves them.
+                        if (salesData != null)
                         {
                             // CLEAR the ObservableCollection first to prevent duplicates
                             Sales.Clear();
@@ -416,8 +416,10 @@ namespace miraVan
                                 Sales.Add(sale);
                             }
 
-                            // Attach to UI — DO NOT recreate ItemsSource!
-                            totalpaidtxt.Text = "Total Paid: " + grandTotal.ToString("N");
+                            // Attach to UI — DO NOT recreate ItemsSource! The total is Sales' only
+                            // while the list shows Sales, not search results.
+                            if (MyListView.ItemsSource == Sales)
+                                totalpaidtxt.Text = "Total Paid: " + grandTotal.ToString("N");
                         }
                     }
                 }
@@ -483,9 +485,9 @@ namespace miraVan
                         totalpaidtxt.Text = "Total Paid: " + grandTotal.ToString("N");
 
                         // Search results go into a separate list, not into Sales. The one-second
-                        // auto refresh does not touch ItemsSource, so these results stay bound
-                        // until end_sales or the constructor path rebinds. The refresh still
-                        // overwrites the total label with the Sales figure.
+                        // auto refresh does not touch ItemsSource or the total label, so these
+                        // results and their total stay until end_sales or the constructor path
+                        // rebinds.
                         MyListView.ItemsSource = saleItems;
                     }
                 }
@@ -523,11 +525,9 @@ namespace miraVan
         private async void end_sales_Clicked(object sender, EventArgs e)
         {
             await endsales();
-            // After ending sales, the list is unbound and then reloaded into Sales, but
-            // ItemsSource is not set back to Sales here. The rows reappear only if something
-            // rebinds the list.
+            // After ending sales, the list is bound back to Sales and reloaded.
             activ.IsRunning = true;
-            MyListView.ItemsSource = null;
+            MyListView.ItemsSource = Sales;
             await Listsalesdb();
             activ.IsRunning = false;
         }

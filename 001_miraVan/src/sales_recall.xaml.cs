@@ -115,10 +115,9 @@ namespace miraVan
                             };
                             items.Add(si);
                         }
-                        // Lines that match on description, quantity and total are collapsed to the
-                        // first one, so two identical sale lines show and print as one. The serial
-                        // number is not part of the key.
-                        items = items.GroupBy(x => new { x._description2, x._unitqty, x._unittotal }).Select(g => g.First()).ToList();
+                        // Only the same server line (same serial number) is collapsed, so two
+                        // identical sale lines both show and print.
+                        items = items.GroupBy(x => new { x._sn, x._description2, x._unitqty, x._unittotal }).Select(g => g.First()).ToList();
 
                         MyListView.ItemsSource = items;
                         // Header fields come from fixed positions in the first 12-field group, so

@@ -39,6 +39,7 @@ namespace miraVan.Tests
             var list = rig.Do("item MyListView 1", "answer Delete Item", "answer Yes", "answer OK");
             Assert.Contains("1: 2. Sugar 500g x 5 = 3,000.00", list);
             Assert.Contains("2: 1. Rice 1kg x 10 = 12,000.00", list);
+            Assert.Contains("#subtotal \"15,000.00\"", list);
 
             Assert.Contains("Record added succefully", rig.Run("tap Post_Inventory_Main"));
             Assert.Contains("#MyListView 0 rows", rig.Run("answer Okay"));
@@ -164,6 +165,7 @@ namespace miraVan.Tests
             var left = rig.Do("item MyListView 1", "answer Delete Item", "answer Yes", "answer OK");
             Assert.Contains("#MyListView 1 row", left);
             Assert.Contains("1: 1. Rice 1kg (Pack) x 10 = 12,000.00", left);
+            Assert.Contains("#subtotal \"12,000.00\"", left);
 
             Assert.Contains("Record added succefully", rig.Run("tap Post_Inventory_Main"));
             Assert.Contains("#MyListView 0 rows", rig.Run("answer Okay"));

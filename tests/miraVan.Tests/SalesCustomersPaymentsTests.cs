@@ -17,33 +17,43 @@ namespace miraVan.Tests
             await using var rig = await Rig.StartAsync();
             rig.Login();
             rig.Sell(3);
+            rig.Sell(3);
             rig.Do("tap PayCashContainer", "answer BlueTooth Printer", "tap No");
             string sales = $"/listsales.ashx?term1=1001&startDate={Today}&endDate={Today}";
-            string invoice = JsonSerializer.Deserialize<string[]>(await rig.ServerHas(sales, "1500.00"))[5];
+            string invoice = JsonSerializer.Deserialize<string[]>(await rig.ServerHas(sales, "3000.00"))[5];
             string tomorrow = DateTime.Today.AddDays(1).ToString("yyyy-MM-dd");
 
             var list = rig.Run("tap saleslist") + rig.Until(invoice);
-            Assert.Contains("1: " + Today + " | General Customer | " + invoice + " | 1500.00", list);
-            Assert.Contains("Total Paid: 1,500.00", list);
-            Assert.Contains("0 rows", rig.Do("pick startDate " + tomorrow, "tap Search"));
+            Assert.Contains("1: " + Today + " | General Customer | " + invoice + " | 3000.00", list);
+            Assert.Contains("Total Paid: 3,000.00", list);
+            // A range with no sales empties the list at the next refresh; search results keep their own total.
+            var empty = rig.Do("pick startDate " + tomorrow, "show");
+            Assert.Contains("#MyListView 0 rows", empty);
+            Assert.Contains("Total Paid: 0.00", empty);
+            Assert.Contains("0 rows", rig.Do("tap Search", "show"));
             Assert.Contains(invoice, rig.Do("pick startDate " + Today, "tap Search"));
+            var searched = rig.Do("pick startDate " + tomorrow, "show");
+            Assert.Contains(invoice, searched);
+            Assert.Contains("Total Paid: 3,000.00", searched);
+            rig.Run("pick startDate " + Today);
             var summary = rig.Do("tap print_button", "answer BlueTooth Printer");
             Assert.Contains("SALES SUMMARY REPORT", summary);
-            Assert.Contains("Rice 1kg\nQty : 1\nTotal : 1500.00", summary);
-            Assert.Contains("Sales Count: 1\nGRAND TOTAL: 1500.00", summary);
+            Assert.Contains("Rice 1kg\nQty : 2\nTotal : 3000.00", summary);
+            Assert.Contains("Sales Count: 1\nGRAND TOTAL: 3000.00", summary);
+            Assert.DoesNotContain("--- printed on", rig.Do("tap print_button", "answer No Printer"));
 
             var receipt = rig.Run("item MyListView 1");
             Assert.Contains("[sales_recall]", receipt);
             Assert.Contains("#invoiceno \"" + invoice + "\"", receipt);
-            Assert.Contains("1: 1 | Rice 1kg | 1500.00", receipt);
+            Assert.Contains("1: 1 | Rice 1kg | 1500.00\n         2: 1 | Rice 1kg | 1500.00", receipt);
             var reprint = rig.Do("tap print_button", "answer BlueTooth Printer");
             Assert.Contains("Invoice No: " + invoice.Substring(0, 4) + "..." + invoice.Substring(invoice.Length - 4), reprint);
-            Assert.Contains("1   Rice 1kg   1500.00\n--------------------------------\nTOTAL: 1500.00", reprint);
+            Assert.Contains("1   Rice 1kg   1500.00\n1   Rice 1kg   1500.00\n--------------------------------\nTOTAL: 3000.00", reprint);
             Assert.Contains("[sales_list]", reprint);
 
             Assert.Contains("Sales Ended Successfully", rig.Run("tap end_sales"));
-            rig.Run("answer OK");
-            Assert.Contains("\"" + invoice + "\",\"1500.00\",\"0.00\",\"Ended\"", await rig.Get(sales));
+            Assert.Contains("1: " + Today + " | General Customer | " + invoice, rig.Run("answer OK"));
+            Assert.Contains("\"" + invoice + "\",\"3000.00\",\"0.00\",\"Ended\"", await rig.Get(sales));
         }
 
         [Fact]
@@ -118,6 +128,12 @@ namespace miraVan.Tests
             Assert.Contains("[payment_details]", details);
             Assert.Contains("1: 5001-1001-1 | 1000.00 | 400.00 | 600.00", details);
             Assert.Contains("#txttotalBalance \"600.00\"", details);
+
+            // A picked invoice hands its customer back to the next sale.
+            Assert.Contains("[Payment]", rig.Run("item MyListView 1"));
+            rig.Run("tap closebtn");
+            rig.Sell(3);
+            Assert.Contains("Customer   : ADA STORES", rig.Do("tap PayCashContainer", "answer BlueTooth Printer"));
         }
     }
 }

@@ -66,6 +66,7 @@ namespace miraVan.Tests
             Assert.Contains("Sum: 1,700.00", list);
             var bill = rig.Do("item RecordsListView 1 2", "answer BlueTooth Printer");
             Assert.Contains("** BILL (THIS IS NOT RECEIPT) **\n" + rice + "\nName: General Customer - " + Today + "\n\nRice 1kg\n1 x 1500 = 1,500.00", bill);
+            Assert.DoesNotContain("--- printed on", rig.Do("item RecordsListView 1 2", "answer No Printer"));
 
             Assert.Contains("Invoice " + water + " has been deleted.", rig.Do("item RecordsListView 2 3", "answer Yes"));
             Assert.Contains("Sum: 1,500.00", rig.Run("answer OK"));
