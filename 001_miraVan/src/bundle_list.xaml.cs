@@ -135,6 +135,9 @@ namespace miraVan
                 Device.BeginInvokeOnMainThread(() => activ.IsRunning = false);
             }
 
+            // the page was left while the first load ran: no loop for it
+            if (!_isAutoRefreshing) return;
+
             // create a new cancellation token for this “appearance”
             _autoRefreshCts?.Cancel();
             _autoRefreshCts?.Dispose();
@@ -153,6 +156,7 @@ namespace miraVan
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            _isAutoRefreshing = false;
             try
             {
                 _autoRefreshCts?.Cancel();
@@ -169,7 +173,7 @@ namespace miraVan
 
         /// <summary>
         /// Loops while _isAutoRefreshing is true, every 5 s. OnAppearing sets that flag to true and
-        /// this page never sets it back to false.
+        /// OnDisappearing sets it back to false.
         /// </summary>
         private async Task StartAutoRefresh()
         {

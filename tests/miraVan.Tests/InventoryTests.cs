@@ -170,6 +170,15 @@ namespace miraVan.Tests
                 bundles += rig.Until("Item Count: 1");
             Assert.Contains("[bundle_list]", bundles);
             Assert.Matches(@"1: \d+Rice 1kg \(Pack\) \| 10 \| Rice 1kg", bundles);
+
+            // Left while its first load still waits on a slow network, the list polls no more once that load is in.
+            rig.Run("back");
+            rig.Slow["/list_bundle.ashx"] = TimeSpan.FromSeconds(6);
+            var asked = rig.Asked["/list_bundle.ashx"];
+            Assert.Contains("[bundle_list]", rig.Do("tap select_bundle", "answer OK", "answer OK"));
+            Assert.Contains("[bundle]", rig.Run("back"));
+            rig.Run("wait 4");
+            Assert.Equal(asked + 1, rig.Asked["/list_bundle.ashx"]);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -28,6 +29,9 @@ namespace miraVan.Tests
         public string ServerUrl { get; }
         public string Started { get; private set; }
         public HttpClient Http { get; }
+        // Requests the server has had, by path; a path in Slow is answered that much later (a slow network).
+        public ConcurrentDictionary<string, int> Asked { get; } = new ConcurrentDictionary<string, int>();
+        public ConcurrentDictionary<string, TimeSpan> Slow { get; } = new ConcurrentDictionary<string, TimeSpan>();
 
         Rig(string dir, WebApplication server, string[] phoneArgs)
         {
@@ -51,8 +55,17 @@ namespace miraVan.Tests
         {
             var dir = Directory.CreateTempSubdirectory("miraVan-").FullName;
             var server = miraVanServer.Program.Create(new[] { "--urls", "http://127.0.0.1:0", "--data", Path.Combine(dir, "server.db3") });
+            Rig rig = null;
+            server.Use(async (context, next) =>
+            {
+                string path = context.Request.Path;
+                rig?.Asked.AddOrUpdate(path, 1, (_, n) => n + 1);
+                if (rig != null && rig.Slow.TryGetValue(path, out var by))
+                    await Task.Delay(by);
+                await next();
+            });
             await server.StartAsync();
-            var rig = new Rig(dir, server, phoneArgs);
+            rig = new Rig(dir, server, phoneArgs);
             rig.Started = rig.Run("show");
             return rig;
         }
