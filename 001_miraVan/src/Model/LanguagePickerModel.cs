@@ -43,7 +43,8 @@ namespace miraVan.Model
             set
             {
                 selectedlang = value;
-                switch (selectedlang)
+                // list[0] reads "系統語言 - <culture>" once a constructor has run.
+                switch (selectedlang == list[0] ? "系統語言" : selectedlang)
                 {
                     case "English":
                         miraVan.Resx.AppResources.Culture = new System.Globalization.CultureInfo("en");
