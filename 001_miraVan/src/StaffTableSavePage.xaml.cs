@@ -49,9 +49,9 @@ namespace miraVan
             try
             {
                 
-                // DeleteAll runs off the UI thread, but the list is not reloaded afterwards, so
-                // deleted rows stay on screen until the page appears again.
+                // DeleteAll runs off the UI thread; the list is reloaded afterwards.
                 await Task.Run(() => {_sqLiteConnection.DeleteAll<StaffTable_save>();   }  );
+                LoadStaffTableSaveRecords();
             }
             catch (Exception ex)
             {
