@@ -208,6 +208,7 @@ namespace miraVan
 
             if (EnterList_Class.invoiceno == null || string.IsNullOrEmpty(EnterList_Class.invoiceno))
             {
+                checkpost = true;
                 return;
             }
 

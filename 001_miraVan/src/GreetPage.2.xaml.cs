@@ -315,7 +315,10 @@ namespace miraVan
             }
 
             if (EnterList_Class.invoiceno == null || string.IsNullOrEmpty(EnterList_Class.invoiceno))
+            {
+                checkpost = true;
                 return;
+            }
 
             if (clientname.Text == "" || clientname.Text == null)
             {

@@ -324,8 +324,8 @@ public partial class GreetPage3 : ContentPage
         }
 
         // If no invoice number is available even after generating one, this returns with checkpost
-        // still false, and every later tap then gets the "processing" message.
-        if (EnterList_Class.invoiceno == null || string.IsNullOrEmpty(EnterList_Class.invoiceno)) return;
+        // set back, so a later tap tries again.
+        if (EnterList_Class.invoiceno == null || string.IsNullOrEmpty(EnterList_Class.invoiceno)) { checkpost = true; return; }
 
         if (clientname.Text == "" || clientname.Text == null) clientname.Text = "General Customer";
 
