@@ -661,7 +661,7 @@ public partial class GreetPage3 : ContentPage
 
     /// <summary>
     /// Takes the text after the first '=' in deleteItemname as the unit price, so "weh = 90" gives
-    /// "90". Text with no '=' gives "0", and an empty name leaves totalUnitPrice unchanged.
+    /// "90". Text with no '=' is the number itself, and an empty name leaves totalUnitPrice unchanged.
     /// </summary>
     public async Task Getitemname_deleted()
     {
@@ -675,7 +675,7 @@ public partial class GreetPage3 : ContentPage
         }
         else
         {
-            totalUnitPrice = "0";
+            totalUnitPrice = parts[0].Trim();
         }
 
         await Task.CompletedTask;
