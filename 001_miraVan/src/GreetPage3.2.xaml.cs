@@ -324,8 +324,8 @@ public partial class GreetPage3 : ContentPage
         }
 
         // If no invoice number is available even after generating one, this returns with checkpost
-        // still false, and every later tap then gets the "processing" message.
-        if (EnterList_Class.invoiceno == null || string.IsNullOrEmpty(EnterList_Class.invoiceno)) return;
+        // set back, so a later tap tries again.
+        if (EnterList_Class.invoiceno == null || string.IsNullOrEmpty(EnterList_Class.invoiceno)) { checkpost = true; return; }
 
         if (clientname.Text == "" || clientname.Text == null) clientname.Text = "General Customer";
 
@@ -660,7 +660,7 @@ public partial class GreetPage3 : ContentPage
 
     /// <summary>
     /// Takes the text after the first '=' in deleteItemname as the unit price, so "weh = 90" gives
-    /// "90". Text with no '=' gives "0", and an empty name leaves totalUnitPrice unchanged.
+    /// "90". Text with no '=' is the number itself, and an empty name leaves totalUnitPrice unchanged.
     /// </summary>
     public async Task Getitemname_deleted()
     {
@@ -674,7 +674,7 @@ public partial class GreetPage3 : ContentPage
         }
         else
         {
-            totalUnitPrice = "0";
+            totalUnitPrice = parts[0].Trim();
         }
 
         await Task.CompletedTask;

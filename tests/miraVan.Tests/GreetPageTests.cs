@@ -254,9 +254,9 @@ namespace miraVan.Tests
             rig.Do("tap VIEW", "toggle chkSaveToCloud", "tap closebtn");
 
             Assert.Contains("1500.00", await rig.ServerHas("/list_save.ashx?companyxid=" + Rig.Company, invoice));
-            int posts = rig.Hits["/salesinsert2022_save.ashx"];
+            int posts = rig.Asked["/salesinsert2022_save.ashx"];
             rig.Run("wait 4");
-            Assert.InRange(rig.Hits["/salesinsert2022_save.ashx"] - posts, 1, 4);
+            Assert.InRange(rig.Asked["/salesinsert2022_save.ashx"] - posts, 1, 4);
             Assert.Contains(invoice, Tap(rig, "Button \"Cloud List\""));
             using (var db = rig.Local())
                 Assert.Equal("7009-1", db.Table<pelvatra_acct_arrangement_save>().Single().invoiceno);

@@ -182,8 +182,17 @@ namespace miraVan.Tests
             Assert.Contains("[bundle_list]", bundles);
             Assert.Matches(@"1: \d+Rice 1kg \(Pack\) \| 10 \| Rice 1kg", bundles);
 
+            // Left while its first load still waits on a slow network, the list polls no more once that load is in.
+            rig.Run("back");
+            rig.Slow["/list_bundle.ashx"] = TimeSpan.FromSeconds(6);
+            var asked = rig.Asked["/list_bundle.ashx"];
+            Assert.Contains("[bundle_list]", rig.Do("tap select_bundle", "answer OK", "answer OK"));
+            Assert.Contains("[bundle]", rig.Run("back"));
+            rig.Run("wait 4");
+            Assert.Equal(asked + 1, rig.Asked["/list_bundle.ashx"]);
+
             // With the server gone the post fails and the list stays for the next try.
-            rig.Do("back", "type description2 Rice Bag", "type costprice 1200", "type unitqty 5", "type price 7000", "tap save_record");
+            rig.Do("type description2 Rice Bag", "type costprice 1200", "type unitqty 5", "type price 7000", "tap save_record");
             await rig.StopServer();
             Assert.Contains("ERROR LOG NP 500317", rig.Run("tap Post_Inventory_Main"));
             var kept = rig.Run("answer OK");
