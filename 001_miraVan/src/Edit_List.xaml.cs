@@ -63,7 +63,15 @@ namespace miraVan
         protected override async void OnAppearing()
         {
             base.OnAppearing();
-            await Listsalesdb();
+            try
+            {
+                await Listsalesdb();
+            }
+            catch (Exception ex)
+            {
+                activ.IsRunning = false;
+                await DisplayAlert("Error", ex.Message, "OK");
+            }
         }
 
         public async Task Listsalesdb()
@@ -75,8 +83,8 @@ namespace miraVan
                 return;
             }
 
-            // The spinner is stopped only on the success paths below. An empty company id, a
-            // failed status code or a thrown exception leaves it running.
+            // The spinner is stopped only on the success paths below, or by the caller's catch. An
+            // empty company id or a failed status code leaves it running.
             activ.IsRunning = true;
             string account_company_extracted = CompanyInfoClass.companyxid_class;
 
@@ -349,8 +357,8 @@ namespace miraVan
                         var saleItems = new List<SaleItem>();
 
                         // Same three-strings-per-item layout as the full list. An incomplete last
-                        // triple throws ArgumentOutOfRangeException here, and that exception
-                        // escapes the TextChanged handler.
+                        // triple throws ArgumentOutOfRangeException here, which the TextChanged
+                        // handler shows as an alert.
                         for (int i = 0; i < customerValuesList.Count; i += 3)
                         {
                             var saleItem = new SaleItem
@@ -427,7 +435,15 @@ namespace miraVan
             // Each keystroke starts its own request without cancelling the earlier one, so
             // responses can arrive out of order and a slower, older result can replace the newer
             // one.
-            await Listsalesdb_search();
+            try
+            {
+                await Listsalesdb_search();
+            }
+            catch (Exception ex)
+            {
+                activ.IsRunning = false;
+                await DisplayAlert("Error", ex.Message, "OK");
+            }
         }
 
     }

@@ -325,18 +325,28 @@ namespace miraVan
             if (answer2)
             {
                 activ.IsRunning = true;
-                await updatesellingprice();
-                // The order matters. The server change goes first, the local table is emptied
-                // next, and only then is it refilled from the server, so the list mirrors the
-                // server and holds no duplicates.
-                await CountAndClearDatabaseAsync();
-                await fetchinventory_helper.FetchAndSaveDataAsync(_sqLiteConnection, activ);
-                await DisplayAlert("Update", "Record updated", "OK");
-                // The indicator is stopped before the page closes. The fetch helper also receives
-                // it so it can show progress while reloading.
-                activ.IsRunning = false;
-                //pop modale
-                await Navigation.PopModalAsync();
+                try
+                {
+                    await updatesellingprice();
+                    // The order matters. The server change goes first, the local table is emptied
+                    // next, and only then is it refilled from the server, so the list mirrors the
+                    // server and holds no duplicates.
+                    await CountAndClearDatabaseAsync();
+                    await fetchinventory_helper.FetchAndSaveDataAsync(_sqLiteConnection, activ);
+                    await DisplayAlert("Update", "Record updated", "OK");
+                    // The indicator is stopped before the page closes. The fetch helper also receives
+                    // it so it can show progress while reloading.
+                    activ.IsRunning = false;
+                    //pop modale
+                    await Navigation.PopModalAsync();
+                }
+                catch (Exception ex)
+                {
+                    var msg = ex.ToString();
+                    await Clipboard.SetTextAsync(msg);
+                    await DisplayAlert("Error", msg + "\n\n(Copied to clipboard)", "OK");
+                    activ.IsRunning = false;
+                }
 
             }
         }
@@ -354,15 +364,25 @@ namespace miraVan
             if (answer)
             {
                 activ.IsRunning = true;
-                await DeleteRecord();
-                // The delete follows the same order: the server delete first, then the local clear
-                // and reload from the server.
-                await CountAndClearDatabaseAsync();
-                await fetchinventory_helper.FetchAndSaveDataAsync(_sqLiteConnection, activ);
-                await DisplayAlert("Delete", "Record deleted", "OK");
-                activ.IsRunning = false;
-                //pop modale
-                await Navigation.PopModalAsync();
+                try
+                {
+                    await DeleteRecord();
+                    // The delete follows the same order: the server delete first, then the local clear
+                    // and reload from the server.
+                    await CountAndClearDatabaseAsync();
+                    await fetchinventory_helper.FetchAndSaveDataAsync(_sqLiteConnection, activ);
+                    await DisplayAlert("Delete", "Record deleted", "OK");
+                    activ.IsRunning = false;
+                    //pop modale
+                    await Navigation.PopModalAsync();
+                }
+                catch (Exception ex)
+                {
+                    var msg = ex.ToString();
+                    await Clipboard.SetTextAsync(msg);
+                    await DisplayAlert("Error", msg + "\n\n(Copied to clipboard)", "OK");
+                    activ.IsRunning = false;
+                }
             }
         }
 

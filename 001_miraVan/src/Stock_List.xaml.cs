@@ -356,60 +356,68 @@ namespace miraVan
             // Clearing the list first keeps stale rows from showing while the request runs; if no
             // items come back the list stays empty but the total label keeps its previous value.
             MyListView.ItemsSource = null;
-            var iniinvoiced = CompanyInfoClass.companyxid_class;
-            var _search = running_balance.Text;
-            if (!string.IsNullOrEmpty(iniinvoiced))
+            try
             {
-                var client = httpClient;
-                var apiUrl = CompanyInfoClass.ServerUrl($"https://www.stock-service.example/Stock_List_Search.ashx?term1={iniinvoiced}&term2={Uri.EscapeDataString(_search ?? "")}");
-                HttpResponseMessage response = await client.GetAsync(apiUrl);
-                if (response.IsSuccessStatusCode)
+                var iniinvoiced = CompanyInfoClass.companyxid_class;
+                var _search = running_balance.Text;
+                if (!string.IsNullOrEmpty(iniinvoiced))
                 {
-                    var jsonResponse = await response.Content.ReadAsStringAsync();
-                    var items = JsonConvert.DeserializeObject<List<string>>(jsonResponse);
-
-                    if (items != null && items.Count > 0)
+                    var client = httpClient;
+                    var apiUrl = CompanyInfoClass.ServerUrl($"https://www.stock-service.example/Stock_List_Search.ashx?term1={iniinvoiced}&term2={Uri.EscapeDataString(_search ?? "")}");
+                    HttpResponseMessage response = await client.GetAsync(apiUrl);
+                    if (response.IsSuccessStatusCode)
                     {
-                       
-                        List<SaleItem> saleItems = new List<SaleItem>();
+                        var jsonResponse = await response.Content.ReadAsStringAsync();
+                        var items = JsonConvert.DeserializeObject<List<string>>(jsonResponse);
 
-                        // ✅ used to sum total
-                        decimal total = 0;
-
-                        // The search endpoint returns three strings per item (sn, name, quantity),
-                        // so price and cost stay null here and those columns show empty after a
-                        // search; a list length not divisible by three throws on the last pass,
-                        // and nothing here catches it.
-                        for (int i = 0; i < items.Count; i += 3)
+                        if (items != null && items.Count > 0)
                         {
-                            var saleItem = new SaleItem()
-                            {
-                                _sn = items[i],
-                                _description2 = items[i + 1],
-                                _balance2 = decimal.TryParse(items[i + 2], out decimal bal) ? bal : 0
-                            };
+                       
+                            List<SaleItem> saleItems = new List<SaleItem>();
 
-                            saleItem._balance = saleItem._balance2.ToString("N");
+                            // ✅ used to sum total
+                            decimal total = 0;
 
-                            // ✅ add to total if numeric
-                            if (decimal.TryParse(items[i + 2], out decimal value))
+                            // The search endpoint returns three strings per item (sn, name, quantity),
+                            // so price and cost stay null here and those columns show empty after a
+                            // search; a list length not divisible by three throws on the last pass,
+                            // which the catch below shows as an alert.
+                            for (int i = 0; i < items.Count; i += 3)
                             {
-                                total += value;
+                                var saleItem = new SaleItem()
+                                {
+                                    _sn = items[i],
+                                    _description2 = items[i + 1],
+                                    _balance2 = decimal.TryParse(items[i + 2], out decimal bal) ? bal : 0
+                                };
+
+                                saleItem._balance = saleItem._balance2.ToString("N");
+
+                                // ✅ add to total if numeric
+                                if (decimal.TryParse(items[i + 2], out decimal value))
+                                {
+                                    total += value;
+                                }
+
+                                saleItems.Add(saleItem);
                             }
 
-                            saleItems.Add(saleItem);
+                            // ✅ show total
+                            total_stock.Text = total.ToString("N");
+
+                            MyListView.ItemsSource = saleItems;
                         }
-
-                        // ✅ show total
-                        total_stock.Text = total.ToString("N");
-
-                        MyListView.ItemsSource = saleItems;
                     }
                 }
             }
-            // This only runs if nothing above throws; a failed request or bad JSON leaves the
-            // spinner running and the exception escapes into the async void handler.
-            activ.IsRunning = false;
+            catch (Exception ex)
+            {
+                await DisplayAlert("Error", ex.Message, "OK");
+            }
+            finally
+            {
+                activ.IsRunning = false;
+            }
         }
         #region page close
         // 🔹 Called when popup closes

@@ -85,37 +85,44 @@ namespace miraVan
                 autoback.IsVisible = true;
                 AutoCompleteListView.IsVisible = true;
 
-                var httpClient = HttpClientHelper.GetInsecureHttpClient();
-
-
-                string url = CompanyInfoClass.ServerUrl("https://inventory.example/searchinventory.ashx?term1=") + Uri.EscapeDataString(searchText);
-
-                var response = await httpClient.GetAsync(url);
-
-                if (response.IsSuccessStatusCode)
+                try
                 {
-                    var customItemsList = JsonConvert.DeserializeObject<List<string>>(await response.Content.ReadAsStringAsync());
+                    var httpClient = HttpClientHelper.GetInsecureHttpClient();
 
-                    if (customItemsList != null && customItemsList.Count > 0)
+
+                    string url = CompanyInfoClass.ServerUrl("https://inventory.example/searchinventory.ashx?term1=") + Uri.EscapeDataString(searchText);
+
+                    var response = await httpClient.GetAsync(url);
+
+                    if (response.IsSuccessStatusCode)
                     {
-                        List<SaleItem> saleItemsList = new List<SaleItem>();
+                        var customItemsList = JsonConvert.DeserializeObject<List<string>>(await response.Content.ReadAsStringAsync());
 
-                        for (int i = 0; i < customItemsList.Count; i += 4)
+                        if (customItemsList != null && customItemsList.Count > 0)
                         {
-                            var saleItem = new SaleItem
-                            {
-                                _description2 = customItemsList[i],
-                                _costprice = customItemsList[i + 1],
-                                _barcode = customItemsList[i + 3],
-                                _price = customItemsList[i + 2]
-                            };
-                            saleItemsList.Add(saleItem);
-                        }
+                            List<SaleItem> saleItemsList = new List<SaleItem>();
 
-                        AutoCompleteListView.ItemsSource = saleItemsList;
-                        AutoCompleteListView.IsVisible = true;
-                        autoback.IsVisible = true;
+                            for (int i = 0; i < customItemsList.Count; i += 4)
+                            {
+                                var saleItem = new SaleItem
+                                {
+                                    _description2 = customItemsList[i],
+                                    _costprice = customItemsList[i + 1],
+                                    _barcode = customItemsList[i + 3],
+                                    _price = customItemsList[i + 2]
+                                };
+                                saleItemsList.Add(saleItem);
+                            }
+
+                            AutoCompleteListView.ItemsSource = saleItemsList;
+                            AutoCompleteListView.IsVisible = true;
+                            autoback.IsVisible = true;
+                        }
                     }
+                }
+                catch (Exception ex)
+                {
+                    await DisplayAlert("Error", ex.Message, "OK");
                 }
             }
             else

@@ -88,42 +88,49 @@ public partial class inventory
 			this.autoback.IsVisible = true;
 			this.AutoCompleteListView.IsVisible = true;
 
-			var httpClient = _inventoryHttpClient;
-			string apiUrl = CompanyInfoClass.ServerUrl("https://www.stock-service.example/searchinventory.ashx?term1=") + Uri.EscapeDataString(searchText);
-
-			HttpResponseMessage response = await httpClient.GetAsync(apiUrl);
-
-			if (response.IsSuccessStatusCode)
+			try
 			{
-				string json = await response.Content.ReadAsStringAsync();
+				var httpClient = _inventoryHttpClient;
+				string apiUrl = CompanyInfoClass.ServerUrl("https://www.stock-service.example/searchinventory.ashx?term1=") + Uri.EscapeDataString(searchText);
 
-				// Deserialize the JSON response into a list of strings
-				List<string> results = JsonConvert.DeserializeObject<List<string>>(json);
+				HttpResponseMessage response = await httpClient.GetAsync(apiUrl);
 
-				if (results != null && results.Count > 0)
+				if (response.IsSuccessStatusCode)
 				{
-					List<SaleItem> saleItems = new();
+					string json = await response.Content.ReadAsStringAsync();
 
-					// The search response is a flat list read in groups of four: description2,
-					// cost price, price, barcode. A count that is not a multiple of four throws on
-					// the last partial group, since i + 3 runs past the end.
-					for (int i = 0; i < results.Count; i += 4)
+					// Deserialize the JSON response into a list of strings
+					List<string> results = JsonConvert.DeserializeObject<List<string>>(json);
+
+					if (results != null && results.Count > 0)
 					{
-						var saleItem = new SaleItem
+						List<SaleItem> saleItems = new();
+
+						// The search response is a flat list read in groups of four: description2,
+						// cost price, price, barcode. A count that is not a multiple of four throws on
+						// the last partial group, since i + 3 runs past the end.
+						for (int i = 0; i < results.Count; i += 4)
 						{
-							_description2 = results[i], // Description2
-							_costprice = results[i + 1], // Costprice
-							_barcode = results[i + 3], // Barcode
-							_price = results[i + 2] // Price
-						};
+							var saleItem = new SaleItem
+							{
+								_description2 = results[i], // Description2
+								_costprice = results[i + 1], // Costprice
+								_barcode = results[i + 3], // Barcode
+								_price = results[i + 2] // Price
+							};
 
-						saleItems.Add(saleItem);
+							saleItems.Add(saleItem);
+						}
+
+						this.AutoCompleteListView.ItemsSource = saleItems;
+						this.AutoCompleteListView.IsVisible = true;
+						this.autoback.IsVisible = true;
 					}
-
-					this.AutoCompleteListView.ItemsSource = saleItems;
-					this.AutoCompleteListView.IsVisible = true;
-					this.autoback.IsVisible = true;
 				}
+			}
+			catch (Exception ex)
+			{
+				await this.DisplayAlert("Error", ex.Message, "OK");
 			}
 		}
 		else

@@ -95,17 +95,25 @@ namespace miraVan
 				// The invoice number is escaped so characters such as & or spaces cannot split the
 				// query, and a null number is sent as an empty term2.
 				var url = CompanyInfoClass.ServerUrl("https://www.inventory-service.example/delete_inventory.ashx?term1=") + companyxid + "&term2=" + Uri.EscapeDataString(inv ?? "");
-				var response = await client.GetAsync(url);
-				// Any 2xx status counts as deleted; the response body is not read.
-				if ((response != null) && ((response.IsSuccessStatusCode)))
+				try
 				{
-					 activ.IsRunning = false;
-					 await DisplayAlert("Delete", "Record deleted", "OK");
+					var response = await client.GetAsync(url);
+					// Any 2xx status counts as deleted; the response body is not read.
+					if ((response != null) && ((response.IsSuccessStatusCode)))
+					{
+						 activ.IsRunning = false;
+						 await DisplayAlert("Delete", "Record deleted", "OK");
+					}
+					else
+					{
+						 activ.IsRunning = false;
+						 await DisplayAlert("Contact your software vendor", "Error code IPAM del 00218", "OK");
+					}
 				}
-				else
+				catch (Exception ex)
 				{
-					 activ.IsRunning = false;
-					 await DisplayAlert("Contact your software vendor", "Error code IPAM del 00218", "OK");
+					activ.IsRunning = false;
+					await DisplayAlert("Error", ex.Message, "OK");
 				}
 			}
 		}

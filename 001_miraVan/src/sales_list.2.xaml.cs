@@ -487,7 +487,7 @@ namespace miraVan
             if (!confirm) return;
 
             await DeleteInvoiceLocalAsync(row._invoiceno);
-            await Listsalesdb();
+            await SafeRefreshAsync();
         }
 
         private async void Button_Clicked(object sender, EventArgs e)
@@ -593,7 +593,7 @@ namespace miraVan
 
             // Immediate load
             activ.IsRunning = true;
-            await Listsalesdb();
+            await SafeRefreshAsync();
             activ.IsRunning = false;
 
             // Refresh once

@@ -7,6 +7,7 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using miraVan.Models;
 using Xunit;
+using static miraVan.Tests.SavedListsTests;
 
 namespace miraVan.Tests
 {
@@ -98,6 +99,37 @@ namespace miraVan.Tests
             var item = rig.Run("item MyListView 1");
             Assert.Contains("[inventory_recall]", item);
             Assert.Contains("#description2 \"Rice 1kg\"", item);
+        }
+
+        [Fact]
+        public async Task With_the_server_stopped_the_stock_lists_searches_and_item_edits_show_an_error_and_keep_the_local_stock()
+        {
+            await using var rig = await Rig.StartAsync();
+            var sale = rig.Login();
+            await rig.StopServer();
+
+            Assert.Contains("[Edit_List]", Refused(rig, "tap " + No(sale, "Button \"Edit List\"")));
+            Refused(rig, "type running_balance Ri");
+            rig.Do("back", "tap " + No(sale, "Button \"Stock List\""), "answer OK");
+            Refused(rig, "type running_balance Su");
+            rig.Do("back", "tap Menu");
+            Assert.Contains("[inventory_recall]", rig.Run("tap 18"));
+            Refused(rig, "tap Delete");
+
+            rig.Run("back");
+            var picker = rig.Run("tap EntryFullName");
+            var edit = rig.Run("item ItemsListView " + No(picker, "Rice 1kg") + " 1");
+            rig.Run("tap " + No(edit, "Button \"Change Price\""));
+            Assert.Contains("[ModernPopPage]", Refused(rig, "answer Yes"));
+            rig.Do("tap " + No(edit, "Button \"Delete Item\""), "answer Yes");
+            Assert.Contains("[ModernPopPage]", Refused(rig, "answer ok"));
+
+            rig.Do("tap CloseButton", "back", "tap Inventory");
+            Refused(rig, "type EntryFullName Ri");
+            rig.Do("back", "tap Pack");
+            Refused(rig, "type EntryFullName Rice");
+            using var db = rig.Local();
+            Assert.Equal(4, db.Table<inventory_main>().Count());
         }
 
         [Fact]

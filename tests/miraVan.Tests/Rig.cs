@@ -109,6 +109,9 @@ namespace miraVan.Tests
 
         public Task<string> Get(string pathAndQuery) => Http.GetStringAsync(pathAndQuery);
 
+        // The server goes away (the phone keeps its network): every request from then on is refused.
+        public Task StopServer() => server.StopAsync();
+
         // The expiry check on the first sale screen: its alert, then back from the subscription page it opens.
         public string PastExpiry() => Do("answer OK", "back");
 

@@ -12,6 +12,19 @@ namespace miraVan.Tests
     {
         internal static string Today => DateTime.Today.ToString("yyyy-MM-dd");
 
+        // With the server stopped, the step brings up the page's error alert, not a crash; once it is answered no
+        // spinner is left running. Returns the screen after the answer.
+        internal static string Refused(Rig rig, string step)
+        {
+            var screen = rig.Run(step);
+            Assert.DoesNotContain("!!! ", screen);
+            Assert.Contains("*** alert \"Error\"", screen);
+            screen = rig.Run("answer OK");
+            Assert.DoesNotContain("!!! ", screen);
+            Assert.DoesNotContain("#activ running", screen);
+            return screen;
+        }
+
         static string Held(Rig rig)
         {
             using var db = rig.Local();
@@ -162,6 +175,28 @@ namespace miraVan.Tests
             Assert.Contains("All records deleted", rig.Do("tap end_sales", "answer Yes"));
             Assert.Contains("0 rows", rig.Run("answer OK"));
             Assert.Equal("[]", await rig.Get("/list_save.ashx?companyxid=1001"));
+        }
+
+        [Fact]
+        public async Task With_the_server_stopped_the_cloud_list_deletes_the_local_copy_and_opens_again_without_a_crash()
+        {
+            await using var rig = await Rig.StartAsync();
+            rig.Login();
+            rig.Do("tap VIEW", "toggle chkSaveToCloud", "tap closebtn");
+            rig.Sell(3);
+            rig.Run("tap SAVE");
+            string rice = Held(rig);
+            await rig.ServerHas("/list_save.ashx?companyxid=1001", rice);
+            Assert.Contains(rice, rig.Do("tap VIEW", "tap 5"));
+            await rig.StopServer();
+
+            var screen = rig.Do("item MyListView 1 2", "answer Yes");
+            screen += rig.Do("tap closebtn", "tap 5");
+            Assert.DoesNotContain("!!! ", screen);
+            Assert.Contains("[sales_list_save]", screen);
+            Assert.Contains("#activ stopped", screen);
+            using var db = rig.Local();
+            Assert.Empty(db.Table<pelvatra_acct_arrangement_save>().ToList().Where(x => x.invoiceno == rice));
         }
 
         [Fact]
