@@ -59,7 +59,15 @@ namespace miraVan
         {
             base.OnAppearing();
             // this gets called before the page comes on screen
-            await Listsalesdb();
+            try
+            {
+                await Listsalesdb();
+            }
+            catch (Exception ex)
+            {
+                activ.IsRunning = false;
+                await DisplayAlert("Error", ex.Message, "OK");
+            }
         }
 
 

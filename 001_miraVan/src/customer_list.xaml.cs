@@ -48,12 +48,20 @@ namespace miraVan
         {
             base.OnAppearing();
             // This is called when the page is about to appear
-            await Listsalesdb();
+            try
+            {
+                await Listsalesdb();
+            }
+            catch (Exception ex)
+            {
+                activ.IsRunning = false;
+                await DisplayAlert("Error", ex.Message, "OK");
+            }
         }
         public async Task Listsalesdb()
         {
-            // The spinner is stopped only after a non-empty result; with no company id, a failed
-            // request or an empty list it keeps running.
+            // The spinner is stopped only after a non-empty result or by OnAppearing's catch; with
+            // no company id, a failed status code or an empty list it keeps running.
             activ.IsRunning = true;
             var companyxid = miraVan.CompanyInfoClass.companyxid_class;
             if (!string.IsNullOrEmpty(companyxid))

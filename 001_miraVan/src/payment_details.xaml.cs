@@ -72,7 +72,15 @@ namespace miraVan
         protected async override void OnAppearing()
         {
             base.OnAppearing();
-            await Listsalesbyclient();
+            try
+            {
+                await Listsalesbyclient();
+            }
+            catch (Exception ex)
+            {
+                activ.IsRunning = false;
+                await DisplayAlert("Error", ex.Message, "OK");
+            }
         }
 
         private TaskCompletionSource<bool> pageClosedTaskCompletionSource = new TaskCompletionSource<bool>();

@@ -440,58 +440,66 @@ namespace miraVan
             // rather than showing stale rows.
             MyListView.ItemsSource = null; // Clear previous results
 
-            string companyId = CompanyInfoClass.companyxid_class;
-            string startDatex = startDate.Date.ToString("yyyy-MM-dd");
-            string endDatex = endDate.Date.ToString("yyyy-MM-dd");
-
-            if (!string.IsNullOrEmpty(companyId))
+            try
             {
-                string apiUrl = CompanyInfoClass.ServerUrl($"https://www.salesportal.example/listsales_search.ashx?term1={companyId}&startDate={startDatex}&endDate={endDatex}");
-                var client = portalClient;
-                HttpResponseMessage response = await client.GetAsync(apiUrl);
+                string companyId = CompanyInfoClass.companyxid_class;
+                string startDatex = startDate.Date.ToString("yyyy-MM-dd");
+                string endDatex = endDate.Date.ToString("yyyy-MM-dd");
 
-                if (response.IsSuccessStatusCode)
+                if (!string.IsNullOrEmpty(companyId))
                 {
-                    string json = await response.Content.ReadAsStringAsync();
-                    List<string> itemNames = JsonConvert.DeserializeObject<List<string>>(json);
+                    string apiUrl = CompanyInfoClass.ServerUrl($"https://www.salesportal.example/listsales_search.ashx?term1={companyId}&startDate={startDatex}&endDate={endDatex}");
+                    var client = portalClient;
+                    HttpResponseMessage response = await client.GetAsync(apiUrl);
 
-                    if (itemNames != null && itemNames.Count > 0)
+                    if (response.IsSuccessStatusCode)
                     {
-                        List<SaleItem> saleItems = new List<SaleItem>();
-                        decimal grandTotal = 0;
+                        string json = await response.Content.ReadAsStringAsync();
+                        List<string> itemNames = JsonConvert.DeserializeObject<List<string>>(json);
 
-                        // Loop by 10 to include all properties
-                        for (int i = 0; i < itemNames.Count; i += 10)
+                        if (itemNames != null && itemNames.Count > 0)
                         {
-                            SaleItem sale = new SaleItem
-                            {
-                                _date = itemNames[i + 9],
-                                _clientname = itemNames[i],
-                                _invoiceno = itemNames[i + 5],
-                                _totalpaid = itemNames[i + 6],
-                            };
+                            List<SaleItem> saleItems = new List<SaleItem>();
+                            decimal grandTotal = 0;
 
-                            if (decimal.TryParse(itemNames[i + 6], out decimal totalPaid))
+                            // Loop by 10 to include all properties
+                            for (int i = 0; i < itemNames.Count; i += 10)
                             {
-                                grandTotal += totalPaid;
+                                SaleItem sale = new SaleItem
+                                {
+                                    _date = itemNames[i + 9],
+                                    _clientname = itemNames[i],
+                                    _invoiceno = itemNames[i + 5],
+                                    _totalpaid = itemNames[i + 6],
+                                };
+
+                                if (decimal.TryParse(itemNames[i + 6], out decimal totalPaid))
+                                {
+                                    grandTotal += totalPaid;
+                                }
+
+                                saleItems.Add(sale);
                             }
 
-                            saleItems.Add(sale);
+                            // Update total at period of selected sales.
+                            totalpaidtxt.Text = "Total Paid: " + grandTotal.ToString("N");
+
+                            // Search results go into a separate list, not into Sales. The one-second
+                            // auto refresh does not touch ItemsSource, so these results stay bound
+                            // until end_sales or the constructor path rebinds. The refresh still
+                            // overwrites the total label with the Sales figure.
+                            MyListView.ItemsSource = saleItems;
                         }
-
-                        // Update total at period of selected sales.
-                        totalpaidtxt.Text = "Total Paid: " + grandTotal.ToString("N");
-
-                        // Search results go into a separate list, not into Sales. The one-second
-                        // auto refresh does not touch ItemsSource, so these results stay bound
-                        // until end_sales or the constructor path rebinds. The refresh still
-                        // overwrites the total label with the Sales figure.
-                        MyListView.ItemsSource = saleItems;
                     }
                 }
-            }
 
-            activ.IsRunning = false;
+                activ.IsRunning = false;
+            }
+            catch (Exception e)
+            {
+                activ.IsRunning = false;
+                await DisplayAlert("Error", e.ToString(), "OK");
+            }
         }
 
 

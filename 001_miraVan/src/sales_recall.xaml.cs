@@ -68,7 +68,15 @@ namespace miraVan
         {
             base.OnAppearing();
 
-            await Listsalesdb();
+            try
+            {
+                await Listsalesdb();
+            }
+            catch (Exception ex)
+            {
+                activ.IsRunning = false;
+                await DisplayAlert("Error", ex.Message, "OK");
+            }
 
         }
 
@@ -123,7 +131,8 @@ namespace miraVan
                         MyListView.ItemsSource = items;
                         // Header fields come from fixed positions in the first 12-field group, so
                         // these reads need at least 12 strings. Fewer strings still reach here
-                        // with an empty item list and throw out of the awaited call.
+                        // with an empty item list and throw out of the awaited call, which
+                        // OnAppearing shows as an alert.
                         invoiceno.Text = salesData[7];
                         ddate.Text = salesData[11];
                         status.Text = salesData[10];

@@ -47,6 +47,29 @@ namespace miraVan.Tests
         }
 
         [Fact]
+        public async Task With_the_server_stopped_the_sales_payments_and_customers_show_an_error_and_stop_the_spinner()
+        {
+            await using var rig = await Rig.StartAsync();
+            rig.Login();
+            rig.Sell(3);
+            rig.Do("tap PayCashContainer", "answer BlueTooth Printer", "tap No");
+            string invoice = JsonSerializer.Deserialize<string[]>(await rig.ServerHas($"/listsales.ashx?term1=1001&startDate={Today}&endDate={Today}", "1500.00"))[5];
+            Assert.Contains("1: Ada Stores", rig.Run("tap Payment"));
+            // Close X on the payments opens a sale screen above them, and from there the sales list.
+            Assert.Contains(invoice, rig.Do("tap closebtn", "tap saleslist") + rig.Until(invoice));
+            await rig.StopServer();
+
+            Assert.Contains("[sales_recall]", Refused(rig, "item MyListView 1"));
+            rig.Run("tap menu");
+            Refused(rig, "tap Search");
+            rig.Run("back");
+            Assert.Contains("[Payment]", Refused(rig, "back"));
+            Assert.Contains("[payment_details]", Refused(rig, "item MyListView 1"));
+            rig.Do("tap closebtn", "answer OK", "back");
+            Assert.Contains("[customer_list]", Refused(rig, "tap Customer"));
+        }
+
+        [Fact]
         public async Task Customers_are_listed_a_new_one_is_saved_on_the_server_and_a_pick_sets_the_sales_customer()
         {
             await using var rig = await Rig.StartAsync();
