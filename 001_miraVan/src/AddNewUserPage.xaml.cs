@@ -24,14 +24,22 @@ namespace miraVan
             activ.IsRunning = true;
             var url = CompanyInfoClass.ServerUrl($"https://www.portal.example/add_new_user.ashx?companyx={Uri.EscapeDataString(companyx.Text ?? "")}&companyxid={Uri.EscapeDataString(companyid.Text ?? "")}&companyxgroup={Uri.EscapeDataString(companyxgroup.Text ?? "")}&fileno={Uri.EscapeDataString(fileno.Text ?? "")}&username={Uri.EscapeDataString(username.Text ?? "")}&password={Uri.EscapeDataString(password.Text ?? "")}");
             var client = new HttpClient();
-            var response = await client.GetAsync(url);
-            activ.IsRunning = false;
-            if (response.IsSuccessStatusCode)
+            try
             {
-                await DisplayAlert("Success", "User added successfully!", "OK");
+                var response = await client.GetAsync(url);
+                activ.IsRunning = false;
+                if (response.IsSuccessStatusCode)
+                {
+                    await DisplayAlert("Success", "User added successfully!", "OK");
+                }
+                else
+                {
+                    await DisplayAlert("Error", "Unable to add user.", "OK");
+                }
             }
-            else
+            catch (Exception)
             {
+                activ.IsRunning = false;
                 await DisplayAlert("Error", "Unable to add user.", "OK");
             }
         }

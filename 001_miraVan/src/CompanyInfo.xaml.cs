@@ -70,18 +70,26 @@ namespace miraVan
             {
                 HttpClient httpClient = new HttpClient();
                 string url = CompanyInfoClass.ServerUrl($"https://www.inventory-portal.example/update_companyinfo_mobile.ashx?companyxid={Uri.EscapeDataString(varcompanyid)}&address={Uri.EscapeDataString(varaddress ?? "")}&telephone={Uri.EscapeDataString(vartelephone ?? "")}&companyx={Uri.EscapeDataString(varcompanyname ?? "")}&email={Uri.EscapeDataString(varemail ?? "")}");
-                var response = await httpClient.GetAsync(url);
+                try
+                {
+                    var response = await httpClient.GetAsync(url);
              
-                if (response.IsSuccessStatusCode)
-                {
-                    activ.IsRunning = false;
-                    await insertcompanyinfo();
-                    await DisplayAlert("Upate", "Record Updated Successfully", "OK");
+                    if (response.IsSuccessStatusCode)
+                    {
+                        activ.IsRunning = false;
+                        await insertcompanyinfo();
+                        await DisplayAlert("Upate", "Record Updated Successfully", "OK");
+                    }
+                    else
+                    {
+                        activ.IsRunning = false;
+                        await DisplayAlert("Contact your software vendor", "Error code IPAM del 00218", "OK");
+                    }
                 }
-                else
+                catch (Exception ex)
                 {
                     activ.IsRunning = false;
-                    await DisplayAlert("Contact your software vendor", "Error code IPAM del 00218", "OK");
+                    await DisplayAlert("Error", ex.Message, "OK");
                 }
             }
         }

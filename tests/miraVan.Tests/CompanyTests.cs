@@ -2,6 +2,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using miraVan.Models;
 using Xunit;
+using static miraVan.Tests.SavedListsTests;
 
 namespace miraVan.Tests
 {
@@ -54,6 +55,19 @@ namespace miraVan.Tests
             Assert.Contains("[GreetPage]", Relogin(rig, "Seller2", "pass22"));
             using var db = rig.Local();
             Assert.Equal(("Seller2", "pass22"), db.Table<userinfo>().Select(x => (x.username, x.password)).Single());
+        }
+
+        [Fact]
+        public async Task With_the_server_stopped_Update_Record_and_add_user_show_an_error_and_stop_the_spinner()
+        {
+            await using var rig = await Rig.StartAsync();
+            rig.Login();
+            await rig.StopServer();
+
+            rig.Run("tap Company");
+            Assert.Contains("[CompanyInfo]", Refused(rig, "tap save_record"));
+            rig.Do("tap add_user", "type username Seller2", "type password pass22");
+            Assert.Contains("[AddNewUserPage]", Refused(rig, "tap 8"));
         }
 
         [Fact]
