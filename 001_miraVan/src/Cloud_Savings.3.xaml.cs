@@ -266,25 +266,32 @@ namespace miraVan
             // Otherwise the suggestion list is hidden.
             if (!string.IsNullOrEmpty(term1)&& !string.IsNullOrEmpty(term2))
             {
-                var client = searchHttpClient;
-
-                // Both terms are URL-escaped, so spaces and symbols in a name reach the server
-                // intact.
-                var response = await client.GetAsync(CompanyInfoClass.ServerUrl("https://www.search-service.example/SeachHandler3y.ashx?term1=") + Uri.EscapeDataString(term1) + "&term2=" + Uri.EscapeDataString(term2));
-                // If the status is not a success, the list keeps whatever it showed before.
-                if (response.IsSuccessStatusCode)
+                try
                 {
-                    nameSuggestions = JsonConvert.DeserializeObject<List<string>>(await response.Content.ReadAsStringAsync());
-                    // If there are no suggestions, the list is hidden rather than shown empty.
-                    if (nameSuggestions.Count > 0)
+                    var client = searchHttpClient;
+
+                    // Both terms are URL-escaped, so spaces and symbols in a name reach the server
+                    // intact.
+                    var response = await client.GetAsync(CompanyInfoClass.ServerUrl("https://www.search-service.example/SeachHandler3y.ashx?term1=") + Uri.EscapeDataString(term1) + "&term2=" + Uri.EscapeDataString(term2));
+                    // If the status is not a success, the list keeps whatever it showed before.
+                    if (response.IsSuccessStatusCode)
                     {
-                        AutoCompleteListView.ItemsSource = nameSuggestions;
-                        AutoCompleteListView.IsVisible = true;
+                        nameSuggestions = JsonConvert.DeserializeObject<List<string>>(await response.Content.ReadAsStringAsync());
+                        // If there are no suggestions, the list is hidden rather than shown empty.
+                        if (nameSuggestions != null && nameSuggestions.Count > 0)
+                        {
+                            AutoCompleteListView.ItemsSource = nameSuggestions;
+                            AutoCompleteListView.IsVisible = true;
+                        }
+                        else
+                        {
+                            AutoCompleteListView.IsVisible = false;
+                        }
                     }
-                    else
-                    {
-                        AutoCompleteListView.IsVisible = false;
-                    }
+                }
+                catch (Exception ex)
+                {
+                    await DisplayAlert("Error", ex.Message, "OK");
                 }
             }
             else

@@ -75,27 +75,34 @@ namespace miraVan
 
                 var url = CompanyInfoClass.ServerUrl($"https://www.stockserver.example/edit_itemname.ashx?term1={Uri.EscapeDataString(cid)}&term2={Uri.EscapeDataString(last ?? "")}&term3={Uri.EscapeDataString(newName ?? "")}");
 
-                var response = await client.GetAsync(url);
+                try
+                {
+                    var response = await client.GetAsync(url);
 
-                if (response.IsSuccessStatusCode)
-                {
-                    activ.IsRunning = false;
-                    // The shared name is updated, but the label is not, so a second rename on this
-                    // page still sends the original name as the old one.
-                    Classes.Salesinfo_class.description2 = description3.Text;
-                    await DisplayAlert("Upate", "Record Updated Successfully", "OK");
+                    if (response.IsSuccessStatusCode)
+                    {
+                        activ.IsRunning = false;
+                        // The shared name is updated, but the label is not, so a second rename on this
+                        // page still sends the original name as the old one.
+                        Classes.Salesinfo_class.description2 = description3.Text;
+                        await DisplayAlert("Upate", "Record Updated Successfully", "OK");
+                    }
+                    else
+                    {
+                        activ.IsRunning = false;
+                        await DisplayAlert("Contact your software vendor", "Error code IPAM del 00218", "OK");
+                    }
                 }
-                else
+                catch (Exception ex)
                 {
                     activ.IsRunning = false;
-                    await DisplayAlert("Contact your software vendor", "Error code IPAM del 00218", "OK");
+                    await DisplayAlert("Error", ex.Message, "OK");
                 }
             }
         }
         public async Task updatesellingprice()
         {
-            // The spinner is cleared only after a response arrives; if GetAsync throws, the
-            // exception escapes the async void handler and the spinner keeps running.
+            // The spinner is cleared once a response arrives or the request fails.
             activ.IsRunning = true;
             string cid = CompanyInfoClass.companyxid_class;
             string itemname = description2.Text;
@@ -109,17 +116,25 @@ namespace miraVan
 
                 var url = CompanyInfoClass.ServerUrl($"https://www.stockserver.example/update_sellingprice.ashx?term1={Uri.EscapeDataString(cid)}&term2={Uri.EscapeDataString(itemname ?? "")}&term3={Uri.EscapeDataString(newsellingprice ?? "")}");
 
-                var response = await client.GetAsync(url);
+                try
+                {
+                    var response = await client.GetAsync(url);
 
-                if (response.IsSuccessStatusCode)
-                {
-                    activ.IsRunning = false;
-                    await DisplayAlert("Upate", "Record Updated Successful", "OK");
+                    if (response.IsSuccessStatusCode)
+                    {
+                        activ.IsRunning = false;
+                        await DisplayAlert("Upate", "Record Updated Successful", "OK");
+                    }
+                    else
+                    {
+                        activ.IsRunning = false;
+                        await DisplayAlert("Contact your software vendor", "Error code IPAM del 00218", "OK");
+                    }
                 }
-                else
+                catch (Exception ex)
                 {
                     activ.IsRunning = false;
-                    await DisplayAlert("Contact your software vendor", "Error code IPAM del 00218", "OK");
+                    await DisplayAlert("Error", ex.Message, "OK");
                 }
             }
         }
@@ -137,17 +152,25 @@ namespace miraVan
 
                 var url = CompanyInfoClass.ServerUrl($"https://www.stockserver.example/delete_inventory.ashx?term1={Uri.EscapeDataString(cid)}&term2={Uri.EscapeDataString(invoiceno ?? "")}");
 
-                var response = await client.GetAsync(url);
+                try
+                {
+                    var response = await client.GetAsync(url);
 
-                if (response.IsSuccessStatusCode)
-                {
-                    activ.IsRunning = false;
-                    await DisplayAlert("Delete", "Record deleted", "OK");
+                    if (response.IsSuccessStatusCode)
+                    {
+                        activ.IsRunning = false;
+                        await DisplayAlert("Delete", "Record deleted", "OK");
+                    }
+                    else
+                    {
+                        activ.IsRunning = false;
+                        await DisplayAlert("Contact your software vendor", "Error code IPAM del 00218", "OK");
+                    }
                 }
-                else
+                catch (Exception ex)
                 {
                     activ.IsRunning = false;
-                    await DisplayAlert("Contact your software vendor", "Error code IPAM del 00218", "OK");
+                    await DisplayAlert("Error", ex.Message, "OK");
                 }
             }
         }
