@@ -1,6 +1,7 @@
 using miraVan.Classes;
 using Rg.Plugins.Popup.Pages;
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -57,6 +58,7 @@ namespace miraVan
 
         private async void pay_cashp_Clicked(object sender, EventArgs e)
         {
+            if (Navigation.ModalStack.LastOrDefault() != this) return;
 
             // Cash is the only method that accepts "General Customer". The other buttons also
             // reject that name.
@@ -92,6 +94,7 @@ namespace miraVan
 
         private async void bank_transferp_Clicked(object sender, EventArgs e)
         {
+            if (Navigation.ModalStack.LastOrDefault() != this) return;
             if (txtamount_paid.Text == "" || txtamount_paid.Text == null)
             {
                 await DisplayAlert("Empty", "Total Paid can't be empty", "OK");
@@ -116,6 +119,7 @@ namespace miraVan
 
         private async void pay_posp_Clicked(object sender, EventArgs e)
         {
+            if (Navigation.ModalStack.LastOrDefault() != this) return;
             if (txtamount_paid.Text == "" || txtamount_paid.Text == null)
             {
                 await DisplayAlert("Empty", "Total Paid can't be empty", "OK");
@@ -141,6 +145,7 @@ namespace miraVan
 
         private async void USSDp_Clicked(object sender, EventArgs e)
         {
+            if (Navigation.ModalStack.LastOrDefault() != this) return;
             if (txtamount_paid.Text == "" || txtamount_paid.Text == null)
             {
                 await DisplayAlert("Empty", "Total Paid can't be empty", "OK");
@@ -165,6 +170,7 @@ namespace miraVan
 
         private async void chequep_Clicked(object sender, EventArgs e)
         {
+            if (Navigation.ModalStack.LastOrDefault() != this) return;
             if (txtamount_paid.Text == "" || txtamount_paid.Text == null)
             {
                 await DisplayAlert("Empty", "Total Paid can't be empty", "OK");
@@ -195,6 +201,7 @@ namespace miraVan
         }
         private async void closebtn_Clicked(object sender, EventArgs e)
         {
+            if (Navigation.ModalStack.LastOrDefault() != this) return;
 
             EnterList_Class.paymenttype = "Close";
             EnterList_Class.print_request = "Done";

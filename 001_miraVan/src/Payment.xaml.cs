@@ -212,6 +212,7 @@ namespace miraVan
         {
             // Get the selected item
             var selectedItem = e.SelectedItem as SaleItem;
+            if (selectedItem == null) return;
 
             // Store the selected customer for the details page
             miraVan.Classes.Salesinfo_class._invoiceno = selectedItem._customer_id;

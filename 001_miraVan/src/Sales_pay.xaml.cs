@@ -1,6 +1,7 @@
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using System;
+using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -30,6 +31,7 @@ namespace miraVan
 
         private async void pay_cash_Clicked(object sender, EventArgs e)
         {
+            if (Navigation.ModalStack.LastOrDefault() != this) return;
             
             // The payment type and print request are stored on EnterList_Class rather than
             // returned, so they must be set before the pop for the sale flow to read them.
@@ -46,6 +48,7 @@ namespace miraVan
         }
         private async void bank_transfer_Clicked(object sender, EventArgs e)
         {
+            if (Navigation.ModalStack.LastOrDefault() != this) return;
            
             EnterList_Class.paymenttype = "Bank Transfer";
             EnterList_Class.print_request = "Print";
@@ -58,6 +61,7 @@ namespace miraVan
         }
         private async void pay_pos_Clicked(object sender, EventArgs e)
         {
+            if (Navigation.ModalStack.LastOrDefault() != this) return;
            
             EnterList_Class.paymenttype = "Pay POS";
             EnterList_Class.print_request = "Print";
@@ -71,6 +75,7 @@ namespace miraVan
 
         private async void USSD_Clicked(object sender, EventArgs e)
         {
+            if (Navigation.ModalStack.LastOrDefault() != this) return;
             EnterList_Class.paymenttype = "USSD";
             EnterList_Class.print_request = "Print";
 
@@ -81,6 +86,7 @@ namespace miraVan
 
         private async void cheque_Clicked(object sender, EventArgs e)
         {
+            if (Navigation.ModalStack.LastOrDefault() != this) return;
             EnterList_Class.paymenttype = "Cheque";
             EnterList_Class.print_request = "Print";
 
@@ -91,6 +97,7 @@ namespace miraVan
 
         private async void paylater_Clicked(object sender, EventArgs e)
         {
+            if (Navigation.ModalStack.LastOrDefault() != this) return;
             EnterList_Class.paymenttype = "Paylater";
             // Pay later sets "Done" instead of "Print", so no receipt is requested for it.
             EnterList_Class.print_request = "Done";
@@ -112,6 +119,7 @@ namespace miraVan
 
         private async void Button_Clicked(object sender, EventArgs e)
         {
+            if (Navigation.ModalStack.LastOrDefault() != this) return;
             // "Close" is stored as the payment type, so the sale flow has to treat it as no
             // payment chosen rather than as a method.
             EnterList_Class.paymenttype = "Close";

@@ -344,6 +344,7 @@ namespace miraVan
         /// </summary>
         private async void closebtn_Clicked_1(object sender, EventArgs e)
         {
+            if (Navigation.ModalStack.LastOrDefault() != this) return;
             EnterList_Class.paymenttype = "Close";
             await Navigation.PopModalAsync();
             pageClosedTaskCompletionSource.SetResult(true);

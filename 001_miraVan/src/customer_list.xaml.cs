@@ -133,6 +133,7 @@ namespace miraVan
         }
         async void closebtn_Clicked(object sender, EventArgs e)
         {
+            if (Navigation.ModalStack.LastOrDefault() != this) return;
             EnterList_Class.paymenttype = "Close"; // used to close 
             await Navigation.PopModalAsync();
             // This source is created once per page, so a second SetResult here would throw.
@@ -142,6 +143,8 @@ namespace miraVan
         {
             // cust is null when the selection is not a SaleItem or has been cleared.
             var cust = e.SelectedItem as SaleItem;
+            if (cust == null) return;
+            if (Navigation.ModalStack.LastOrDefault() != this) return;
             Salesinfo_class._customername = cust._customer_name;
             Salesinfo_class.previous_balance = cust._balance;
 

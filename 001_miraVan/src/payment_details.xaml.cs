@@ -217,6 +217,7 @@ namespace miraVan
 
         async void closebtn_Clicked(object sender, EventArgs e)
         {
+            if (Navigation.ModalStack.LastOrDefault() != this) return;
             EnterList_Class.paymenttype = "Close" ;
             await Navigation.PopModalAsync();
             pageClosedTaskCompletionSource.SetResult(true);
@@ -229,6 +230,8 @@ namespace miraVan
         private async void MyListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             var selectedItem = e.SelectedItem as SaleItem;
+            if (selectedItem == null) return;
+            if (Navigation.ModalStack.LastOrDefault() != this) return;
             Salesinfo_class._customername = selectedItem._customer_name;
             Salesinfo_class.previous_balance = selectedItem._balance;
 

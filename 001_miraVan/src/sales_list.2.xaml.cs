@@ -528,7 +528,7 @@ namespace miraVan
         {
             EnterList_Class.paymenttype = "Close";
             await Navigation.PopModalAsync();
-            pageClosedTaskCompletionSource.SetResult(true);
+            pageClosedTaskCompletionSource.TrySetResult(true);
         }
         private readonly object _dbLock = new object();
 
