@@ -42,7 +42,10 @@ namespace miraVan.Views
                 System.Threading.Tasks.Task.Run(async () =>
                 {
                     if(miraVan.Services.HttpService.IsConnected())
-                        DescriptionData.Text = await miraVan.Services.HttpService.GetAsync("Ext", filename);
+                    {
+                        var text = await miraVan.Services.HttpService.GetAsync("Ext", filename);
+                        Device.BeginInvokeOnMainThread(() => DescriptionData.Text = text);
+                    }
                     else Device.BeginInvokeOnMainThread(() => Application.Current.MainPage.DisplayAlert("", miraVan.Resx.AppResources.NotConnectedMessage, "OK"));
                 });
             }

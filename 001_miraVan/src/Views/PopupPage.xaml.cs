@@ -21,11 +21,12 @@ namespace miraVan.Views
         }
 
         /// <summary>
-        /// After the disappearing animation ends, the top popup is popped from the stack.
+        /// The disappearing animation runs while this popup is already being removed, so nothing
+        /// more is popped here.
         /// </summary>
         protected async override void OnDisappearingAnimationEnd()
         {
-           await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync();
+            base.OnDisappearingAnimationEnd();
         }
 
         void OnClosePopupTapped(object sender, System.EventArgs e)

@@ -82,12 +82,17 @@ namespace miraVan.iOS
         {
             // iPad support ref. https://stackoverflow.com/questions/38639105/uialertcontroller-not-showing-on-ipad-pro/38650229
             UIAlertController alert = UIAlertController.Create(message, "", UIAlertControllerStyle.Alert);
-            // A popover anchor is set so the alert can also be presented on iPad.
-            alert.PopoverPresentationController.SourceRect = new CoreGraphics.CGRect(0, 0, 0, 0);
-            alert.PopoverPresentationController.PermittedArrowDirections = UIPopoverArrowDirection.Up;
+            // An alert-style controller has no popover controller; the anchor is set only when there
+            // is one.
+            if (alert.PopoverPresentationController != null)
+            {
+                alert.PopoverPresentationController.SourceRect = new CoreGraphics.CGRect(0, 0, 0, 0);
+                alert.PopoverPresentationController.PermittedArrowDirections = UIPopoverArrowDirection.Up;
+            }
             
             UIViewController viewController = UIApplication.SharedApplication.KeyWindow.RootViewController;
-            alert.PopoverPresentationController.SourceView = viewController.View;
+            if (alert.PopoverPresentationController != null)
+                alert.PopoverPresentationController.SourceView = viewController.View;
 
             UIAlertAction okAction = UIAlertAction.Create("OK", UIAlertActionStyle.Default, (obj)=>
             {
