@@ -59,7 +59,15 @@ namespace miraVan
         {
             base.OnAppearing();
             // this gets called before the page comes on screen
-            await Listsalesdb();
+            try
+            {
+                await Listsalesdb();
+            }
+            catch (Exception ex)
+            {
+                activ.IsRunning = false;
+                await DisplayAlert("Error", ex.Message, "OK");
+            }
         }
 
 
@@ -205,6 +213,7 @@ namespace miraVan
         {
             // Get the selected item
             var selectedItem = e.SelectedItem as SaleItem;
+            if (selectedItem == null) return;
 
             // Store the selected customer for the details page
             miraVan.Classes.Salesinfo_class._invoiceno = selectedItem._customer_id;

@@ -48,12 +48,20 @@ namespace miraVan
         {
             base.OnAppearing();
             // This is called when the page is about to appear
-            await Listsalesdb();
+            try
+            {
+                await Listsalesdb();
+            }
+            catch (Exception ex)
+            {
+                activ.IsRunning = false;
+                await DisplayAlert("Error", ex.Message, "OK");
+            }
         }
         public async Task Listsalesdb()
         {
-            // The spinner is stopped only after a non-empty result; with no company id, a failed
-            // request or an empty list it keeps running.
+            // The spinner is stopped only after a non-empty result or by OnAppearing's catch; with
+            // no company id, a failed status code or an empty list it keeps running.
             activ.IsRunning = true;
             var companyxid = miraVan.CompanyInfoClass.companyxid_class;
             if (!string.IsNullOrEmpty(companyxid))
@@ -125,6 +133,7 @@ namespace miraVan
         }
         async void closebtn_Clicked(object sender, EventArgs e)
         {
+            if (Navigation.ModalStack.LastOrDefault() != this) return;
             EnterList_Class.paymenttype = "Close"; // used to close 
             await Navigation.PopModalAsync();
             // This source is created once per page, so a second SetResult here would throw.
@@ -134,6 +143,8 @@ namespace miraVan
         {
             // cust is null when the selection is not a SaleItem or has been cleared.
             var cust = e.SelectedItem as SaleItem;
+            if (cust == null) return;
+            if (Navigation.ModalStack.LastOrDefault() != this) return;
             Salesinfo_class._customername = cust._customer_name;
             Salesinfo_class.previous_balance = cust._balance;
 

@@ -72,7 +72,15 @@ namespace miraVan
         protected async override void OnAppearing()
         {
             base.OnAppearing();
-            await Listsalesbyclient();
+            try
+            {
+                await Listsalesbyclient();
+            }
+            catch (Exception ex)
+            {
+                activ.IsRunning = false;
+                await DisplayAlert("Error", ex.Message, "OK");
+            }
         }
 
         private TaskCompletionSource<bool> pageClosedTaskCompletionSource = new TaskCompletionSource<bool>();
@@ -210,6 +218,7 @@ namespace miraVan
 
         async void closebtn_Clicked(object sender, EventArgs e)
         {
+            if (Navigation.ModalStack.LastOrDefault() != this) return;
             EnterList_Class.paymenttype = "Close" ;
             await Navigation.PopModalAsync();
             pageClosedTaskCompletionSource.SetResult(true);
@@ -222,6 +231,8 @@ namespace miraVan
         private async void MyListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             var selectedItem = e.SelectedItem as SaleItem;
+            if (selectedItem == null) return;
+            if (Navigation.ModalStack.LastOrDefault() != this) return;
             Salesinfo_class._customername = selectedItem._customer_name;
             Salesinfo_class.previous_balance = selectedItem._balance;
 

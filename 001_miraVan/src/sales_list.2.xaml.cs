@@ -488,7 +488,7 @@ namespace miraVan
             if (!confirm) return;
 
             await DeleteInvoiceLocalAsync(row._invoiceno);
-            await Listsalesdb();
+            await SafeRefreshAsync();
         }
 
         private async void Button_Clicked(object sender, EventArgs e)
@@ -529,7 +529,7 @@ namespace miraVan
         {
             EnterList_Class.paymenttype = "Close";
             await Navigation.PopModalAsync();
-            pageClosedTaskCompletionSource.SetResult(true);
+            pageClosedTaskCompletionSource.TrySetResult(true);
         }
         private readonly object _dbLock = new object();
 
@@ -594,7 +594,7 @@ namespace miraVan
 
             // Immediate load
             activ.IsRunning = true;
-            await Listsalesdb();
+            await SafeRefreshAsync();
             activ.IsRunning = false;
 
             // Refresh once

@@ -123,10 +123,10 @@ namespace miraVan.Tests
         // The server's own database, as the stand-in keeps it.
         public SQLiteConnection ServerDb() => new SQLiteConnection(Path.Combine(dir, "server.db3"));
 
-        // The server goes away: from now on the phone's requests fail.
-        public Task StopServer() => server.StopAsync();
-
         public Task<string> Get(string pathAndQuery) => Http.GetStringAsync(pathAndQuery);
+
+        // The server goes away (the phone keeps its network): every request from then on is refused.
+        public Task StopServer() => server.StopAsync();
 
         // The expiry check on the first sale screen: its alert, then back from the subscription page it opens.
         public string PastExpiry() => Do("answer OK", "back");
