@@ -31,6 +31,17 @@ namespace miraVan.Tests
             return db.Table<pelvatra_acct_arrangement_save>().ToList().Last().invoiceno;
         }
 
+        // Save to cloud checked, then a held sale of rice, once the server has it.
+        static async Task<string> HeldInTheCloud(Rig rig)
+        {
+            rig.Do("tap VIEW", "toggle chkSaveToCloud", "tap closebtn");
+            rig.Sell(3);
+            rig.Run("tap SAVE");
+            string rice = Held(rig);
+            await rig.ServerHas("/list_save.ashx?companyxid=1001", rice);
+            return rice;
+        }
+
         [Fact]
         public async Task Save_list_shows_a_sale_whose_upload_was_cut_off_prints_and_uploads_it_by_hand()
         {
@@ -163,11 +174,7 @@ namespace miraVan.Tests
         {
             await using var rig = await Rig.StartAsync();
             rig.Login();
-            rig.Do("tap VIEW", "toggle chkSaveToCloud", "tap closebtn");
-            rig.Sell(3);
-            rig.Run("tap SAVE");
-            string rice = Held(rig);
-            await rig.ServerHas("/list_save.ashx?companyxid=1001", rice);
+            string rice = await HeldInTheCloud(rig);
 
             var cloud = rig.Do("tap VIEW", "tap 5");
             Assert.Contains("[sales_list_save]", cloud);
@@ -197,11 +204,7 @@ namespace miraVan.Tests
         {
             await using var rig = await Rig.StartAsync();
             rig.Login();
-            rig.Do("tap VIEW", "toggle chkSaveToCloud", "tap closebtn");
-            rig.Sell(3);
-            rig.Run("tap SAVE");
-            string rice = Held(rig);
-            await rig.ServerHas("/list_save.ashx?companyxid=1001", rice);
+            string rice = await HeldInTheCloud(rig);
             Assert.Contains(rice, rig.Do("tap VIEW", "tap 5"));
             await rig.StopServer();
 
