@@ -289,6 +289,18 @@ namespace miraVan
             }
             return true;
         }
+        // A line deleted from the list: its arrangement row goes too, and its amount comes off the totals.
+        private void TakeOffLine(StaffTable line)
+        {
+            var pelvatraRecord = _sqLiteConnection.Table<pelvatra_acct_arrangement>().FirstOrDefault(x => x.description2 == line.description2 && x.invoiceno == EnterList_Class.invoiceno);
+            if (pelvatraRecord != null)
+            {
+                _sqLiteConnection.Delete(pelvatraRecord);
+            }
+            subtotal.Text = (double.Parse(subtotal.Text) - double.Parse(line.FullName.Substring(line.FullName.LastIndexOf('=') + 1))).ToString("N");
+            total.Text = subtotal.Text;
+        }
+
         private async void MyListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             if (e.SelectedItem == null)
@@ -310,14 +322,7 @@ namespace miraVan
                     try
                     {
                         _sqLiteConnection.Delete(selectedItem);
-                        var pelvatraRecord = _sqLiteConnection.Table<pelvatra_acct_arrangement>().FirstOrDefault(x => x.description2 == selectedItem.description2 && x.invoiceno == EnterList_Class.invoiceno);
-                        if (pelvatraRecord != null)
-                        {
-                            _sqLiteConnection.Delete(pelvatraRecord);
-                        }
-                        // Its amount comes off the totals.
-                        subtotal.Text = (double.Parse(subtotal.Text) - double.Parse(selectedItem.FullName.Substring(selectedItem.FullName.LastIndexOf('=') + 1))).ToString("N");
-                        total.Text = subtotal.Text;
+                        TakeOffLine(selectedItem);
                         RefeshListView();
                         await DisplayAlert("Deleted", "Item removed successfully", "OK");
                     }

@@ -696,14 +696,7 @@ namespace miraVan
                 int result = this._sqLiteConnection.Delete(item1);
                 if (result != 0)
                 {
-                    // Its arrangement row goes too, and its amount comes off the totals.
-                    var pelvatraRecord = _sqLiteConnection.Table<pelvatra_acct_arrangement>().FirstOrDefault(x => x.description2 == item1.description2 && x.invoiceno == EnterList_Class.invoiceno);
-                    if (pelvatraRecord != null)
-                    {
-                        _sqLiteConnection.Delete(pelvatraRecord);
-                    }
-                    subtotal.Text = (double.Parse(subtotal.Text) - double.Parse(item1.FullName.Substring(item1.FullName.LastIndexOf('=') + 1))).ToString("N");
-                    total.Text = subtotal.Text;
+                    TakeOffLine(item1);
                     RefeshListView();
                 }
             }
