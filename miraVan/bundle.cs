@@ -1,629 +1,766 @@
+using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-using Newtonsoft.Json;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
 using miraVan.Models;
+using Xamarin.Forms;
 using SQLite;
-using miraVan.Views;
-
-
+using miraVan.Classes;
+using miraVan.SQLite;
 
 namespace miraVan
 {
-    [System.ComponentModel.DesignTimeVisible(false)]
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class bundle : ContentPage
     {
-        private global::Xamarin.Forms.Button save_record;
-        private global::Xamarin.Forms.Button Post_Inventory_Main;
-        private global::Xamarin.Forms.Button menu_click;
-        private global::Xamarin.Forms.Entry qty;
-        private global::miraVan.CustomEntry EntryFullName;
-        private global::Xamarin.Forms.Grid autoback;
-        private global::Xamarin.Forms.ListView AutoCompleteListView;
-        private global::miraVan.CustomEntry3 raw_name;
-        private global::Xamarin.Forms.Grid autoback2;
-        private global::Xamarin.Forms.ListView AutoCompleteListView2;
-        private global::miraVan.CustomEntry3 description;
-        private global::Xamarin.Forms.Grid autoback1;
-        private global::Xamarin.Forms.ListView AutoCompleteListView1;
-        private global::Xamarin.Forms.Button select_bundle;
-        private global::miraVan.CustomEntry3 description2;
-        private global::Xamarin.Forms.Entry costprice;
-        private global::Xamarin.Forms.Entry price;
-        private global::Xamarin.Forms.Entry unitqty;
-        private global::miraVan.CustomEntry3 barcode;
-        private global::Xamarin.Forms.Label unittotal;
-        private global::Xamarin.Forms.ListView MyListView;
-        private global::Xamarin.Forms.Label subtotal;
-        private global::Xamarin.Forms.Label total;
-        private global::Xamarin.Forms.ActivityIndicator activ;
-        private global::Xamarin.Forms.Entry printerNameEntry;
-        private global::Xamarin.Forms.Label unitprice;
-        private global::Xamarin.Forms.Label itemname;
-        private global::Xamarin.Forms.Label username;
-        private global::miraVan.CustomEntry clientname;
-        private global::Xamarin.Forms.Grid expiryPopup;
-        private global::Xamarin.Forms.DatePicker expiryDatePicker;
+        List<string> nameSuggestions;
+        private readonly SQLiteConnection _sqLiteConnection;
+        private Xamarin.Essentials.FileResult _selectedImageFile;
+        public string type { get; set; }
+        public string forvisible { get; set; }
+        private ObservableCollection<string> _allDescriptions;
+        private ObservableCollection<string> _filteredDescriptions;
+        public double fortotal { get; set; }
+        private double varqty;
+        public MasterBehavior MasterBehavior { get; private set; }
+        public bool IsPresented { get; private set; }
+        private TaskCompletionSource<bool> PageClosedTask;
+        private static string Url => CompanyInfoClass.ServerUrl("https://www.salesbackend.example/salesinsert2022.asmx/Addsales");
+        private string _uploadedImageUrl = "";
+        private static string Url3 => CompanyInfoClass.ServerUrl("https://www.salesbackend.example/insert_into_payment_from_arrangement.asmx/Insertpay");
+        private static string Url4 => CompanyInfoClass.ServerUrl("https://www.salesbackend.example/update_arrangement.asmx/updatearrangement");
+        private static string Url2 => CompanyInfoClass.ServerUrl("https://www.salesbackend.example/insertsales.asmx/Insertsales");
+        const int RequestBluetoothPermissionId = 0;
+          private static string Urlinv => CompanyInfoClass.ServerUrl("https://www.salesbackend.example/insert_inventory2.asmx/Addcustomer");
 
         /// <summary>
-        /// Builds the page in code; the expiry popup spans all three rows so it overlays buttons,
-        /// list and footer.
+        /// The navigation bar is hidden, so the title view set during layout is not shown while
+        /// this page has no bar.
         /// </summary>
-        private void InitializeComponent()
+        public bundle()
         {
-            Color accent = Color.FromHex("#3464A4");
-            Color hint = Color.FromHex("#9E9E9E");
-            Color inputBackground = Color.FromHex("#FAFAFA");
-            BoxView Divider() => new BoxView
-            {
-                HeightRequest = 1.2,
-                BackgroundColor = Color.FromHex("#BDBDBD"),
-                HorizontalOptions = LayoutOptions.FillAndExpand
-            };
-
-            BackgroundColor = Color.FromHex("#F5F5F5");
-
-            // Title bar
-            var titleGrid = new Grid
-            {
-                HorizontalOptions = LayoutOptions.Center,
-                VerticalOptions = LayoutOptions.Center,
-                Margin = new Thickness(20, 0, 0, 0)
-            };
-            titleGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-            titleGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
-            var titleLabel = new Label
-            {
-                Text = "Wholesales Page",
-                TextColor = Color.White,
-                FontSize = 18,
-                VerticalTextAlignment = TextAlignment.Center,
-                VerticalOptions = LayoutOptions.Center
-            };
-            titleGrid.Children.Add(titleLabel, 0, 0);
-            var logo = new Image
-            {
-                Source = "tellerio_logo.png",
-                Aspect = Aspect.AspectFit,
-                HeightRequest = 30,
-                WidthRequest = 30,
-                HorizontalOptions = LayoutOptions.Start,
-                VerticalOptions = LayoutOptions.Center,
-                Margin = new Thickness(8, 0, 0, 0)
-            };
-            titleGrid.Children.Add(logo, 1, 0);
-            var titleView = new StackLayout
-            {
-                Orientation = StackOrientation.Horizontal,
-                HorizontalOptions = LayoutOptions.FillAndExpand
-            };
-            titleView.Children.Add(titleGrid);
-            NavigationPage.SetTitleView(this, titleView);
-
-            // Page layout
-            var mainGrid = new Grid
-            {
-                RowSpacing = 0,
-                BackgroundColor = Color.FromHex("#F5F5F5")
-            };
-            mainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-            mainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
-            mainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-
-            // Action buttons
-            var actionBar = new Grid
-            {
-                Padding = new Thickness(12, 10),
-                BackgroundColor = Color.White,
-                ColumnSpacing = 10
-            };
-            actionBar.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-            actionBar.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-            save_record = new Button
-            {
-                Text = "Save Record",
-                BackgroundColor = Color.FromHex("#D32F2F"),
-                TextColor = Color.White,
-                FontSize = 15,
-                FontAttributes = FontAttributes.Bold,
-                HeightRequest = 50,
-                CornerRadius = 10,
-                BorderWidth = 0,
-                HorizontalOptions = LayoutOptions.FillAndExpand,
-                VerticalOptions = LayoutOptions.Center
-            };
-            save_record.Clicked += Button_Clicked;
-            actionBar.Children.Add(save_record, 0, 0);
-            Post_Inventory_Main = new Button
-            {
-                Text = "Post Inventory",
-                BackgroundColor = accent,
-                TextColor = Color.White,
-                FontSize = 15,
-                FontAttributes = FontAttributes.Bold,
-                HeightRequest = 50,
-                CornerRadius = 10,
-                BorderWidth = 0,
-                HorizontalOptions = LayoutOptions.FillAndExpand,
-                VerticalOptions = LayoutOptions.Center
-            };
-            Post_Inventory_Main.Clicked += Post_Inventory_Main_Clicked;
-            actionBar.Children.Add(Post_Inventory_Main, 1, 0);
-            mainGrid.Children.Add(actionBar, 0, 0);
-
-            // Scrollable content
-            var content = new StackLayout
-            {
-                Padding = new Thickness(10),
-                Spacing = 12
-            };
-            var scroll = new ScrollView();
-
-            // Search card
-            var searchStack = new StackLayout { Spacing = 10 };
-            var searchCard = new Frame
-            {
-                BackgroundColor = Color.White,
-                CornerRadius = 12,
-                HasShadow = true,
-                Padding = new Thickness(12)
-            };
-            var searchGrid = new Grid { ColumnSpacing = 10 };
-            searchGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50) });
-            searchGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(75) });
-            searchGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-            menu_click = new Button
-            {
-                Text = "≡",
-                BackgroundColor = accent,
-                TextColor = Color.White,
-                FontSize = 18,
-                HeightRequest = 48,
-                WidthRequest = 48,
-                CornerRadius = 10,
-                BorderWidth = 0,
-                HorizontalOptions = LayoutOptions.Fill,
-                VerticalOptions = LayoutOptions.Center
-            };
-            menu_click.Clicked += SelectPrinterButton_Clicked;
-            searchGrid.Children.Add(menu_click, 0, 0);
-            qty = new Entry
-            {
-                HorizontalTextAlignment = TextAlignment.Center,
-                Keyboard = Keyboard.Numeric,
-                TextColor = Color.Black,
-                Placeholder = "Qty",
-                PlaceholderColor = hint,
-                BackgroundColor = inputBackground,
-                HeightRequest = 48,
-                VerticalOptions = LayoutOptions.Center
-            };
-            searchGrid.Children.Add(qty, 1, 0);
-            EntryFullName = new CustomEntry
-            {
-                Placeholder = "Search Global Record",
-                PlaceholderColor = hint,
-                BackgroundColor = inputBackground,
-                TextColor = Color.Black,
-                HeightRequest = 48,
-                VerticalOptions = LayoutOptions.Center
-            };
-            EntryFullName.TextChanged += OnSearchEntryTextChanged;
-            searchGrid.Children.Add(EntryFullName, 2, 0);
-            searchStack.Children.Add(searchGrid);
-
-            autoback = new Grid { IsVisible = false };
-            AutoCompleteListView = new ListView
-            {
-                BackgroundColor = Color.White,
-                IsVisible = false,
-                HasUnevenRows = true,
-                SeparatorVisibility = SeparatorVisibility.Default,
-                VerticalOptions = LayoutOptions.FillAndExpand,
-                HeightRequest = 220
-            };
-            AutoCompleteListView.ItemSelected += OnAutoCompleteListViewItemSelected;
-            var autoCompleteFrame = new Frame
-            {
-                BackgroundColor = Color.White,
-                CornerRadius = 10,
-                HasShadow = true,
-                Padding = new Thickness(0),
-                Margin = new Thickness(0, 2, 0, 0),
-                Content = AutoCompleteListView
-            };
-            autoback.Children.Add(autoCompleteFrame);
-            searchStack.Children.Add(autoback);
-            searchCard.Content = searchStack;
-            content.Children.Add(searchCard);
-
-            // Details card
-            var detailsStack = new StackLayout { Spacing = 16 };
-            var detailsCard = new Frame
-            {
-                BackgroundColor = Color.White,
-                CornerRadius = 12,
-                HasShadow = true,
-                Padding = new Thickness(14)
-            };
-
-            var rawNameStack = new StackLayout { Spacing = 2 };
-            raw_name = new CustomEntry3
-            {
-                TextColor = Color.Black,
-                FontSize = 18,
-                BackgroundColor = Color.Transparent,
-                Placeholder = "Retail Item Name",
-                PlaceholderColor = hint,
-                HeightRequest = 48
-            };
-            raw_name.TextChanged += OnDescription2TextChanged;
-            rawNameStack.Children.Add(raw_name);
-            rawNameStack.Children.Add(Divider());
-            detailsStack.Children.Add(rawNameStack);
-
-            autoback2 = new Grid { IsVisible = false };
-            AutoCompleteListView2 = new ListView
-            {
-                BackgroundColor = Color.LightSkyBlue,
-                IsVisible = false,
-                HasUnevenRows = true,
-                SeparatorVisibility = SeparatorVisibility.Default,
-                HeightRequest = 220
-            };
-            AutoCompleteListView2.ItemSelected += raw_name_selectedchange;
-            var rawNameFrame = new Frame
-            {
-                BackgroundColor = Color.LightSkyBlue,
-                CornerRadius = 10,
-                HasShadow = true,
-                Padding = new Thickness(0),
-                Content = AutoCompleteListView2
-            };
-            autoback2.Children.Add(rawNameFrame);
-            detailsStack.Children.Add(autoback2);
-
-            var descriptionStack = new StackLayout { Spacing = 2 };
-            description = new CustomEntry3
-            {
-                TextColor = Color.Black,
-                FontSize = 18,
-                BackgroundColor = Color.Transparent,
-                Placeholder = "Category",
-                PlaceholderColor = hint,
-                HeightRequest = 48
-            };
-            description.TextChanged += OnDescriptionTextChanged;
-            descriptionStack.Children.Add(description);
-            descriptionStack.Children.Add(Divider());
-            detailsStack.Children.Add(descriptionStack);
-
-            autoback1 = new Grid { IsVisible = false };
-            AutoCompleteListView1 = new ListView
-            {
-                BackgroundColor = Color.LightSkyBlue,
-                IsVisible = false,
-                HasUnevenRows = true,
-                SeparatorVisibility = SeparatorVisibility.Default,
-                HeightRequest = 220
-            };
-            AutoCompleteListView1.ItemSelected += description_selectedchange;
-            var descriptionFrame = new Frame
-            {
-                BackgroundColor = Color.LightSkyBlue,
-                CornerRadius = 10,
-                HasShadow = true,
-                Padding = new Thickness(0),
-                Content = AutoCompleteListView1
-            };
-            autoback1.Children.Add(descriptionFrame);
-            detailsStack.Children.Add(autoback1);
-
-            var bundleNameStack = new StackLayout { Spacing = 2 };
-            var bundleNameGrid = new Grid { ColumnSpacing = 8 };
-            bundleNameGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50) });
-            bundleNameGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-            select_bundle = new Button
-            {
-                Text = "≡",
-                BackgroundColor = accent,
-                TextColor = Color.White,
-                FontSize = 18,
-                HeightRequest = 48,
-                WidthRequest = 48,
-                CornerRadius = 10,
-                VerticalOptions = LayoutOptions.Center
-            };
-            select_bundle.Clicked += select_bundle_Clicked;
-            bundleNameGrid.Children.Add(select_bundle, 0, 0);
-            description2 = new CustomEntry3
-            {
-                TextColor = Color.Black,
-                FontSize = 18,
-                BackgroundColor = Color.Transparent,
-                Placeholder = "Bundle / Pack / Wholesales Name",
-                PlaceholderColor = hint,
-                HeightRequest = 48,
-                VerticalOptions = LayoutOptions.Center
-            };
-            bundleNameGrid.Children.Add(description2, 1, 0);
-            bundleNameStack.Children.Add(bundleNameGrid);
-            bundleNameStack.Children.Add(Divider());
-            detailsStack.Children.Add(bundleNameStack);
-
-            var priceGrid = new Grid { ColumnSpacing = 18 };
-            priceGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-            priceGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-            var costPriceStack = new StackLayout { Spacing = 2 };
-            costprice = new Entry
-            {
-                TextColor = Color.Black,
-                HorizontalTextAlignment = TextAlignment.Start,
-                FontSize = 18,
-                Placeholder = "Cost Price",
-                Keyboard = Keyboard.Numeric,
-                BackgroundColor = Color.Transparent,
-                PlaceholderColor = hint,
-                HeightRequest = 48
-            };
-            costprice.TextChanged += costprice_TextChanged;
-            costPriceStack.Children.Add(costprice);
-            priceGrid.Children.Add(costPriceStack, 0, 0);
-            var priceStack = new StackLayout { Spacing = 2 };
-            price = new Entry
-            {
-                TextColor = Color.Black,
-                HorizontalTextAlignment = TextAlignment.Start,
-                FontSize = 18,
-                Placeholder = "Selling Price",
-                Keyboard = Keyboard.Numeric,
-                BackgroundColor = Color.Transparent,
-                PlaceholderColor = hint,
-                HeightRequest = 48
-            };
-            priceStack.Children.Add(price);
-            priceGrid.Children.Add(priceStack, 1, 0);
-            detailsStack.Children.Add(priceGrid);
-
-            var packGrid = new Grid { ColumnSpacing = 18 };
-            packGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-            packGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-            var unitQtyStack = new StackLayout { Spacing = 2 };
-            unitqty = new Entry
-            {
-                TextColor = Color.Black,
-                HorizontalTextAlignment = TextAlignment.Start,
-                FontSize = 18,
-                Placeholder = "Qty in Pack",
-                Keyboard = Keyboard.Numeric,
-                BackgroundColor = Color.Transparent,
-                PlaceholderColor = hint,
-                HeightRequest = 48
-            };
-            unitqty.TextChanged += unitqty_TextChanged;
-            unitQtyStack.Children.Add(unitqty);
-            packGrid.Children.Add(unitQtyStack, 0, 0);
-            var barcodeStack = new StackLayout { Spacing = 2 };
-            barcode = new CustomEntry3
-            {
-                TextColor = Color.Black,
-                HorizontalTextAlignment = TextAlignment.Start,
-                FontSize = 18,
-                Placeholder = "Barcode",
-                BackgroundColor = Color.Transparent,
-                PlaceholderColor = hint,
-                HeightRequest = 48
-            };
-            barcodeStack.Children.Add(barcode);
-            barcodeStack.Children.Add(Divider());
-            packGrid.Children.Add(barcodeStack, 1, 0);
-            detailsStack.Children.Add(packGrid);
-
-            unittotal = new Label
-            {
-                Text = "Unit Total: 0.00",
-                TextColor = Color.FromHex("#222222"),
-                FontSize = 16,
-                FontAttributes = FontAttributes.Bold,
-                HorizontalTextAlignment = TextAlignment.Center,
-                Margin = new Thickness(0, 8, 0, 0)
-            };
-            detailsStack.Children.Add(unittotal);
-            detailsCard.Content = detailsStack;
-            content.Children.Add(detailsCard);
-
-            // Item list card
-            var itemsStack = new StackLayout { Spacing = 8 };
-            var itemsCard = new Frame
-            {
-                BackgroundColor = Color.White,
-                CornerRadius = 12,
-                HasShadow = true,
-                Padding = new Thickness(12)
-            };
-            itemsStack.Children.Add(new Label
-            {
-                Text = "Item List",
-                TextColor = Color.Black,
-                FontSize = 16,
-                FontAttributes = FontAttributes.Bold
-            });
-            MyListView = new ListView
-            {
-                HasUnevenRows = true,
-                SeparatorVisibility = SeparatorVisibility.Default,
-                BackgroundColor = Color.White,
-                VerticalOptions = LayoutOptions.FillAndExpand,
-                HeightRequest = 260
-            };
-            MyListView.ItemSelected += MyListView_ItemSelected;
-            itemsStack.Children.Add(MyListView);
-            itemsCard.Content = itemsStack;
-            content.Children.Add(itemsCard);
-
-            content.Children.Add(new BoxView { HeightRequest = 16, Opacity = 0 });
-            scroll.Content = content;
-            mainGrid.Children.Add(scroll, 0, 1);
-
-            // Totals footer
-            var footer = new Frame
-            {
-                BackgroundColor = Color.White,
-                CornerRadius = 0,
-                HasShadow = true,
-                Padding = new Thickness(10),
-                Margin = new Thickness(0)
-            };
-            var totalGrid = new Grid { ColumnSpacing = 10 };
-            totalGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
-            totalGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-            totalGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
-            totalGrid.Children.Add(new Image
-            {
-                HeightRequest = 24,
-                WidthRequest = 24,
-                Source = "subtotal.png",
-                HorizontalOptions = LayoutOptions.End,
-                VerticalOptions = LayoutOptions.Center,
-                Aspect = Aspect.AspectFit
-            }, 0, 0);
-            totalGrid.Children.Add(new Label
-            {
-                Text = "TOTAL",
-                HorizontalTextAlignment = TextAlignment.Start,
-                VerticalOptions = LayoutOptions.Center,
-                FontSize = 16,
-                FontAttributes = FontAttributes.Bold,
-                TextColor = Color.FromHex("#505050")
-            }, 1, 0);
-            subtotal = new Label
-            {
-                Text = "00.00",
-                FontSize = 18,
-                VerticalOptions = LayoutOptions.Center,
-                TextColor = Color.FromHex("#505050"),
-                FontAttributes = FontAttributes.Bold,
-                HorizontalTextAlignment = TextAlignment.End
-            };
-            totalGrid.Children.Add(subtotal, 2, 0);
-            footer.Content = totalGrid;
-            mainGrid.Children.Add(footer, 0, 2);
-
-            total = new Label
-            {
-                IsVisible = false,
-                Text = "00.00"
-            };
-            mainGrid.Children.Add(total);
-
-            activ = new ActivityIndicator
-            {
-                IsRunning = false,
-                Color = Color.Blue,
-                HorizontalOptions = LayoutOptions.Center,
-                VerticalOptions = LayoutOptions.Center,
-                HeightRequest = 70,
-                WidthRequest = 70
-            };
-            mainGrid.Children.Add(activ, 0, 1);
-
-            // Hidden working values
-            var hiddenStack = new StackLayout { IsVisible = false };
-            printerNameEntry = new Entry
-            {
-                TextColor = Color.Black,
-                HorizontalOptions = LayoutOptions.Start,
-                IsReadOnly = true,
-                Placeholder = "Please select printer."
-            };
-            printerNameEntry.TextChanged += OnTextChanged;
-            hiddenStack.Children.Add(printerNameEntry);
-            unitprice = new Label
-            {
-                Text = "amount.",
-                IsVisible = false
-            };
-            hiddenStack.Children.Add(unitprice);
-            itemname = new Label
-            {
-                Text = "amount.",
-                IsVisible = false
-            };
-            hiddenStack.Children.Add(itemname);
-            username = new Label
-            {
-                IsVisible = false,
-                Text = "Administrator"
-            };
-            hiddenStack.Children.Add(username);
-            clientname = new CustomEntry { IsVisible = false };
-            hiddenStack.Children.Add(clientname);
-            mainGrid.Children.Add(hiddenStack);
-
-            // Expiry date popup
-            expiryPopup = new Grid
-            {
-                IsVisible = false,
-                BackgroundColor = Color.FromRgba(0, 0, 0, 128)
-            };
-            Grid.SetRowSpan(expiryPopup, 3);
-            var popupFrame = new Frame
-            {
-                BackgroundColor = Color.White,
-                CornerRadius = 15,
-                Padding = new Thickness(20),
-                WidthRequest = 300,
-                VerticalOptions = LayoutOptions.Center,
-                HorizontalOptions = LayoutOptions.Center
-            };
-            var popupStack = new StackLayout { Spacing = 20 };
-            popupStack.Children.Add(new Label
-            {
-                Text = "Select Expiry Date",
-                FontSize = 18,
-                FontAttributes = FontAttributes.Bold,
-                HorizontalTextAlignment = TextAlignment.Center,
-                TextColor = Color.Black
-            });
-            expiryDatePicker = new DatePicker
-            {
-                Format = "dd/MM/yyyy",
-                MinimumDate = DateTime.Today
-            };
-            popupStack.Children.Add(expiryDatePicker);
-            var popupButtons = new Grid { ColumnSpacing = 10 };
-            popupButtons.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-            popupButtons.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-            var cancelButton = new Button
-            {
-                Text = "Cancel",
-                BackgroundColor = Color.FromHex("#E5E7EB"),
-                TextColor = Color.Black
-            };
-            cancelButton.Clicked += CancelExpiry_Clicked;
-            popupButtons.Children.Add(cancelButton, 0, 0);
-            var doneButton = new Button
-            {
-                Text = "Done",
-                BackgroundColor = accent,
-                TextColor = Color.White
-            };
-            doneButton.Clicked += DoneExpiry_Clicked;
-            popupButtons.Children.Add(doneButton, 1, 0);
-            popupStack.Children.Add(popupButtons);
-            popupFrame.Content = popupStack;
-            expiryPopup.Children.Add(popupFrame);
-            mainGrid.Children.Add(expiryPopup);
-
-            // Item templates
-            AutoCompleteListView.ItemTemplate = new DataTemplate(LoadDataTemplate);
-            AutoCompleteListView2.ItemTemplate = new DataTemplate(LoadDataTemplate);
-            AutoCompleteListView1.ItemTemplate = new DataTemplate(LoadDataTemplate2);
-            MyListView.ItemTemplate = new DataTemplate(LoadDataTemplate3);
-
-            Content = mainGrid;
+            InitializeComponent();
+            NavigationPage.SetHasNavigationBar(this, false);
+            nameSuggestions = new List<string>();
+            this._sqLiteConnection = DependencyService.Get<miraVan.SQLite.iSQLite>().GetConnection();
+            // The constructor clears the item table and the arrangement table, so each page
+            // instance starts with an empty bundle.
+            Deleteall();
+            qty.Text = "1";
+            LoadPrinter();
+            LoadCompanyInfo();
+            LoadUser();
+            DeletePelvatra_Arrangement();
+            // The invoice number is generated after LoadCompanyInfo so that it includes the
+            // company id.
+            GenerateRandomInvoiceNumber();
         }
+
+        // Method to select the device in Bluetooth
+        void SelectDevice(string printerName)
+        {
+            bool isSuccess = DependencyService.Get<miraVan.IBluetoothPrinterService>().SetCurrentDevice(printerName);
+            if (isSuccess)
+            {
+                var device = DependencyService.Get<miraVan.IBluetoothPrinterService>().GetCurrentDevice();
+
+                if (device != null)
+                {
+                    printerNameEntry.Text = device.Title;
+                }
+            }
+        }
+
+        public void LoadCompanyInfo()
+        {
+            List<companyinfo> companyinfoTable = this._sqLiteConnection.Table<companyinfo>().ToList();
+            if (companyinfoTable.Any())
+            {
+                var info = companyinfoTable.First();
+                CompanyInfoClass.companyxid_class = info.companyxid ?? "";
+                CompanyInfoClass.companyx_class = info.companyx ?? "";
+                CompanyInfoClass.address_class = info.address ?? ""; // Returns empty if address is null
+                CompanyInfoClass.telephone_class = info.telephone ?? "";
+                CompanyInfoClass.email_class = info.email ?? "";
+            }
+        }
+
+        public static string GenerateRandomInvoiceNumber()
+        {
+            // The timestamp resolves to ten-thousandths of a second. It is combined with a random
+            // number and the company id to make an invoice like "4821-<companyid>-<timestamp>".
+            string timestamp = DateTime.Now.ToString("yyyyMMddHHmmssffff"); // Unique timestamp
+            Random random = new Random();
+            // The upper bound of Next is exclusive, so the value ranges from 1000 to 9998.
+            int randomNumber = random.Next(1000, 9999); // Random 4-digit number
+
+            // Combine timestamp and random number
+            EnterList_Class.invoiceno = $"{randomNumber}-{CompanyInfoClass.companyxid_class}-{timestamp}";
+            return EnterList_Class.invoiceno; ;
+        }
+
+        public void LoadUser()
+        {
+            List<userinfo> userinfoTable = this._sqLiteConnection.Table<userinfo>().ToList();
+            if (userinfoTable.Any())
+            {
+                var info = userinfoTable.First();
+                UserInfo_Class.username = info.username ?? "";
+                UserInfo_Class.password = info.password ?? "";
+            }
+
+        }
+        // Method to load the printer in the SQLite table
+        private void LoadPrinter()
+        {
+            List<PrinterTable> PrinterTable = this._sqLiteConnection.Table<PrinterTable>().ToList();
+            if (PrinterTable.Any())
+            {
+                var info = PrinterTable.First();
+                printerNameEntry.Text = info.printername ?? "";
+
+                string printerName = printerNameEntry.Text;
+                SelectDevice(printerName);
+            }
+            else
+            {
+                printerNameEntry.Text = "";
+            }
+        }
+
+        private void OnprinterNameEntryTextChanged(object sender, TextChangedEventArgs e)
+        {
+            string newText = e.NewTextValue;
+
+            // Display a popup with the new text
+            DisplayAlert("Text Changed", "New text: " + newText, "OK");
+            Saveprinter();
+        }
+        private void OnTextChanged(object sender, TextChangedEventArgs e)
+        {
+            // An emptied quantity field is immediately reset to "1", so the quantity is never
+            // blank when an item is entered.
+            if (qty.Text == "") { qty.Text = "1"; }
+        }
+
+        // Method to save the printer
+        public void Saveprinter()
+        {
+            var info = new PrinterTable
+            {
+                printername = printerNameEntry.Text,
+            };
+            //truncate table
+            this._sqLiteConnection.DeleteAll<PrinterTable>();
+            //end truncate
+
+            int result = this._sqLiteConnection.Insert(info);
+            if (result != 0)
+            {
+                var myPrinterTable = this._sqLiteConnection.Table<PrinterTable>().OrderByDescending(x => x.ID).ToList();
+            }
+        }
+        private void SavePrinterButton_Clicked(object sender, EventArgs e)
+        {
+            Saveprinter();
+        }
+
+        public async Task selectprinter()
+        {
+            var availableDevices = DependencyService.Get<IBluetoothPrinterService>().GetAvailableDevices();
+
+            if (availableDevices != null && availableDevices.Count > 0)
+            {
+                var choices = availableDevices.Select(d => d.Title).ToArray();
+                string selectedDeviceTitle = await Application.Current.MainPage.DisplayActionSheet("Select printer device.", "Cancel",
+                    null, choices);
+
+                // A cancelled action sheet returns a title that is not in the choices, so no
+                // device is selected.
+                if (choices.Contains(selectedDeviceTitle))
+                {
+                    SelectDevice(selectedDeviceTitle);
+                }
+            }
+            else
+            {
+                await DisplayAlert("Select Printer", "No device.", "OK");
+            }
+        }
+
+        private async void SelectPrinterButton_Clicked(object sender, EventArgs e)
+        {
+
+            await cleartext();
+
+        }
+
+        private void PrintQrButton_Clicked(object sender, EventArgs e)
+        {
+            DependencyService.Get<miraVan.IBluetoothPrinterService>().PrintQR(EntryFullName.Text);
+        }
+
+
+        private void OnPageBClosed(object sender, EventArgs e)
+        {
+            if (PageClosedTask != null && !PageClosedTask.Task.IsCompleted)
+            {
+                PageClosedTask.SetResult(true);
+            }
+        }
+        /// <summary>
+        /// The returned task completes only when the pushed page disappears, so callers can await
+        /// the whole modal session.
+        /// </summary>
+        public async Task paypage()
+        {
+            PageClosedTask = new TaskCompletionSource<bool>();
+            EnterList_Class.total = total.Text;
+             var thirdPage = new Sales_pay();
+             // OnPageBClosed completes the task only once. Later Disappearing events on the same
+             // page are ignored because the task is already completed.
+             thirdPage.Disappearing += this.OnPageBClosed;
+             await Navigation.PushModalAsync(thirdPage);
+             await PageClosedTask.Task;
+        }
+
+        public async Task paylater()
+        {
+            // Only the "Paylater" payment type opens the pay-later page. For any other type the
+            // method returns at once.
+            if (EnterList_Class.paymenttype == "Paylater"){
+                PageClosedTask = new TaskCompletionSource<bool>();
+                EnterList_Class.total = total.Text;
+                var thirdPage = new Pay_later();
+                thirdPage.Disappearing += this.OnPageBClosed;
+                await Navigation.PushModalAsync(thirdPage);
+                await PageClosedTask.Task;
+            }
+        }
+        protected override async void OnAppearing()
+        {
+
+            base.OnAppearing();
+            RefeshListView();
+            autoback.IsVisible = false;
+            autoback1.IsVisible = false;
+            autoback2.IsVisible = false;
+
+            // The displayed total is captured here, so it reflects the list as it stood when the
+            // page appeared.
+            Classes.Salesinfo_class.total_payable = total.Text;
+
+            if (Classes.Salesinfo_class._customername != "" && Classes.Salesinfo_class._customername != null)
+            {
+                clientname.Text = Classes.Salesinfo_class._customername;
+            }
+            // Printing and posting happen when another page sets print_request to "Print" before
+            // this page reappears. Setting it to "Done" afterwards stops a repeat on the next
+            // appearance.
+            if (EnterList_Class.print_request == "Print")
+            {
+                await printdoc();
+                EnterList_Class.print_request = "Done";
+            }
+        }
+
+        public async Task access_control()
+        {
+            activ.IsRunning = true;
+
+
+            string caller = username.Text;
+            string companyxid = CompanyInfoClass.companyxid_class;
+            string username_class = UserInfo_Class.username;
+            string page = "new_pos2";
+
+            // The check runs only when both a company id and a username are loaded. Otherwise the
+            // method returns without hiding the spinner or denying access.
+            if (!string.IsNullOrEmpty(companyxid) && !string.IsNullOrEmpty(username_class))
+            {
+                // Create HTTP client
+                HttpClient client = new HttpClient();
+
+                string url = CompanyInfoClass.ServerUrl("https://www.salesbackend.example/access_control.ashx?term1=") + companyxid + "&term2=" + username_class + "&term3=" + page;
+                HttpResponseMessage mpesa_number = await client.GetAsync(url);
+                if (mpesa_number.IsSuccessStatusCode)
+                {
+                    string responseData = await mpesa_number.Content.ReadAsStringAsync();
+
+                    // Assuming the response is plain text or simple JSON with a key-value pair
+                    var updatedData = JsonConvert.DeserializeObject<List<string>>(responseData);
+
+                    // Any non-empty list grants access. An empty or null result sends the user to
+                    // GreetPage.
+                    if (updatedData != null && updatedData.Count > 0)
+                    {
+                        var data_output = updatedData[0];
+                        activ.IsRunning = false;
+                    }
+                    else
+                    {
+                        await DisplayAlert("NO ACCESS", "You do not have access to this page", "ok");
+                        activ.IsRunning = false;
+                        await Navigation.PushAsync(new GreetPage());
+                    }
+                }
+                else
+                {
+                    activ.IsRunning = false;
+                    // Handle error response
+                }
+            }
+        }
+        async Task printdoc()
+        {
+            // A "Close" payment type ends the flow here, so nothing is printed, posted or cleared.
+            if (EnterList_Class.paymenttype == "Close")
+            { return; }
+            activ.IsRunning = true;
+            // The list is reloaded in ascending ID order for the receipt, whereas RefeshListView
+            // shows newest first.
+            var myStaffTable2 = this._sqLiteConnection.Table<StaffTable>().OrderBy(x => x.ID).ToList();
+            MyListView.ItemsSource = myStaffTable2;
+
+            var currentitem = MyListView.ItemsSource as List<StaffTable>;
+            var transinfo = new companyinfo();
+
+
+
+
+            if (currentitem != null)
+            {
+
+                StringBuilder printText = new StringBuilder();
+                // Build print text with receipt details
+                printText.Append("********************************\n");
+                printText.Append(CompanyInfoClass.companyx_class + "\n");
+                printText.Append(CompanyInfoClass.address_class + "\n");
+                printText.Append(CompanyInfoClass.telephone_class + "\n");
+                printText.Append("********************************\n");
+                printText.Append(Classes.Salesinfo_class._customername + "\n");
+                printText.Append("--------------------------------\n");
+
+                // Iterate over each item in the ListView
+
+                foreach (var item in currentitem)
+                {
+
+                    printText.Append(item.FullName + "\n");
+                    printText.Append("----" + "\n");
+
+                }
+                printText.Append("--------------------------------\n");
+                printText.Append("Subtotal: " + subtotal.Text + "\n");
+                printText.Append("Total Payable: " + total.Text + "\n");
+                printText.Append("--------------------------------\n");
+                printText.Append("Total Paid: " + Classes.Salesinfo_class.total_paid + "\n");
+                printText.Append("Current Balance: " + Classes.Salesinfo_class.current_balance + "\n");
+                printText.Append("Previous Balance: " + Classes.Salesinfo_class.previous_balance + "\n");
+                printText.Append("Total Balance: " + Classes.Salesinfo_class.total_balance + "\n");
+
+                printText.Append("--------------------------------\n");
+                printText.Append("Powered by: posvendor.example" + "\n");
+                printText.Append("********************************\n");
+                printText.Append("\n");
+                printText.Append("\n");
+
+                // With no saved printer the user is asked to pick one. If they cancel, the entry
+                // stays empty and printing is skipped, but the sale is still posted below.
+                if (printerNameEntry.Text == "")
+                {
+                    await selectprinter();
+                }
+                if (!string.IsNullOrEmpty(printerNameEntry.Text))
+                {
+                    try
+                    {
+                        DependencyService.Get<miraVan.IBluetoothPrinterService>().PrintText(printText.ToString());
+                    }
+                    catch (Exception ex)
+                    {
+                        // Handle the exception
+                        await DisplayAlert("Printing error", ex.Message, "OK");
+                    }
+                }
+                // The on-screen client name is reset only after printing, so the receipt above
+                // still carries the customer name from Salesinfo_class.
+                clientname.Text = "General Customer";
+
+            }
+            // Lines are posted before the Paylater calls and the sales header, and local data is
+            // cleared only after all of these. Failures only raise alerts, so the local clear
+            // still runs after a failed post.
+            await InsertDataFromSQLiteToWebService();
+            // The arrangement is updated before its payment is inserted. The category is then
+            // cleared so the next sale does not repeat these calls.
+            if (EnterList_Class.paymenttype_category == "Paylater")
+            {
+                await update_arrangement_method();
+                await insertpay_arrangement_method();
+                EnterList_Class.paymenttype_category = "";
+            }
+
+           // This reads save_table, which holds values from the last arrangement row posted above.
+           // If there were no rows, save_table keeps whatever it held before.
+           await insertintosales();
+            // Clearing the table and making a new invoice number must come after all posts,
+            // because the posts read the current invoice number and rows.
+            Deleteall();
+            GenerateRandomInvoiceNumber();
+            activ.IsRunning = false;
+
+            await DisplayAlert("Transaction", "Record Posted", "OK");
+            // The customer is reset last so that OnAppearing does not restore the previous name
+            // into clientname.
+            Classes.Salesinfo_class._customername = "";
+        }
+
+        public async Task InsertDataFromSQLiteToWebService()
+        {
+            // Each arrangement row is posted as its own request. A failed row raises an alert and
+            // the loop continues with the remaining rows.
+            var returnallsales = this._sqLiteConnection.Table<miraVan.Models.pelvatra_acct_arrangement>().ToList();
+            foreach (var cust in returnallsales)
+            {
+                save_table.unitprice = cust.unitprice;
+                save_table.unitqty = cust.unitqty;
+                save_table.unittotal = cust.unittotal;
+                save_table.totalpayable = cust.totalpayable;
+                save_table.description2 = cust.description2;
+                save_table.raw_name = cust.raw_name;
+                save_table.ddate = cust.ddate.ToString("yyyy-MM-dd");
+                save_table.invoiceno = cust.invoiceno;
+                save_table.companyxid = cust.companyxid;
+                save_table.users = UserInfo_Class.username;
+                // An empty or null customer name is saved back as "General Customer", so later
+                // requests in the same sale send that name too.
+                if (Classes.Salesinfo_class._customername == "" || Classes.Salesinfo_class._customername == null) { Classes.Salesinfo_class._customername = "General Customer"; }
+                save_table.clientname = Classes.Salesinfo_class._customername;
+                save_table.companyx = cust.companyx;
+                try
+                {
+                    var arrangement = new
+                    {
+                        unitprice = save_table.unitprice,
+                        unitqty = save_table.unitqty,
+                        unittotal = save_table.unittotal,
+                        totalpayable = Classes.Salesinfo_class.total_payable,
+                        description2 = save_table.description2,
+                        raw_name = save_table.raw_name,
+                        ddate = save_table.ddate,
+                        invoiceno = save_table.invoiceno,
+                        companyxid = save_table.companyxid,
+                        users = save_table.users,
+                        clientname = save_table.clientname,
+                        companyx = save_table.companyx
+                    };
+
+                    var payload = new
+                    {
+                        @params = arrangement // Wrapping the object inside a "params" field
+                    };
+
+                    // Create HTTP client
+                    HttpClient client = new HttpClient();
+                    string json = JsonConvert.SerializeObject(payload);
+                    var content = new StringContent(json, Encoding.UTF8, "application/json");
+                    var response = await client.PostAsync(Url, content);
+
+
+                    if (!response.IsSuccessStatusCode)
+                    {
+                        // Handle the case where the insertion failed
+                        await DisplayAlert("Error", "NP 001 178 , Record is not posted, ensure that you are properly logged in", "OK");
+                    }
+
+                }
+                catch (Exception ex)
+                {
+                    // Handle exceptions
+                    await DisplayAlert("ERROR LOG NP 00317", ex.Message, "OK");
+                }
+            }
+        }
+
+        public async Task insertpay_arrangement_method()
+        {
+            try
+            {
+
+                var payload = new
+                {
+                    users = UserInfo_Class.username,
+                    companyxid = CompanyInfoClass.companyxid_class
+                };
+                HttpClient client = new HttpClient();
+                string json = JsonConvert.SerializeObject(payload);
+                var content = new StringContent(json, Encoding.UTF8, "application/json");
+                var response = await client.PostAsync(Url3, content);
+                
+
+                if (!response.IsSuccessStatusCode)
+                {
+                    await DisplayAlert("Contact your software vendor", "Error code IPAM 00218", "OK");
+                }
+
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("error code 786", ex.Message, "OK");
+            }
+        }
+
+        public async Task update_arrangement_method()
+        {
+            try
+            {
+                var payload = new
+                {
+                    users = UserInfo_Class.username,
+                    companyxid = CompanyInfoClass.companyxid_class,
+                    invoiceno = EnterList_Class.invoiceno,
+                    totalpaid = Classes.Salesinfo_class.total_paid,
+                    totalpayable = Classes.Salesinfo_class.total_payable,
+                    clientname = Classes.Salesinfo_class._customername
+                };
+
+                HttpClient client = new HttpClient();
+                string json = JsonConvert.SerializeObject(payload);
+                var content = new StringContent(json, Encoding.UTF8, "application/json");
+                var response = await client.PostAsync(Url4, content);
+
+                if (!response.IsSuccessStatusCode)
+                {
+                    await DisplayAlert("Contact your software vendor", "Error code IPAM 00117", "OK");
+                }
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("error code 786", ex.Message, "OK");
+            }
+        }
+
+        public async Task insertintosales()
+        {
+            try
+            {
+                var salesParams = new
+                {
+                    invoiceno = save_table.invoiceno,
+                    users = save_table.users,
+                    companyxid = save_table.companyxid,
+                    totalpayable = save_table.totalpayable
+                };
+
+                var payload = new
+                {
+                    @params = salesParams
+                };
+
+                // Create HTTP client
+                HttpClient client = new HttpClient();
+                string json = JsonConvert.SerializeObject(payload);
+                var content = new StringContent(json, Encoding.UTF8, "application/json");
+                var response = await client.PostAsync(Url2, content);
+
+
+
+                if (!response.IsSuccessStatusCode)
+                {
+                    await DisplayAlert("Error", "NP 002", "OK");
+                }
+
+            }
+            catch (Exception ex)
+            {
+                // Handle exceptions
+                await DisplayAlert("ERROR CODE NP 00172", ex.Message, "OK");
+            }
+        }
+
+        void RefeshListView()
+        {
+            var myStaffTable = this._sqLiteConnection.Table<StaffTable>().OrderByDescending(x => x.ID).ToList();
+
+            MyListView.ItemsSource = myStaffTable;
+        }
+        public void Getitemname()
+        {
+            // Get the text from the entry
+            string text = EntryFullName.Text;
+            // Splitting on "-|-" yields the name and the price; the ". -|-" split is applied to
+            // the same text to get the name part alone.
+            string[] textArray = text.Split(new string[] { "-|-" }, StringSplitOptions.RemoveEmptyEntries);
+            string[] textArray2 = text.Split(new string[] { ". -|-" }, StringSplitOptions.RemoveEmptyEntries);
+            //[0]. shoe-|-3500 split by ". -|-"
+            //[0] shoe [1] 3500 split by "-|-"
+            if (textArray.Length == 2)
+            {
+                string sum = textArray2[0];
+                sum = sum.Trim(); // This trims whitespace from both ends
+                double numb = Convert.ToDouble(textArray[1].Trim());
+                unitprice.Text = numb.ToString();
+            }
+        }
+
+
+        public async Task Enterlist()
+        {
+
+
+            // Convert qty to a variable
+            if (qty.Text == "" || qty.Text == "Qty")
+            {
+                varqty = 1;
+                qty.Text = "1";
+            }
+            else
+            {
+                // double.Parse throws on non-numeric input, and nothing in this method catches it,
+                // so a bad quantity aborts before any row is inserted.
+                varqty = double.Parse(qty.Text);
+            }
+            //retrieve unit price and convert it to double
+            var unitprice_ = double.Parse(unitprice.Text);
+            //compute unittotal
+            var unittotal_ = varqty * unitprice_;
+
+            // "N" formats with group separators and two decimals in the current culture, so 1234.5
+            // becomes "1,234.50". Any later double.Parse of this text depends on that same
+            // culture.
+            var unittotal_to_two_decimal = unittotal_.ToString("N");
+            EnterList_Class.unittotal = unittotal_.ToString("N");
+
+            //retrieve subtotal
+            var subtotal_ = double.Parse(subtotal.Text) + unittotal_;
+            subtotal.Text = subtotal_.ToString("N");
+            //compute total
+            total.Text = subtotal.Text;
+
+            EnterList_Class.currentDate = DateTime.Now;
+
+            // Max over an empty table yields null through the int? cast, so the first row gets
+            // SerialNumber 2 while its label is numbered 1. Each later row is labelled with the
+            // previous max, so with a max of 4 the new row stores 5 and shows "4. ...".
+            var maxSerialNumber = this._sqLiteConnection.Table<StaffTable>().Max(x => (int?)x.SerialNumber);
+            int useMax = maxSerialNumber ?? 1;  // If maxSerialNumber is null, default to 1
+
+            var info = new StaffTable
+            {
+                description = description.Text,
+                raw_name = raw_name.Text,
+                SerialNumber = useMax + 1,
+                FullName = useMax + ". " + description2.Text + " x " + varqty + " = " + unittotal_to_two_decimal,
+                description2 = description2.Text,
+                sellingprice = price.Text,
+                costprice = costprice.Text,
+                quantity = unitqty.Text,
+                barcode = barcode.Text
+
+            };
+
+
+            // The row is inserted first and the arrangement save runs after it, so the list
+            // refresh below reflects the new row even if the arrangement save fails.
+            int result = this._sqLiteConnection.Insert(info);
+            await SavePelvatra_Arrangement();
+            if (result != 0)
+            {
+                RefeshListView();
+
+
+            }
+            // Clearing the entry runs whether or not the insert succeeded, ready for the next
+            // item.
+            EntryFullName.Text = "";
+
+        }
+
+
+
+        public void DeletePelvatra_Arrangement()
+        {
+            this._sqLiteConnection.DeleteAll<miraVan.Models.pelvatra_acct_arrangement>();
+        }
+        void ButtonDelete_OnClicked(object sender, EventArgs e)
+        {
+            try
+            {
+                var item1 = this.MyListView.SelectedItem as StaffTable;
+                // Delete is called with whatever is selected, even if nothing is. Any exception is
+                // swallowed, so a failed delete leaves the list unchanged without any message.
+                int result = this._sqLiteConnection.Delete(item1);
+                if (result != 0)
+                {
+                    TakeOffLine(item1);
+                    RefeshListView();
+                }
+            }
+            catch (Exception)
+            {
+
+            }
+        }
+
+
+
+        public async Task SaveAllToInventoryMain()
+        {
+            try
+            {
+                // Safely retrieve data on background thread
+                List<pelvatra_acct_arrangement> arrangements = await Task.Run(() =>
+                    _sqLiteConnection.Table<pelvatra_acct_arrangement>().ToList()
+                );
+
+                // An empty arrangement table is a no-op.
+                if (arrangements == null || arrangements.Count == 0)
+                {
+                    return;
+                }
+
+                List<inventory_main> inventoryList = new List<inventory_main>();
+
+                foreach (var arrangement in arrangements)
+                {
+                    var inventoryItem = new inventory_main
+                    {
+                        description = arrangement.description,
+                        description2 = arrangement.description2,
+                        raw_type = "cooked",
+                        unityqty = string.IsNullOrEmpty(arrangement.unitqty) ? 0 : Convert.ToInt32(arrangement.unitqty),
+                        officer = arrangement.price,
+                        barcode = arrangement.barcode,
+                        merge_code = arrangement.merge_code
+                    };
+
+                    inventoryList.Add(inventoryItem);
+                }
+
+                await Task.Run(() =>
+                {
+                    foreach (var inventoryItem in inventoryList)
+                    {
+                        // InsertOrReplace replaces a row that has the same primary key, so
+                        // repeated runs update existing rows instead of adding duplicates.
+                        _sqLiteConnection.InsertOrReplace(inventoryItem);
+                    }
+                });
+            }
+            catch (Exception ex)
+            {
+                await Application.Current.MainPage.DisplayAlert(
+                    "Error",
+                    ex.Message,
+                    "OK"
+                );
+            }
+        }
+
+
     }
 }
