@@ -62,7 +62,7 @@ namespace miraVan
                 total.Text = "00.00";
                 subtotal.Text = "0.00";
                 unittotal.Text = "0.00";
-                RefeshListView();
+                RefreshListView();
 
             }
             catch (Exception) 
@@ -172,7 +172,7 @@ namespace miraVan
                     await Application.Current.MainPage.DisplayAlert("Info", "No records found in the database.", "OK");
                 }
 
-                RefeshListView();
+                RefreshListView();
             }
             catch (Exception ex)
             {
@@ -323,7 +323,7 @@ namespace miraVan
                     {
                         _sqLiteConnection.Delete(selectedItem);
                         TakeOffLine(selectedItem);
-                        RefeshListView();
+                        RefreshListView();
                         await DisplayAlert("Deleted", "Item removed successfully", "OK");
                     }
                     catch (Exception ex)

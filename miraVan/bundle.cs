@@ -244,7 +244,7 @@ namespace miraVan
         {
 
             base.OnAppearing();
-            RefeshListView();
+            RefreshListView();
             autoback.IsVisible = false;
             autoback1.IsVisible = false;
             autoback2.IsVisible = false;
@@ -320,7 +320,7 @@ namespace miraVan
             if (EnterList_Class.paymenttype == "Close")
             { return; }
             activ.IsRunning = true;
-            // The list is reloaded in ascending ID order for the receipt, whereas RefeshListView
+            // The list is reloaded in ascending ID order for the receipt, whereas RefreshListView
             // shows newest first.
             var myStaffTable2 = this._sqLiteConnection.Table<StaffTable>().OrderBy(x => x.ID).ToList();
             MyListView.ItemsSource = myStaffTable2;
@@ -582,7 +582,7 @@ namespace miraVan
             }
         }
 
-        void RefeshListView()
+        void RefreshListView()
         {
             var myStaffTable = this._sqLiteConnection.Table<StaffTable>().OrderByDescending(x => x.ID).ToList();
 
@@ -670,7 +670,7 @@ namespace miraVan
             await SavePelvatra_Arrangement();
             if (result != 0)
             {
-                RefeshListView();
+                RefreshListView();
 
 
             }
@@ -697,7 +697,7 @@ namespace miraVan
                 if (result != 0)
                 {
                     TakeOffLine(item1);
-                    RefeshListView();
+                    RefreshListView();
                 }
             }
             catch (Exception)
