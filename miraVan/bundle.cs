@@ -285,10 +285,10 @@ namespace miraVan
                 HttpClient client = new HttpClient();
 
                 string url = CompanyInfoClass.ServerUrl("https://www.salesbackend.example/access_control.ashx?term1=") + companyxid + "&term2=" + username_class + "&term3=" + page;
-                HttpResponseMessage mpesa_number = await client.GetAsync(url);
-                if (mpesa_number.IsSuccessStatusCode)
+                HttpResponseMessage response = await client.GetAsync(url);
+                if (response.IsSuccessStatusCode)
                 {
-                    string responseData = await mpesa_number.Content.ReadAsStringAsync();
+                    string responseData = await response.Content.ReadAsStringAsync();
 
                     // Assuming the response is plain text or simple JSON with a key-value pair
                     var updatedData = JsonConvert.DeserializeObject<List<string>>(responseData);
