@@ -187,7 +187,7 @@ namespace miraVan
                 HorizontalOptions = LayoutOptions.Fill,
                 VerticalOptions = LayoutOptions.Center
             };
-            menu_click.Clicked += SelectPrinterButton_Clicked;
+            menu_click.Clicked += menu_click_Clicked;
             searchGrid.Children.Add(menu_click, 0, 0);
             qty = new Entry
             {
