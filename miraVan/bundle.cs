@@ -423,24 +423,24 @@ namespace miraVan
         {
             // Each arrangement row is posted as its own request. A failed row raises an alert and
             // the loop continues with the remaining rows.
-            var returnallsales = this._sqLiteConnection.Table<miraVan.Models.pelvatra_acct_arrangement>().ToList();
-            foreach (var cust in returnallsales)
+            var arrangementRows = this._sqLiteConnection.Table<miraVan.Models.pelvatra_acct_arrangement>().ToList();
+            foreach (var row in arrangementRows)
             {
-                save_table.unitprice = cust.unitprice;
-                save_table.unitqty = cust.unitqty;
-                save_table.unittotal = cust.unittotal;
-                save_table.totalpayable = cust.totalpayable;
-                save_table.description2 = cust.description2;
-                save_table.raw_name = cust.raw_name;
-                save_table.ddate = cust.ddate.ToString("yyyy-MM-dd");
-                save_table.invoiceno = cust.invoiceno;
-                save_table.companyxid = cust.companyxid;
+                save_table.unitprice = row.unitprice;
+                save_table.unitqty = row.unitqty;
+                save_table.unittotal = row.unittotal;
+                save_table.totalpayable = row.totalpayable;
+                save_table.description2 = row.description2;
+                save_table.raw_name = row.raw_name;
+                save_table.ddate = row.ddate.ToString("yyyy-MM-dd");
+                save_table.invoiceno = row.invoiceno;
+                save_table.companyxid = row.companyxid;
                 save_table.users = UserInfo_Class.username;
                 // An empty or null customer name is saved back as "General Customer", so later
                 // requests in the same sale send that name too.
                 if (Classes.Salesinfo_class._customername == "" || Classes.Salesinfo_class._customername == null) { Classes.Salesinfo_class._customername = "General Customer"; }
                 save_table.clientname = Classes.Salesinfo_class._customername;
-                save_table.companyx = cust.companyx;
+                save_table.companyx = row.companyx;
                 try
                 {
                     var arrangement = new
