@@ -219,11 +219,11 @@ namespace miraVan
         {
             PageClosedTask = new TaskCompletionSource<bool>();
             EnterList_Class.total = total.Text;
-             var thirdPage = new Sales_pay();
+             var payPage = new Sales_pay();
              // OnPageBClosed completes the task only once. Later Disappearing events on the same
              // page are ignored because the task is already completed.
-             thirdPage.Disappearing += this.OnPageBClosed;
-             await Navigation.PushModalAsync(thirdPage);
+             payPage.Disappearing += this.OnPageBClosed;
+             await Navigation.PushModalAsync(payPage);
              await PageClosedTask.Task;
         }
 
@@ -234,9 +234,9 @@ namespace miraVan
             if (EnterList_Class.paymenttype == "Paylater"){
                 PageClosedTask = new TaskCompletionSource<bool>();
                 EnterList_Class.total = total.Text;
-                var thirdPage = new Pay_later();
-                thirdPage.Disappearing += this.OnPageBClosed;
-                await Navigation.PushModalAsync(thirdPage);
+                var payLaterPage = new Pay_later();
+                payLaterPage.Disappearing += this.OnPageBClosed;
+                await Navigation.PushModalAsync(payLaterPage);
                 await PageClosedTask.Task;
             }
         }
@@ -600,8 +600,8 @@ namespace miraVan
             //[0] shoe [1] 3500 split by "-|-"
             if (textArray.Length == 2)
             {
-                string sum = textArray2[0];
-                sum = sum.Trim(); // This trims whitespace from both ends
+                string itemName = textArray2[0];
+                itemName = itemName.Trim(); // This trims whitespace from both ends
                 double numb = Convert.ToDouble(textArray[1].Trim());
                 unitprice.Text = numb.ToString();
             }
