@@ -45,7 +45,7 @@ namespace miraVan
             InitializeComponent();
             NavigationPage.SetHasNavigationBar(this, false);
             nameSuggestions = new List<string>();
-            this._sqLiteConnection = DependencyService.Get<miraVan.SQLite.iSQLite>().GetConnection();
+            this._sqLiteConnection = DependencyService.Get<iSQLite>().GetConnection();
             // The constructor clears the item table and the arrangement table, so each page
             // instance starts with an empty bundle.
             Deleteall();
@@ -423,7 +423,7 @@ namespace miraVan
         {
             // Each arrangement row is posted as its own request. A failed row raises an alert and
             // the loop continues with the remaining rows.
-            var arrangementRows = this._sqLiteConnection.Table<miraVan.Models.pelvatra_acct_arrangement>().ToList();
+            var arrangementRows = this._sqLiteConnection.Table<pelvatra_acct_arrangement>().ToList();
             foreach (var row in arrangementRows)
             {
                 save_table.unitprice = row.unitprice;
@@ -684,7 +684,7 @@ namespace miraVan
 
         public void DeletePelvatra_Arrangement()
         {
-            this._sqLiteConnection.DeleteAll<miraVan.Models.pelvatra_acct_arrangement>();
+            this._sqLiteConnection.DeleteAll<pelvatra_acct_arrangement>();
         }
         void ButtonDelete_OnClicked(object sender, EventArgs e)
         {
