@@ -209,8 +209,8 @@ namespace miraVan
         public async Task<bool> insertinventory()
         {
             this.activ.IsRunning = true;
-            List<pelvatra_acct_arrangement> s = _sqLiteConnection.Table<pelvatra_acct_arrangement>().ToList();
-            foreach (var sale in s)
+            List<pelvatra_acct_arrangement> arrangements = _sqLiteConnection.Table<pelvatra_acct_arrangement>().ToList();
+            foreach (var sale in arrangements)
             {
                 save_table.companyxid = sale.companyxid;
                 if(Salesinfo_class._customername == "" || Salesinfo_class._customername == null)
@@ -386,13 +386,13 @@ namespace miraVan
         }
         public async Task cal()
         {
-            double vl1 = double.Parse(unitqty.Text);
+            double packQty = double.Parse(unitqty.Text);
 
-            double vl2 = double.Parse(costprice.Text);
+            double cost = double.Parse(costprice.Text);
 
-            if (vl1 >= 0 && vl2 >= 0)
+            if (packQty >= 0 && cost >= 0)
             {
-                fortotal = vl1 * vl2;
+                fortotal = packQty * cost;
                 this.unittotal.Text = fortotal.ToString("N");
             }
         }
