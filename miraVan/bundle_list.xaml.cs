@@ -223,10 +223,10 @@ namespace miraVan
             if (Xamarin.Essentials.Connectivity.NetworkAccess != Xamarin.Essentials.NetworkAccess.Internet)
                 return;
 
-            string merge_code = CompanyInfoClass.companyxid_class; 
+            string companyxid = CompanyInfoClass.companyxid_class; 
             string shared_merge_code = CompanyInfoClass.shared_merge_code;
-            // companyxid parameter accepts either companyxid or mergecode now
-            string url = CompanyInfoClass.ServerUrl($"https://api.service.example/list_bundle.ashx?companyxid={Uri.EscapeDataString(merge_code)}&merge_code={Uri.EscapeDataString(shared_merge_code)}");
+            // companyxid parameter accepts either companyxid or mergecode
+            string url = CompanyInfoClass.ServerUrl($"https://api.service.example/list_bundle.ashx?companyxid={Uri.EscapeDataString(companyxid)}&merge_code={Uri.EscapeDataString(shared_merge_code)}");
 
             var response = await _httpClient.GetAsync(url);
             if (!response.IsSuccessStatusCode) return;
