@@ -77,13 +77,12 @@ namespace miraVan
 
             try
             {
-                var iniinvoiced = CompanyInfoClass.companyxid_class;
-                if (!string.IsNullOrEmpty(iniinvoiced))
+                var companyId = CompanyInfoClass.companyxid_class;
+                if (!string.IsNullOrEmpty(companyId))
                 {
-                    var client = httpClient;
-                    var apiUrl = CompanyInfoClass.ServerUrl($"https://www.stock-service.example/Stock_List.ashx?term1={iniinvoiced}");
+                    var apiUrl = CompanyInfoClass.ServerUrl($"https://www.stock-service.example/Stock_List.ashx?term1={companyId}");
 
-                    HttpResponseMessage response = await client.GetAsync(apiUrl);
+                    HttpResponseMessage response = await httpClient.GetAsync(apiUrl);
                     if (response.IsSuccessStatusCode)
                     {
                         var jsonResponse = await response.Content.ReadAsStringAsync();
@@ -150,19 +149,18 @@ namespace miraVan
 
                 activ.IsRunning = true;
 
-                var iniinvoiced = CompanyInfoClass.companyxid_class;
+                var companyId = CompanyInfoClass.companyxid_class;
                 // Without a company id there is nothing to query; the method returns silently with
                 // no alert.
-                if (string.IsNullOrEmpty(iniinvoiced))
+                if (string.IsNullOrEmpty(companyId))
                 {
                     activ.IsRunning = false;
                     return;
                 }
 
-                var client = httpClient;
-                var apiUrl = CompanyInfoClass.ServerUrl($"https://www.stock-service.example/Stock_List.ashx?term1={iniinvoiced}");
+                var apiUrl = CompanyInfoClass.ServerUrl($"https://www.stock-service.example/Stock_List.ashx?term1={companyId}");
 
-                HttpResponseMessage response = await client.GetAsync(apiUrl);
+                HttpResponseMessage response = await httpClient.GetAsync(apiUrl);
 
                 if (!response.IsSuccessStatusCode)
                 {
@@ -294,7 +292,7 @@ namespace miraVan
                 }
 
                 // 3. DISPLAY ACTION SHEET
-                var result = await Xamarin.Forms.Application.Current.MainPage.DisplayActionSheet(
+                var result = await Application.Current.MainPage.DisplayActionSheet(
                     "Select printer device.",
                     "Cancel",
                     null,
@@ -316,7 +314,7 @@ namespace miraVan
                 else if (result != "Cancel")
                 {
                     // Handle unexpected result
-                    await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Select Printer", "Invalid selection.", "OK");
+                    await Application.Current.MainPage.DisplayAlert("Select Printer", "Invalid selection.", "OK");
                 }
             }
             catch (Exception ex)
@@ -358,13 +356,12 @@ namespace miraVan
             MyListView.ItemsSource = null;
             try
             {
-                var iniinvoiced = CompanyInfoClass.companyxid_class;
+                var companyId = CompanyInfoClass.companyxid_class;
                 var _search = running_balance.Text;
-                if (!string.IsNullOrEmpty(iniinvoiced))
+                if (!string.IsNullOrEmpty(companyId))
                 {
-                    var client = httpClient;
-                    var apiUrl = CompanyInfoClass.ServerUrl($"https://www.stock-service.example/Stock_List_Search.ashx?term1={iniinvoiced}&term2={Uri.EscapeDataString(_search ?? "")}");
-                    HttpResponseMessage response = await client.GetAsync(apiUrl);
+                    var apiUrl = CompanyInfoClass.ServerUrl($"https://www.stock-service.example/Stock_List_Search.ashx?term1={companyId}&term2={Uri.EscapeDataString(_search ?? "")}");
+                    HttpResponseMessage response = await httpClient.GetAsync(apiUrl);
                     if (response.IsSuccessStatusCode)
                     {
                         var jsonResponse = await response.Content.ReadAsStringAsync();
@@ -455,13 +452,13 @@ namespace miraVan
         }
         private async void MyListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
-            var customer = e.SelectedItem as SaleItem;
+            var selectedItem = e.SelectedItem as SaleItem;
             // A null selection also arrives when the selection is cleared, so it is ignored.
-            if (customer == null) return;
+            if (selectedItem == null) return;
 
             // ✅ Store values here (this runs BEFORE popup opens)
-            Salesinfo_class._invoiceno = customer._sn;
-            Salesinfo_class.description2 = customer._description2;
+            Salesinfo_class._invoiceno = selectedItem._sn;
+            Salesinfo_class.description2 = selectedItem._description2;
             // ✅ Create page AFTER setting values
             var popupPage = new inventory_sales_page();
 
