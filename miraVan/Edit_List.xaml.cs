@@ -47,12 +47,12 @@ namespace miraVan
             var list = _sqLiteConnection.Table<companyinfo>().ToList();
             if (list.Any())
             {
-                var customer = list.First();
-                CompanyInfoClass.companyxid_class = customer.companyxid ?? "";
-                CompanyInfoClass.companyx_class = customer.companyx ?? "";
-                CompanyInfoClass.address_class = customer.address ?? "";
-                CompanyInfoClass.telephone_class = customer.telephone ?? "";
-                CompanyInfoClass.email_class = customer.email ?? "";
+                var company = list.First();
+                CompanyInfoClass.companyxid_class = company.companyxid ?? "";
+                CompanyInfoClass.companyx_class = company.companyx ?? "";
+                CompanyInfoClass.address_class = company.address ?? "";
+                CompanyInfoClass.telephone_class = company.telephone ?? "";
+                CompanyInfoClass.email_class = company.email ?? "";
             }
         }
 
@@ -91,16 +91,15 @@ namespace miraVan
             if (!string.IsNullOrEmpty(account_company_extracted))
             {
                 // CALL FOR SALESINFO DATABASE
-                var clienthan = httpClient;
                 string url_sale_list = CompanyInfoClass.ServerUrl("https://www.inventoryhost.example/Stock_List.ashx?term1=") + account_company_extracted;
 
-                var response2 = await clienthan.GetAsync(url_sale_list);
+                var response2 = await httpClient.GetAsync(url_sale_list);
                 if (response2.IsSuccessStatusCode)
                 {
                     var jsonString2 = await response2.Content.ReadAsStringAsync();
 
-                    List<string> customerValuesList = JsonConvert.DeserializeObject<List<string>>(jsonString2);
-                    if (customerValuesList != null && customerValuesList.Count > 0)
+                    List<string> itemValues = JsonConvert.DeserializeObject<List<string>>(jsonString2);
+                    if (itemValues != null && itemValues.Count > 0)
                     {
                         var saleItems = new List<SaleItem>();                
                         
@@ -108,13 +107,13 @@ namespace miraVan
                         // item: serial number, name, quantity, selling price, cost price; the
                         // first three are shown. For example ["A1","Bolt","12","5","4"] gives one
                         // row showing quantity 12.00.
-                        for (int i = 0; i < customerValuesList.Count; i += 5)
+                        for (int i = 0; i < itemValues.Count; i += 5)
                         {
                             var saleItem = new SaleItem
                             {
-                                _sn = customerValuesList[i],
-                                _description2 = customerValuesList[i + 1],
-                                _balance2 = decimal.TryParse(customerValuesList[i + 2], out decimal balance) ? balance : 0,
+                                _sn = itemValues[i],
+                                _description2 = itemValues[i + 1],
+                                _balance2 = decimal.TryParse(itemValues[i + 2], out decimal balance) ? balance : 0,
                             };
 
                             // "N" formatting uses the current culture with two decimals and group
@@ -154,16 +153,15 @@ namespace miraVan
             if (!string.IsNullOrEmpty(account_company_extracted))
             {
                 // CALL FOR SALESINFO DATABASE
-                var clienthan = httpClient;
                 string url_sale_list = CompanyInfoClass.ServerUrl("https://www.inventoryhost.example/Stock_List.ashx?term1=") + account_company_extracted;
 
-                var response2 = await clienthan.GetAsync(url_sale_list);
+                var response2 = await httpClient.GetAsync(url_sale_list);
                 if (response2.IsSuccessStatusCode)
                 {
                     var jsonString2 = await response2.Content.ReadAsStringAsync();
 
-                    List<string> customerValuesList = JsonConvert.DeserializeObject<List<string>>(jsonString2);
-                    if (customerValuesList != null && customerValuesList.Count > 0)
+                    List<string> itemValues = JsonConvert.DeserializeObject<List<string>>(jsonString2);
+                    if (itemValues != null && itemValues.Count > 0)
                     {
                         var saleItems = new List<SaleItem>();
 
@@ -171,13 +169,13 @@ namespace miraVan
 
                         // Same five-strings-per-item layout as Listsalesdb. The total is summed
                         // in the same pass, so it always matches the printed rows.
-                        for (int i = 0; i < customerValuesList.Count; i += 5)
+                        for (int i = 0; i < itemValues.Count; i += 5)
                         {
                             var saleItem = new SaleItem
                             {
-                                _sn = customerValuesList[i],
-                                _description2 = customerValuesList[i + 1],
-                                _balance2 = decimal.TryParse(customerValuesList[i + 2], out decimal balance) ? balance : 0,
+                                _sn = itemValues[i],
+                                _description2 = itemValues[i + 1],
+                                _balance2 = decimal.TryParse(itemValues[i + 2], out decimal balance) ? balance : 0,
                             };
 
                             saleItem._balance = saleItem._balance2.ToString("N");
@@ -216,7 +214,7 @@ namespace miraVan
                                 // of ending the page.
                                 DependencyService.Get<IBluetoothPrinterService>().PrintText(printBuilder.ToString());
                             }
-                            catch (System.Exception ex)
+                            catch (Exception ex)
                             {
                                 await DisplayAlert("Printing error", ex.Message, "OK");
                             }
@@ -342,31 +340,30 @@ namespace miraVan
             if (!string.IsNullOrEmpty(account_company_extracted))
             {
                 // CALL FOR SALES INFO DATABASE WITH SEARCH CRITERIA                
-                var clientHandler = httpClient;
                 // The search text is escaped because it is typed by the user; a null Text is sent
                 // as an empty term2. The company id is appended as it is.
                 string urlSalesListSearch = CompanyInfoClass.ServerUrl($"https://www.inventoryhost.example/Stock_List_Search.ashx?term1={account_company_extracted}&term2={Uri.EscapeDataString(searchCriteria ?? "")}");
 
-                var response = await clientHandler.GetAsync(urlSalesListSearch);
+                var response = await httpClient.GetAsync(urlSalesListSearch);
                 if (response.IsSuccessStatusCode)
                 {
                     var jsonString = await response.Content.ReadAsStringAsync();
 
-                    List<string> customerValuesList = JsonConvert.DeserializeObject<List<string>>(jsonString);
-                    if (customerValuesList != null && customerValuesList.Count > 0)
+                    List<string> itemValues = JsonConvert.DeserializeObject<List<string>>(jsonString);
+                    if (itemValues != null && itemValues.Count > 0)
                     {
                         var saleItems = new List<SaleItem>();
 
                         // Same three-strings-per-item layout as the full list. An incomplete last
                         // triple throws ArgumentOutOfRangeException here, which the TextChanged
                         // handler shows as an alert.
-                        for (int i = 0; i < customerValuesList.Count; i += 3)
+                        for (int i = 0; i < itemValues.Count; i += 3)
                         {
                             var saleItem = new SaleItem
                             {
-                                _sn = customerValuesList[i],
-                                _description2 = customerValuesList[i + 1],
-                                _balance2 = decimal.TryParse(customerValuesList[i + 2], out decimal balance) ? balance : 0,
+                                _sn = itemValues[i],
+                                _description2 = itemValues[i + 1],
+                                _balance2 = decimal.TryParse(itemValues[i + 2], out decimal balance) ? balance : 0,
                             };
 
                             saleItem._balance = saleItem._balance2.ToString("N");
