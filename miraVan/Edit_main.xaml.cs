@@ -43,7 +43,7 @@ namespace miraVan
             }
 
             // The label shows the item selected elsewhere, read once when the page is built.
-            description2.Text = Classes.Salesinfo_class.description2;
+            description2.Text = Salesinfo_class.description2;
 
         }
         private async void menu_Clicked(object sender, EventArgs e)
@@ -64,7 +64,7 @@ namespace miraVan
             string cid = CompanyInfoClass.companyxid_class;
             // The old name comes from the label filled at construction, so it is the name the
             // server is matched on in term2.
-            string last = description2.Text;
+            string oldName = description2.Text;
             string newName = description3.Text;
 
             if (!string.IsNullOrEmpty(cid))
@@ -73,7 +73,7 @@ namespace miraVan
                 // that returns 200 on a failed rename still shows success.
                 var client = new HttpClient();
 
-                var url = CompanyInfoClass.ServerUrl($"https://www.stockserver.example/edit_itemname.ashx?term1={Uri.EscapeDataString(cid)}&term2={Uri.EscapeDataString(last ?? "")}&term3={Uri.EscapeDataString(newName ?? "")}");
+                var url = CompanyInfoClass.ServerUrl($"https://www.stockserver.example/edit_itemname.ashx?term1={Uri.EscapeDataString(cid)}&term2={Uri.EscapeDataString(oldName ?? "")}&term3={Uri.EscapeDataString(newName ?? "")}");
 
                 try
                 {
@@ -84,7 +84,7 @@ namespace miraVan
                         activ.IsRunning = false;
                         // The shared name is updated, but the label is not, so a second rename on this
                         // page still sends the original name as the old one.
-                        Classes.Salesinfo_class.description2 = description3.Text;
+                        Salesinfo_class.description2 = description3.Text;
                         await DisplayAlert("Upate", "Record Updated Successfully", "OK");
                     }
                     else
