@@ -43,15 +43,15 @@ namespace miraVan
             string companyxid = CompanyInfoClass.companyxid_class;
             string vardescription2 = description2.Text;
 
-            // Determine PassedText2 from PriceEntry, not PassedText2 field
-            string PassedText2 = PriceEntry.Text;
+            // Determine newPrice from PriceEntry, not the PassedText2 property
+            string newPrice = PriceEntry.Text;
 
             if (!string.IsNullOrEmpty(companyxid))
             {
                 HttpClient httpClient = new HttpClient();
                 // The price is sent exactly as typed, without being parsed as a number. Each value
                 // is URL-escaped so spaces and "&" in item names do not break the query string.
-                string url = CompanyInfoClass.ServerUrl("https://www.inventory-server.example/update_sellingprice.ashx?term1=") + Uri.EscapeDataString(companyxid) + "&term2=" + Uri.EscapeDataString(vardescription2 ?? "") + "&term3=" + Uri.EscapeDataString(PassedText2 ?? "");
+                string url = CompanyInfoClass.ServerUrl("https://www.inventory-server.example/update_sellingprice.ashx?term1=") + Uri.EscapeDataString(companyxid) + "&term2=" + Uri.EscapeDataString(vardescription2 ?? "") + "&term3=" + Uri.EscapeDataString(newPrice ?? "");
                 var response = await httpClient.GetAsync(url);
                 // A failed status only raises an alert. The caller still clears and reloads the
                 // local list afterwards.
@@ -74,15 +74,15 @@ namespace miraVan
         {
             try
             {
-                var getphone = _sqLiteConnection.Table<Models.companyinfo>().ToList();
-                if (getphone.Any())
+                var companyRows = _sqLiteConnection.Table<Models.companyinfo>().ToList();
+                if (companyRows.Any())
                 {
-                    var singlePhone = getphone.First();
-                    CompanyInfoClass.companyxid_class = singlePhone.companyxid ?? "";
-                    CompanyInfoClass.companyx_class = singlePhone.companyx ?? "";
-                    CompanyInfoClass.address_class = singlePhone.address ?? "";
-                    CompanyInfoClass.telephone_class = singlePhone.telephone ?? "";
-                    CompanyInfoClass.email_class = singlePhone.email ?? "";
+                    var company = companyRows.First();
+                    CompanyInfoClass.companyxid_class = company.companyxid ?? "";
+                    CompanyInfoClass.companyx_class = company.companyx ?? "";
+                    CompanyInfoClass.address_class = company.address ?? "";
+                    CompanyInfoClass.telephone_class = company.telephone ?? "";
+                    CompanyInfoClass.email_class = company.email ?? "";
                 }
             }
             catch (Exception ex)
