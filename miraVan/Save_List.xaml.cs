@@ -45,7 +45,7 @@ namespace miraVan
             {
                 // This check is repeated even though the caller checked connectivity earlier,
                 // because the connection can drop during a long upload.
-                if (Xamarin.Essentials.Connectivity.NetworkAccess != NetworkAccess.Internet)
+                if (Connectivity.NetworkAccess != NetworkAccess.Internet)
                 {
                     await DisplayAlert("Error", "No internet connection available.", "OK");
                     return false;
@@ -88,24 +88,24 @@ namespace miraVan
             }
         }
 
-        public void LoadUser()
+        public void LoadCompanyFields()
         {
-            var currentUser = _sqLiteConnection.Table<companyinfo>().ToList();
-            if (currentUser.Any())
+            var companies = _sqLiteConnection.Table<companyinfo>().ToList();
+            if (companies.Any())
             {
                 // Only the first companyinfo row is used. A null companyxid becomes an empty
                 // string.
-                var user = currentUser.First();
-                companyxid = user.companyxid ?? "";
+                var company = companies.First();
+                companyxid = company.companyxid ?? "";
                 companyx = CompanyInfoClass.companyx_class;
             }
         }
 
         public async Task UpdatePelvatraCompanyFieldsAsync()
         {
-            // If companyinfo has no rows, LoadUser leaves companyx and companyxid as they were,
+            // If companyinfo has no rows, LoadCompanyFields leaves companyx and companyxid as they were,
             // possibly null, and those values are written to every row.
-            LoadUser();
+            LoadCompanyFields();
             await Task.Run(() =>
             {
                 // There is no WHERE clause, so every row in the table, pending or not, is stamped
@@ -119,7 +119,7 @@ namespace miraVan
         {
             try
             {
-                if (Xamarin.Essentials.Connectivity.NetworkAccess != NetworkAccess.Internet)
+                if (Connectivity.NetworkAccess != NetworkAccess.Internet)
                 {
                     await DisplayAlert("Error", "No internet connection available.", "OK");
                     return;
@@ -461,7 +461,7 @@ namespace miraVan
 
         private async void upload_sales_Clicked(object sender, EventArgs e)
         {
-            if (Xamarin.Essentials.Connectivity.NetworkAccess != NetworkAccess.Internet)
+            if (Connectivity.NetworkAccess != NetworkAccess.Internet)
             {
                 await DisplayAlert("Error", "No internet connection available.", "OK");
                 return;
@@ -490,9 +490,9 @@ namespace miraVan
                     NavigationPage.SetHasBackButton(currentPage, true);
                     activ.IsRunning = false;
                 }
-                catch (Exception us)
+                catch (Exception ex)
                 {
-                    await DisplayAlert("Error", us.Message, "OK");
+                    await DisplayAlert("Error", ex.Message, "OK");
                 }
                 // Reloads the list after either outcome, so invoices that were uploaded and
                 // deleted disappear from the list.
