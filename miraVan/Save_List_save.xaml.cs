@@ -89,10 +89,10 @@ public partial class Save_List_save : ContentPage
     /// </summary>
     private async void OnGridTapped(object sender, EventArgs e)
     {
-        var grid = sender as Frame;
-        if (grid != null)
+        var frame = sender as Frame;
+        if (frame != null)
         {
-            var selectedSale = grid.BindingContext as PelvatraRecord;
+            var selectedSale = frame.BindingContext as PelvatraRecord;
             if (selectedSale != null)
             {
                 Salesinfo_class._paymentType = selectedSale.PaymentType;
