@@ -25,8 +25,8 @@ namespace miraVan.Views
         {
             // Scrolls the registered view to the bottom of its content; it does nothing while no
             // view is registered.
-            if(miraVan.Services.ScrollToEnd.view != null)
-                miraVan.Services.ScrollToEnd.view.ScrollToAsync(0, miraVan.Services.ScrollToEnd.view.ContentSize.Height, true);
+            if(ScrollToEnd.view != null)
+                ScrollToEnd.view.ScrollToAsync(0, ScrollToEnd.view.ContentSize.Height, true);
         }
 
         public PopResultPage(string filename)
@@ -39,11 +39,11 @@ namespace miraVan.Views
 
                 // The fetch runs off the UI thread so the constructor returns without waiting for
                 // it.
-                System.Threading.Tasks.Task.Run(async () =>
+                Task.Run(async () =>
                 {
-                    if(miraVan.Services.HttpService.IsConnected())
+                    if(HttpService.IsConnected())
                     {
-                        var text = await miraVan.Services.HttpService.GetAsync("Ext", filename);
+                        var text = await HttpService.GetAsync("Ext", filename);
                         Device.BeginInvokeOnMainThread(() => DescriptionData.Text = text);
                     }
                     else Device.BeginInvokeOnMainThread(() => Application.Current.MainPage.DisplayAlert("", miraVan.Resx.AppResources.NotConnectedMessage, "OK"));

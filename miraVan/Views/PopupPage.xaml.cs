@@ -29,7 +29,7 @@ namespace miraVan.Views
             base.OnDisappearingAnimationEnd();
         }
 
-        void OnClosePopupTapped(object sender, System.EventArgs e)
+        void OnClosePopupTapped(object sender, EventArgs e)
         {
             // The removal task is not awaited, so this handler returns before the popup is gone.
             Rg.Plugins.Popup.Services.PopupNavigation.Instance.RemovePageAsync(this);

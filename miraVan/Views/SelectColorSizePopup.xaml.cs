@@ -79,29 +79,29 @@ namespace miraVan.Views
 
                 string length = "0";
 
-                int badseps = dims.IndexOf("-|-");
+                int dimsSep = dims.IndexOf("-|-");
 
                 if ( badSep >= 0)
                 {
-                    string descs = dims.Substring(badseps + 3).Trim();
+                    string afterSep = dims.Substring(dimsSep + 3).Trim();
 
 
-                    int myind = descs.IndexOf(" x ");
-                    if (myind > 0)
+                    int xIndex = afterSep.IndexOf(" x ");
+                    if (xIndex > 0)
                     {
-                        length = descs.Substring(0, myind).Trim();
+                        length = afterSep.Substring(0, xIndex).Trim();
                     }
                 }
 
-                string descs2 = dims;
-                if (badseps > 0)
+                string namePart = dims;
+                if (dimsSep > 0)
                 {
-                    descs2 = dims.Substring(0, badseps).Trim();
+                    namePart = dims.Substring(0, dimsSep).Trim();
                 }
 
                 // For example, "1. Shirt -|- 30 x 20" gives "Shirt -|- 30": the number prefix, the
                 // text after the separator and the part from " x " onward are dropped.
-                insert_inventory_class.description2 = descs2 + " -|- " + length;
+                insert_inventory_class.description2 = namePart + " -|- " + length;
 
 
 
