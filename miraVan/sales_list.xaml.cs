@@ -120,7 +120,7 @@ namespace miraVan
         {
             try
             {
-                var networkAccess = Xamarin.Essentials.Connectivity.NetworkAccess;
+                var networkAccess = Connectivity.NetworkAccess;
 
                 if (networkAccess != NetworkAccess.Internet)
                 {
@@ -134,15 +134,13 @@ namespace miraVan
                 string dateString = newDate.ToString("M/d/yyyy"); // 'M' or 'MM' for month, 'd' or 'dd' for day, and 'yyyy' for the year
 
                 string companyId = CompanyInfoClass.companyxid_class;
-                string newdate = dateString;
 
                 // With no company id nothing is sent, and the spinner started above stays running.
                 if (!string.IsNullOrEmpty(companyId))
                 {
                     // Make the HTTP request
-                    var client = portalClient;
-                    string str_url = (CompanyInfoClass.ServerUrl($"https://www.salesportal.example/end_sales.ashx?term1={companyId}&term2={newdate}"));
-                    HttpResponseMessage response = await client.GetAsync(str_url);
+                    string str_url = (CompanyInfoClass.ServerUrl($"https://www.salesportal.example/end_sales.ashx?term1={companyId}&term2={dateString}"));
+                    HttpResponseMessage response = await portalClient.GetAsync(str_url);
 
                     if (response.IsSuccessStatusCode)
                     {
@@ -167,7 +165,7 @@ namespace miraVan
         {
             try
             {
-                var networkAccess = Xamarin.Essentials.Connectivity.NetworkAccess;
+                var networkAccess = Connectivity.NetworkAccess;
 
                 if (networkAccess != NetworkAccess.Internet)
                 {
@@ -188,9 +186,8 @@ namespace miraVan
                 }
 
                 string apiUrl = CompanyInfoClass.ServerUrl($"https://www.salesportal.example/listsales_endsales.ashx?term1={companyId}&startDate={startDatex}&endDate={endDatex}");
-                var client = portalClient;
 
-                HttpResponseMessage response = await client.GetAsync(apiUrl);
+                HttpResponseMessage response = await portalClient.GetAsync(apiUrl);
                 if (!response.IsSuccessStatusCode)
                 {
                     activ.IsRunning = false;
@@ -305,7 +302,7 @@ namespace miraVan
                     }
                 }
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 Console.WriteLine("Error in SelectDevice method: " + ex.Message);
             }
@@ -354,7 +351,7 @@ namespace miraVan
                     await Application.Current.MainPage.DisplayAlert("Select Printer", "Invalid selection.", "OK");
                 }
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 Console.WriteLine("Error in SelectPrinter method: " + ex.Message);
             }
@@ -374,9 +371,8 @@ namespace miraVan
                 if (!string.IsNullOrEmpty(companyId))
                 {
                     string apiUrl = CompanyInfoClass.ServerUrl($"https://www.salesportal.example/listsales.ashx?term1={companyId}&startDate={startDatex}&endDate={endDatex}");
-                    var client = portalClient;
 
-                    HttpResponseMessage response = await client.GetAsync(apiUrl);
+                    HttpResponseMessage response = await portalClient.GetAsync(apiUrl);
                     if (response.IsSuccessStatusCode)
                     {
                         string json = await response.Content.ReadAsStringAsync();
@@ -429,7 +425,7 @@ namespace miraVan
 
         public async Task Listsalesdb_search()
         {
-            var networkAccess = Xamarin.Essentials.Connectivity.NetworkAccess;
+            var networkAccess = Connectivity.NetworkAccess;
 
             if (networkAccess != NetworkAccess.Internet)
             {
@@ -451,31 +447,30 @@ namespace miraVan
                 if (!string.IsNullOrEmpty(companyId))
                 {
                     string apiUrl = CompanyInfoClass.ServerUrl($"https://www.salesportal.example/listsales_search.ashx?term1={companyId}&startDate={startDatex}&endDate={endDatex}");
-                    var client = portalClient;
-                    HttpResponseMessage response = await client.GetAsync(apiUrl);
+                    HttpResponseMessage response = await portalClient.GetAsync(apiUrl);
 
                     if (response.IsSuccessStatusCode)
                     {
                         string json = await response.Content.ReadAsStringAsync();
-                        List<string> itemNames = JsonConvert.DeserializeObject<List<string>>(json);
+                        List<string> salesData = JsonConvert.DeserializeObject<List<string>>(json);
 
-                        if (itemNames != null && itemNames.Count > 0)
+                        if (salesData != null && salesData.Count > 0)
                         {
                             List<SaleItem> saleItems = new List<SaleItem>();
                             decimal grandTotal = 0;
 
                             // Loop by 10 to include all properties
-                            for (int i = 0; i < itemNames.Count; i += 10)
+                            for (int i = 0; i < salesData.Count; i += 10)
                             {
                                 SaleItem sale = new SaleItem
                                 {
-                                    _date = itemNames[i + 9],
-                                    _clientname = itemNames[i],
-                                    _invoiceno = itemNames[i + 5],
-                                    _totalpaid = itemNames[i + 6],
+                                    _date = salesData[i + 9],
+                                    _clientname = salesData[i],
+                                    _invoiceno = salesData[i + 5],
+                                    _totalpaid = salesData[i + 6],
                                 };
 
-                                if (decimal.TryParse(itemNames[i + 6], out decimal totalPaid))
+                                if (decimal.TryParse(salesData[i + 6], out decimal totalPaid))
                                 {
                                     grandTotal += totalPaid;
                                 }
@@ -540,7 +535,7 @@ namespace miraVan
             activ.IsRunning = false;
         }
 
-        private async void Button_Clicked(object sender, System.EventArgs e)
+        private async void Button_Clicked(object sender, EventArgs e)
         {
             await Listsalesdb_search();
         }
