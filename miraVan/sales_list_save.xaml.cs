@@ -92,9 +92,8 @@ namespace miraVan
             var companyxid = CompanyInfoClass.companyxid_class;
             if (String.IsNullOrWhiteSpace(companyxid)) return;
 
-            string url2 = CompanyInfoClass.ServerUrl("https://www.salesportal.example/list_save.ashx?companyxid=") + Uri.EscapeDataString(companyxid);
-            var client = _httpClient;
-            HttpResponseMessage response = await client.GetAsync(url2);
+            string url = CompanyInfoClass.ServerUrl("https://www.salesportal.example/list_save.ashx?companyxid=") + Uri.EscapeDataString(companyxid);
+            HttpResponseMessage response = await _httpClient.GetAsync(url);
             
 
             if (!response.IsSuccessStatusCode)
@@ -161,7 +160,7 @@ namespace miraVan
             catch { }
         }
 
-        private static string Url2 => CompanyInfoClass.ServerUrl("https://www.salesportal.example/add_sales.ashx");
+        private static string AddSalesUrl => CompanyInfoClass.ServerUrl("https://www.salesportal.example/add_sales.ashx");
         public async Task<bool> InsertIntoSales()
         {
             try
@@ -172,9 +171,9 @@ namespace miraVan
                 var queryString = $"?invoiceno={Uri.EscapeDataString(save_table.invoiceno)}" +
                                   $"&users={Uri.EscapeDataString(save_table.users)}" +
                                   $"&companyxid={Uri.EscapeDataString(CompanyInfoClass.companyxid_class)}" +
-                                  $"&totalpayable={Uri.EscapeDataString(save_table.totalpayable.ToString())}";
+                                  $"&totalpayable={Uri.EscapeDataString(save_table.totalpayable)}";
 
-                var response = await client.GetAsync(Url2 + queryString);
+                var response = await client.GetAsync(AddSalesUrl + queryString);
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -203,15 +202,15 @@ namespace miraVan
             public string message { get; set; }
         }
 
-        private static string Url2d => CompanyInfoClass.ServerUrl("https://www.salesportal.example/delete_sales_save.ashx");
-        public async Task DeleteIntoSales()
+        private static string DeleteSavedSalesUrl => CompanyInfoClass.ServerUrl("https://www.salesportal.example/delete_sales_save.ashx");
+        public async Task DeleteSavedSales()
         {
             try
             {
                 var client = _httpClient;
 
                 var queryString = $"?companyxid={Uri.EscapeDataString(CompanyInfoClass.companyxid_class)}";
-                var response = await client.GetAsync(Url2d + queryString);
+                var response = await client.GetAsync(DeleteSavedSalesUrl + queryString);
                 
 
                 if (response.IsSuccessStatusCode)
@@ -273,11 +272,11 @@ namespace miraVan
 
                 if (listusers != null && listusers.Count > 0)
                 {
-                    var j = listusers.FirstOrDefault();
-                    if (j != null)
+                    var user = listusers.FirstOrDefault();
+                    if (user != null)
                     {
-                        UserInfo_Class.username = j.username;
-                        UserInfo_Class.password = j.password;
+                        UserInfo_Class.username = user.username;
+                        UserInfo_Class.password = user.password;
                     }
                 }
             }
@@ -295,7 +294,7 @@ namespace miraVan
             {
                 if (UserInfo_Class.username == "Administrator" || UserInfo_Class.username == "administrator")
                 {
-                    await DeleteIntoSales();
+                    await DeleteSavedSales();
                     await DisplayAlert("Done", "All records deleted", "OK");
                     await SafeRefreshAsync();
                 }
