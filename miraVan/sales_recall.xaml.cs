@@ -85,23 +85,22 @@ namespace miraVan
             activ.IsRunning = true;
             MyListView.ItemsSource = null;
 
-            string cml1 = CompanyInfoClass.companyxid_class;
+            string companyId = CompanyInfoClass.companyxid_class;
             // The invoice number is read from shared static state set by the calling screen, so it
             // must be set before this page appears.
-            string cml2 = miraVan.Classes.Salesinfo_class._invoiceno;
+            string invoiceNo = Salesinfo_class._invoiceno;
 
             // With no company id nothing is requested and the list stays empty, which later makes
             // PRINT report no data.
-            if (!string.IsNullOrEmpty(cml1))
+            if (!string.IsNullOrEmpty(companyId))
             {
-                HttpClient httpClient = _httpClient;
-                string url = CompanyInfoClass.ServerUrl("https://www.pos-backend.example/listsales_recall.ashx?term1=") + cml1 + "&term2=" + cml2;
-                HttpResponseMessage responseku = await httpClient.GetAsync(url);
+                string url = CompanyInfoClass.ServerUrl("https://www.pos-backend.example/listsales_recall.ashx?term1=") + companyId + "&term2=" + invoiceNo;
+                HttpResponseMessage response = await _httpClient.GetAsync(url);
 
-                if (responseku.IsSuccessStatusCode)
+                if (response.IsSuccessStatusCode)
                 {
-                    string jsonString = await responseku.Content.ReadAsStringAsync();
-                    List<string> salesData = Newtonsoft.Json.JsonConvert.DeserializeObject<List<string>>(jsonString);
+                    string jsonString = await response.Content.ReadAsStringAsync();
+                    List<string> salesData = JsonConvert.DeserializeObject<List<string>>(jsonString);
 
                     // nullcheck
                     if (salesData != null && salesData.Count > 0)
@@ -161,15 +160,15 @@ namespace miraVan
         {
             try
             {
-                var rete = this._sqLiteConnection.Table<userinfo>().ToList();
-                if (rete.Any())
+                var userRows = this._sqLiteConnection.Table<userinfo>().ToList();
+                if (userRows.Any())
                 {
-                    userinfo xm = rete.First();
+                    userinfo user = userRows.First();
 
-                    users.Text = xm.username ?? "";
+                    users.Text = user.username ?? "";
                     // Only the first stored user row is used; a missing company id becomes an
                     // empty string, which disables loading.
-                    CompanyInfoClass.companyxid_class = xm.companyid ?? "";
+                    CompanyInfoClass.companyxid_class = user.companyid ?? "";
                 }
 
             }
@@ -195,14 +194,13 @@ namespace miraVan
             MyListView.ItemsSource = null;
 
 
-            string cml1 = CompanyInfoClass.companyxid_class;
-            string cml2 = miraVan.Classes.Salesinfo_class._invoiceno;
+            string companyId = CompanyInfoClass.companyxid_class;
+            string invoiceNo = Salesinfo_class._invoiceno;
 
-            if (!string.IsNullOrEmpty(cml1))
+            if (!string.IsNullOrEmpty(companyId))
             {
-                HttpClient httpClient = _httpClient;
-                string url = CompanyInfoClass.ServerUrl("https://www.pos-backend.example/delete_sales.ashx?term1=") + cml1 + "&term2=" + cml2;
-                HttpResponseMessage response = await httpClient.GetAsync(url);
+                string url = CompanyInfoClass.ServerUrl("https://www.pos-backend.example/delete_sales.ashx?term1=") + companyId + "&term2=" + invoiceNo;
+                HttpResponseMessage response = await _httpClient.GetAsync(url);
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -335,9 +333,9 @@ namespace miraVan
                 this._sqLiteConnection.DeleteAll<PrinterTable>();
 
                 // insert
-                int insertsss = this._sqLiteConnection.Insert(model);
+                int inserted = this._sqLiteConnection.Insert(model);
 
-                if (insertsss != 0)
+                if (inserted != 0)
                 {
                     var where = this._sqLiteConnection.Table<PrinterTable>().OrderByDescending(x => x.ID).ToList();
                 }
@@ -412,9 +410,9 @@ namespace miraVan
 
                 printText.AppendLine("********************************");
 
-                foreach (var itemx in salesItems)
+                foreach (var item in salesItems)
                 {
-                    printText.AppendLine(itemx._unitqty + "   " + itemx._description2 + "   " + itemx._unittotal);
+                    printText.AppendLine(item._unitqty + "   " + item._description2 + "   " + item._unittotal);
                 }
 
                 printText.AppendLine("--------------------------------");
