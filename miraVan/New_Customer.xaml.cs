@@ -26,7 +26,7 @@ namespace miraVan
 
         readonly SQLiteConnection _sqLiteConnection;
 
-        static string Url2 => CompanyInfoClass.ServerUrl("https://www.customer-api.example/insert_customer.asmx/Addcustomer");  //add customer
+        static string AddCustomerUrl => CompanyInfoClass.ServerUrl("https://www.customer-api.example/insert_customer.asmx/Addcustomer");  //add customer
         public New_Customer()
         {
             InitializeComponent();
@@ -91,7 +91,7 @@ namespace miraVan
             await DisplayAlert("Info", "Defaults have been applied to fill the blank space", "OK");
         }
 
-        public async Task insertintosales()
+        public async Task InsertCustomer()
         {
             // Defaults are applied before the payload is built, so the filled-in values are what
             // get sent. The alert always shows, even when no field was blank.
@@ -104,7 +104,7 @@ namespace miraVan
                 // customer_id is sent as the label's full text, e.g. "Customer ID: 001", not just
                 // the number. customer_name gets no default, so a blank name is sent as empty or
                 // null.
-                var ite2 = new
+                var customer = new
                 {
                     companyxid = CompanyInfoClass.companyxid_class,
                     customer_id = customer_id.Text,
@@ -116,9 +116,9 @@ namespace miraVan
                     running_balance = running_balance.Text
                 };
 
-                var client2 = new HttpClient();
-                var contentstring = new StringContent(JsonConvert.SerializeObject(ite2), Encoding.UTF8, "application/json");
-                var response = await client2.PostAsync(Url2, contentstring);
+                var client = new HttpClient();
+                var contentstring = new StringContent(JsonConvert.SerializeObject(customer), Encoding.UTF8, "application/json");
+                var response = await client.PostAsync(AddCustomerUrl, contentstring);
                 if (response.IsSuccessStatusCode)
                 {
                     await DisplayAlert("Customer", "A new customer has been added successfully", "OK");
@@ -140,7 +140,7 @@ namespace miraVan
 
         async void save_record_Clicked(object sender, EventArgs e)
         {
-            await insertintosales();
+            await InsertCustomer();
             // The page closes whether or not the save worked, once the user has dismissed the
             // result alert.
             await Navigation.PopModalAsync();

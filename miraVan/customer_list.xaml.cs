@@ -13,7 +13,7 @@ using Xamarin.Forms.Xaml;
 namespace miraVan
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class customer_list : Xamarin.Forms.ContentPage
+    public partial class customer_list : ContentPage
     {
         public MasterBehavior MasterBehavior { get; private set; }
         public bool IsPresented { get; private set; }
@@ -63,25 +63,24 @@ namespace miraVan
             // The spinner is stopped only after a non-empty result or by OnAppearing's catch; with
             // no company id, a failed status code or an empty list it keeps running.
             activ.IsRunning = true;
-            var companyxid = miraVan.CompanyInfoClass.companyxid_class;
+            var companyxid = CompanyInfoClass.companyxid_class;
             if (!string.IsNullOrEmpty(companyxid))
             {
-                var httpClient = saleHttpClient;
                 string saleapi = CompanyInfoClass.ServerUrl("https://www.salesportal.example/customer_list.ashx?term=") + companyxid;
-                var saleresponse = await httpClient.GetAsync(saleapi);
+                var saleresponse = await saleHttpClient.GetAsync(saleapi);
                 if (saleresponse.IsSuccessStatusCode)
                 {
                     var saleresult = JsonConvert.DeserializeObject<List<string>>(await saleresponse.Content.ReadAsStringAsync());
                     if (saleresult != null && saleresult.Count > 0)
                     {
-                        var saleItem = new List<SaleItem>();
+                        var customers = new List<SaleItem>();
                         decimal totalBalance = 0;
                         // The service returns one flat list of strings, three per customer in the
                         // order id, name, balance; a count that is not a multiple of three makes
                         // the last pass index past the end and throw.
                         for (int i = 0; i < saleresult.Count; i += 3)
                         {
-                            var Sales = new SaleItem
+                            var customer = new SaleItem
                             {
                                 _customer_id = saleresult[i],
                                 _customer_name = saleresult[i + 1],
@@ -93,12 +92,12 @@ namespace miraVan
                                 totalBalance += balance;
                             }
 
-                            saleItem.Add(Sales);
+                            customers.Add(customer);
                         }
                         // "N" formats with group separators and two decimals under the current
                         // culture, so 1234.5 shows as "1,234.50" in en-US.
                         txttotalBalance.Text = "Total Balance: " + totalBalance.ToString("N");
-                        MyListView.ItemsSource = saleItem;
+                        MyListView.ItemsSource = customers;
                         activ.IsRunning = false;
                     }
                 }
@@ -121,11 +120,11 @@ namespace miraVan
             PageClosedTask = new TaskCompletionSource<bool>();
 
             // Subscribe to the Page B's Disappearing event to track when it's closed
-            var customerlist = new New_Customer();
-            customerlist.Disappearing += OnPageBClosed;
+            var newCustomerPage = new New_Customer();
+            newCustomerPage.Disappearing += OnPageBClosed;
 
             // Push the modal page
-            await Navigation.PushModalAsync(customerlist);
+            await Navigation.PushModalAsync(newCustomerPage);
 
             // Wait until Page B is closed
             await PageClosedTask.Task;
