@@ -216,8 +216,8 @@ namespace miraVan
             if (selectedItem == null) return;
 
             // Store the selected customer for the details page
-            miraVan.Classes.Salesinfo_class._invoiceno = selectedItem._customer_id;
-            miraVan.Classes.Salesinfo_class._customername = selectedItem._customer_name;
+            Salesinfo_class._invoiceno = selectedItem._customer_id;
+            Salesinfo_class._customername = selectedItem._customer_name;
 
             payment_details nav = new payment_details();
 

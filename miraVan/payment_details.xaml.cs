@@ -92,21 +92,21 @@ namespace miraVan
           activ.IsRunning = true;
            
           // Get Company ID
-          string companyx = CompanyInfoClass.companyxid_class ;
+          string companyId = CompanyInfoClass.companyxid_class ;
 
           // Get the Cutomer ID
-          string customertoadd  =  Salesinfo_class._customername;
+          string customerName  =  Salesinfo_class._customername;
 
 
             // No request is made until LoadCompanyInfo has found a company id.
-            if (!string.IsNullOrEmpty(companyx))
+            if (!string.IsNullOrEmpty(companyId))
             {
                 
 
                 var client = new HttpClient();
                 // The customer name is percent-escaped so spaces or '&' cannot break the query,
                 // and a null name is sent as empty.
-                string url = CompanyInfoClass.ServerUrl("https://api.paydesk.example/Payment_clientname.ashx?term1=") + companyx + "&term2=" + Uri.EscapeDataString(customertoadd ?? "");
+                string url = CompanyInfoClass.ServerUrl("https://api.paydesk.example/Payment_clientname.ashx?term1=") + companyId + "&term2=" + Uri.EscapeDataString(customerName ?? "");
                 var response = await client.GetAsync(url);
 
                 if (response.IsSuccessStatusCode)
