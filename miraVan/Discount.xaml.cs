@@ -48,8 +48,8 @@ namespace miraVan
             }
             else
             {
-                double @out = Double.Parse(Salesinfo_class.previous_balance);
-                previous_balance.Text = @out.ToString("N2");
+                double previousBalance = Double.Parse(Salesinfo_class.previous_balance);
+                previous_balance.Text = previousBalance.ToString("N2");
             }
             // With no discount entered, this only sets total_paid to 0.00. The balance labels keep
             // their earlier text until the discount changes.
@@ -226,9 +226,9 @@ namespace miraVan
             EnterList_Class.paymenttype = "Close";
 
             PageClosedTask = new TaskCompletionSource<bool>();
-            var paypageB = new customer_list();
-            paypageB.Disappearing += OnPageBClosed;
-            await Navigation.PushModalAsync(paypageB);
+            var customers = new customer_list();
+            customers.Disappearing += OnPageBClosed;
+            await Navigation.PushModalAsync(customers);
 
             // This waits until the customer list disappears. The picked customer then reaches this
             // page through Salesinfo_class when OnAppearing runs again.
@@ -262,11 +262,11 @@ namespace miraVan
                 total_paid.Text = "0.00";
                 return;
             }
-            double amount_paid = Double.Parse(e.NewTextValue);
+            double discount = Double.Parse(e.NewTextValue);
             // The discount is taken off the sale total, not added to what was paid. With a total
             // of 100, a discount of 15 and a previous balance of 20, the current balance is 85.00
             // and the total balance is 105.00.
-            double currentbalance = Double.Parse(EnterList_Class.total) - amount_paid;
+            double currentbalance = Double.Parse(EnterList_Class.total) - discount;
             // previous_balance.Text was written with N2 and may hold group separators.
             // Double.Parse's default styles allow thousands separators in the current culture, so
             // it reads back.
@@ -288,8 +288,8 @@ namespace miraVan
                 total_paid.Text = "0.00";
                 return;
             }
-            double amount_paid = Double.Parse(txtamount_paid.Text);
-            double totalin = Double.Parse(EnterList_Class.total) - amount_paid;
+            double discount = Double.Parse(txtamount_paid.Text);
+            double totalin = Double.Parse(EnterList_Class.total) - discount;
             double prebaltest = Double.Parse(previous_balance.Text);
         }
 
