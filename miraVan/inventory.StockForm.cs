@@ -73,7 +73,7 @@ public partial class inventory
 			this.total.Text = "00.00";
 			this.subtotal.Text = "0.00";
 			this.unittotal.Text = "0.00";
-			RefeshListView();
+			RefreshListView();
 		}
 		catch (Exception) { }
 	}
@@ -186,7 +186,7 @@ public partial class inventory
 			{
 				await Application.Current.MainPage.DisplayAlert("Info", "No records found in the database.", "OK");
 			}
-			RefeshListView();
+			RefreshListView();
 		}
 		catch (Exception ex)
 		{
@@ -363,7 +363,7 @@ public partial class inventory
 				// Its amount comes off the totals.
 				this.subtotal.Text = (double.Parse(this.subtotal.Text) - double.Parse(selectedItem.FullName.Substring(selectedItem.FullName.LastIndexOf('=') + 1))).ToString("N");
 				this.total.Text = this.subtotal.Text;
-				RefeshListView();
+				RefreshListView();
 				await DisplayAlert("Deleted", "Item removed successfully", "OK");
 			}
 			catch (Exception ex)

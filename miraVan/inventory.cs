@@ -303,7 +303,7 @@ namespace miraVan
         {
             base.OnAppearing();
 
-            RefeshListView();
+            RefreshListView();
 
             autoback.IsVisible = false;
             autoback1.IsVisible = false;
@@ -398,7 +398,7 @@ namespace miraVan
 
                 activ.IsRunning = true;
 
-                // The receipt lists items in ascending ID order, while RefeshListView shows them
+                // The receipt lists items in ascending ID order, while RefreshListView shows them
                 // newest first.
                 var dbList = _sqLiteConnection.Table<StaffTable>().OrderBy(x => x.ID).ToList();
                 MyListView.ItemsSource = dbList;
@@ -690,7 +690,7 @@ namespace miraVan
         }
 
 
-        private void RefeshListView()
+        private void RefreshListView()
         {
             var dbListy = _sqLiteConnection.Table<StaffTable>().OrderByDescending(x => x.ID).ToList();
             MyListView.ItemsSource = dbListy;
@@ -782,7 +782,7 @@ namespace miraVan
 
             if (result != 0)
             {
-                RefeshListView();
+                RefreshListView();
             }
 
 
@@ -811,7 +811,7 @@ namespace miraVan
 
                 if (this._sqLiteConnection.Delete(_Table) != 0)
                 {
-                    RefeshListView();
+                    RefreshListView();
                 }
 
             }
