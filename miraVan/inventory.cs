@@ -45,7 +45,7 @@ namespace miraVan
 
         private static readonly HttpClient _httpClient = new HttpClient();
 
-        // URLs now directly within the class
+        // URLs directly within the class
         private static string Url => CompanyInfoClass.ServerUrl("https://www.posbackend.example/salesinsert2022.asmx/Addsales");
         private static string Url3 => CompanyInfoClass.ServerUrl("https://www.posbackend.example/insert_into_payment_from_arrangement.asmx/Insertpay");
         private static string Url4 => CompanyInfoClass.ServerUrl("https://www.posbackend.example/update_arrangement.asmx/updatearrangement");
@@ -139,14 +139,14 @@ namespace miraVan
         public void LoadUser()
         {
 
-            List<userinfo> listCompany = _sqLiteConnection.Table<userinfo>().ToList();
+            List<userinfo> listUser = _sqLiteConnection.Table<userinfo>().ToList();
 
-            if (listCompany.Any())
+            if (listUser.Any())
             {
-                var company = listCompany.First(); // Get the first user
+                var user = listUser.First(); // Get the first user
 
-                UserInfo_Class.username = company.username ?? "";
-                UserInfo_Class.password = company.password ?? "";
+                UserInfo_Class.username = user.username ?? "";
+                UserInfo_Class.password = user.password ?? "";
 
             }
 
@@ -158,14 +158,12 @@ namespace miraVan
 
             if (listPrinter.Any())
             {
-                var company = listPrinter.First();  // Get the first printer
+                var printer = listPrinter.First();  // Get the first printer
 
                 // Set the printer name to the entry
-                printerNameEntry.Text = company.printername ?? "";
+                printerNameEntry.Text = printer.printername ?? "";
 
-                String printerNameEntrysearch = printerNameEntry.Text;
-
-                SelectDevice(printerNameEntrysearch);
+                SelectDevice(printerNameEntry.Text);
             }
             else
             {
@@ -555,9 +553,9 @@ namespace miraVan
                     var httpClient = _httpClient;
 
                     var json = JsonConvert.SerializeObject(content);
-                     var contenttt = new StringContent(json, Encoding.UTF8, "application/json");
+                     var httpContent = new StringContent(json, Encoding.UTF8, "application/json");
 
-                     var response = await httpClient.PostAsync(Url, contenttt);
+                     var response = await httpClient.PostAsync(Url, httpContent);
 
 
 
@@ -592,9 +590,9 @@ namespace miraVan
                 var httpClient = _httpClient;
 
                 var json = JsonConvert.SerializeObject(content);
-                var contenttt = new StringContent(json, Encoding.UTF8, "application/json");
+                var httpContent = new StringContent(json, Encoding.UTF8, "application/json");
 
-                var response = await httpClient.PostAsync(Url3, contenttt);
+                var response = await httpClient.PostAsync(Url3, httpContent);
 
                 if (!response.IsSuccessStatusCode)
                 {
@@ -629,9 +627,9 @@ namespace miraVan
                 var httpClient = _httpClient;
 
                 var json = JsonConvert.SerializeObject(content);
-                var contenttt = new StringContent(json, Encoding.UTF8, "application/json");
+                var httpContent = new StringContent(json, Encoding.UTF8, "application/json");
 
-                var response = await httpClient.PostAsync(Url4, contenttt);
+                var response = await httpClient.PostAsync(Url4, httpContent);
 
                 if (!response.IsSuccessStatusCode)
                 {
@@ -670,9 +668,9 @@ namespace miraVan
                 var httpClient = _httpClient;
 
                 var json = JsonConvert.SerializeObject(content);
-                var contenttt = new StringContent(json, Encoding.UTF8, "application/json");
+                var httpContent = new StringContent(json, Encoding.UTF8, "application/json");
 
-                var response = await httpClient.PostAsync(Url2, contenttt);
+                var response = await httpClient.PostAsync(Url2, httpContent);
 
                 if (!response.IsSuccessStatusCode)
                 {
@@ -692,8 +690,7 @@ namespace miraVan
 
         private void RefreshListView()
         {
-            var dbListy = _sqLiteConnection.Table<StaffTable>().OrderByDescending(x => x.ID).ToList();
-            MyListView.ItemsSource = dbListy;
+            MyListView.ItemsSource = _sqLiteConnection.Table<StaffTable>().OrderByDescending(x => x.ID).ToList();
         }
 
 
@@ -739,16 +736,16 @@ namespace miraVan
                 varqty = double.Parse(qty.Text);
             }
 
-            double val2 = double.Parse(unitprice.Text);
-            double multiply = (varqty * val2);
+            double unitPriceValue = double.Parse(unitprice.Text);
+            double lineTotal = (varqty * unitPriceValue);
             // "N" gives two decimals with group separators, e.g. 1234.5 becomes "1,234.50".
-            var unittotal = multiply.ToString("N");
-            EnterList_Class.unittotal = multiply.ToString("N");
+            var unittotal = lineTotal.ToString("N");
+            EnterList_Class.unittotal = lineTotal.ToString("N");
 
             // subtotal holds an "N" string such as "1,234.50", and double.Parse reads it back
             // under the same current culture. Example: qty 3 at 2.5 adds 7.50 to the subtotal.
-            double val3 = double.Parse(subtotal.Text) + multiply;
-            subtotal.Text = val3.ToString("N");
+            double newSubtotal = double.Parse(subtotal.Text) + lineTotal;
+            subtotal.Text = newSubtotal.ToString("N");
 
             total.Text = subtotal.Text;
 
