@@ -226,10 +226,10 @@ public partial class inventory
 
 		// Retrieve the arrangement records from the database
 
-		List<pelvatra_acct_arrangement> payrollRecords =
+		List<pelvatra_acct_arrangement> arrangementRecords =
 			_sqLiteConnection.Table<pelvatra_acct_arrangement>().ToList();
 
-		foreach (var record in payrollRecords)
+		foreach (var record in arrangementRecords)
 		{
 			save_table.companyxid = record.companyxid;
 
@@ -291,16 +291,16 @@ public partial class inventory
 
 				var httpClient = _inventoryHttpClient;
 
-				var content2 = new StringContent(JsonConvert.SerializeObject(postdata), Encoding.UTF8, "application/json");
+				var content = new StringContent(JsonConvert.SerializeObject(postdata), Encoding.UTF8, "application/json");
 
-				var response5 = await httpClient.PostAsync(Urlinv, content2);
+				var response = await httpClient.PostAsync(Urlinv, content);
 
-				if (!response5.IsSuccessStatusCode)
+				if (!response.IsSuccessStatusCode)
 				{
 					// A failed status stops the loop at this record; records before it were
 					// already posted and those after it are not sent, and the caller keeps the
 					// local list.
-					await this.DisplayAlert("Error", "Failed to post record: " + await response5.Content.ReadAsStringAsync(), "OK");
+					await this.DisplayAlert("Error", "Failed to post record: " + await response.Content.ReadAsStringAsync(), "OK");
 					return false;
 				}
 			}
@@ -434,13 +434,13 @@ public partial class inventory
 	{
 		// double.Parse throws on empty or non-numeric text, which happens on every keystroke that
 		// clears a field; negative values leave the total unchanged.
-		double qunttt = double.Parse(unitqty.Text);
-		double price = double.Parse(costprice.Text);
+		double quantity = double.Parse(unitqty.Text);
+		double unitCost = double.Parse(costprice.Text);
 
-		if (qunttt >= 0 && price >= 0)
+		if (quantity >= 0 && unitCost >= 0)
 		{
 			// For example 3 units at 2.50 give 7.5, shown as "7.50" with the N format.
-			this.fortotal = qunttt * price;
+			this.fortotal = quantity * unitCost;
 			this.unittotal.Text = this.fortotal.ToString("N");
 		}
 	}
@@ -495,10 +495,10 @@ public partial class inventory
 		if (e.SelectedItem != null)
 		{
 			// Get the selected inventory
-			var query = e.SelectedItem as category;
-			if (query != null)
+			var selectedCategory = e.SelectedItem as category;
+			if (selectedCategory != null)
 			{
-				this.description.Text = query._description;
+				this.description.Text = selectedCategory._description;
 			}
 			this.autoback1.IsVisible = false;
 			this.AutoCompleteListView1.IsVisible = false;
@@ -533,12 +533,12 @@ public partial class inventory
 
 				if (data.Any())
 				{
-					List<category> data4 = data.Select(r => new category
+					List<category> categories = data.Select(r => new category
 					{
 						_description = r.description // Ensure combined string is available
 					}).ToList();
 
-					this.AutoCompleteListView1.ItemsSource = data4; // Bind the combined string to the ListView
+					this.AutoCompleteListView1.ItemsSource = categories; // Bind the combined string to the ListView
 					this.AutoCompleteListView1.IsVisible = true;
 				}
 				else
@@ -587,7 +587,7 @@ public partial class inventory
 
 				if (data.Any())
 				{
-					List<maindescription> data4 = data.Select(r => new maindescription
+					List<maindescription> itemNames = data.Select(r => new maindescription
 					{
 						_description2 = r.description2, // Ensure combined string is available
                         _sellingprice = r.officer, // Ensure combined string is available
@@ -595,7 +595,7 @@ public partial class inventory
 						_barcode = r.barcode
 					}).ToList();
 
-					this.AutoCompleteListView2.ItemsSource = data4; // Bind the combined string to the ListView
+					this.AutoCompleteListView2.ItemsSource = itemNames; // Bind the combined string to the ListView
 					this.AutoCompleteListView2.IsVisible = true;
 				}
 				else
@@ -617,16 +617,16 @@ public partial class inventory
 		if (e.SelectedItem != null)
 		{
 			// Get the selected inventory
-			var query = e.SelectedItem as maindescription;
-			if (query != null)
+			var selectedItem = e.SelectedItem as maindescription;
+			if (selectedItem != null)
 			{
-				this.description2.Text = query._description2;
+				this.description2.Text = selectedItem._description2;
 				// Setting the flag here makes the description change below skip its own search; it
 				// is then reset to "true" after all fields are filled.
 				forvisible = "false";
-				this.description.Text = query._description;
-				this.price.Text = query._sellingprice;
-				this.barcode.Text = query._barcode;
+				this.description.Text = selectedItem._description;
+				this.price.Text = selectedItem._sellingprice;
+				this.barcode.Text = selectedItem._barcode;
 			}
 			forvisible = "true";
 			this.autoback2.IsVisible = false;
