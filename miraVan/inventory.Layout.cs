@@ -91,7 +91,7 @@ namespace miraVan {
             BackgroundColor = Color.FromHex("#F5F5F5");
 
             // Navigation bar title
-            var title_buttons = new Grid {
+            var title_row = new Grid {
                 HorizontalOptions = LayoutOptions.Center,
                 VerticalOptions = LayoutOptions.Center,
                 Margin = new Thickness(20, 0, 0, 0),
@@ -107,7 +107,7 @@ namespace miraVan {
                 VerticalTextAlignment = TextAlignment.Center,
                 VerticalOptions = LayoutOptions.Center
             };
-            title_buttons.Children.Add(titleLabel, 0, 0);
+            title_row.Children.Add(titleLabel, 0, 0);
             var logo = new Image {
                 Source = ImageSource.FromFile("tellerio_logo.png"),
                 Aspect = Aspect.AspectFit,
@@ -117,12 +117,12 @@ namespace miraVan {
                 VerticalOptions = LayoutOptions.Center,
                 Margin = new Thickness(8, 0, 0, 0)
             };
-            title_buttons.Children.Add(logo, 1, 0);
+            title_row.Children.Add(logo, 1, 0);
             var toolbar_layout = new StackLayout {
                 Orientation = StackOrientation.Horizontal,
                 HorizontalOptions = LayoutOptions.FillAndExpand
             };
-            toolbar_layout.Children.Add(title_buttons);
+            toolbar_layout.Children.Add(title_row);
             NavigationPage.SetTitleView(this, toolbar_layout);
 
             var mainGrid = new Grid {
@@ -238,7 +238,7 @@ namespace miraVan {
             searchStack.Children.Add(search_row);
 
             autoback = new Grid { StyleId = "autoback", IsVisible = false };
-            var autoframe4 = new Frame {
+            var searchSuggestionsFrame = new Frame {
                 BackgroundColor = Color.White,
                 CornerRadius = 10,
                 HasShadow = true,
@@ -255,10 +255,9 @@ namespace miraVan {
                 HeightRequest = 220
             };
             AutoCompleteListView.ItemSelected += this.OnAutoCompleteListViewItemSelected;
-            var mylistdatatemplate = CreateDescriptionTemplate("_description2");
-            AutoCompleteListView.ItemTemplate = mylistdatatemplate;
-            autoframe4.Content = AutoCompleteListView;
-            autoback.Children.Add(autoframe4);
+            AutoCompleteListView.ItemTemplate = CreateDescriptionTemplate("_description2");
+            searchSuggestionsFrame.Content = AutoCompleteListView;
+            autoback.Children.Add(searchSuggestionsFrame);
             searchStack.Children.Add(autoback);
             searchFrame.Content = searchStack;
             innerGridRowStack.Children.Add(searchFrame);
@@ -354,7 +353,7 @@ namespace miraVan {
             autoback1.Children.Add(categorySuggestionsFrame);
             itemNameStack.Children.Add(autoback1);
 
-            var itemdetail_biz = new Grid {
+            var priceRow = new Grid {
                 ColumnSpacing = 18,
                 ColumnDefinitions = {
                     new ColumnDefinition { Width = GridLength.Star },
@@ -375,7 +374,7 @@ namespace miraVan {
             };
             costprice.TextChanged += this.costprice_TextChanged;
             costpriceStack.Children.Add(costprice);
-            itemdetail_biz.Children.Add(costpriceStack, 0, 0);
+            priceRow.Children.Add(costpriceStack, 0, 0);
             var priceStack = new StackLayout { Spacing = 2 };
             price = new Entry {
                 StyleId = "price",
@@ -389,17 +388,17 @@ namespace miraVan {
                 HeightRequest = 48
             };
             priceStack.Children.Add(price);
-            itemdetail_biz.Children.Add(priceStack, 1, 0);
-            itemNameStack.Children.Add(itemdetail_biz);
+            priceRow.Children.Add(priceStack, 1, 0);
+            itemNameStack.Children.Add(priceRow);
 
-            var itemdetail_attr = new Grid {
+            var qtyBarcodeRow = new Grid {
                 ColumnSpacing = 18,
                 ColumnDefinitions = {
                     new ColumnDefinition { Width = GridLength.Star },
                     new ColumnDefinition { Width = GridLength.Star }
                 }
             };
-            var unitqtyStack_flx = new StackLayout { Spacing = 2 };
+            var unitqtyStack = new StackLayout { Spacing = 2 };
             unitqty = new Entry {
                 StyleId = "unitqty",
                 TextColor = Color.Black,
@@ -412,9 +411,9 @@ namespace miraVan {
                 HeightRequest = 48
             };
             unitqty.TextChanged += this.unitqty_TextChanged;
-            unitqtyStack_flx.Children.Add(unitqty);
-            itemdetail_attr.Children.Add(unitqtyStack_flx, 0, 0);
-            var barcodeStack_flx = new StackLayout { Spacing = 2 };
+            unitqtyStack.Children.Add(unitqty);
+            qtyBarcodeRow.Children.Add(unitqtyStack, 0, 0);
+            var barcodeStack = new StackLayout { Spacing = 2 };
             barcode = new CustomEntry3 {
                 StyleId = "barcode",
                 TextColor = Color.Black,
@@ -425,14 +424,14 @@ namespace miraVan {
                 PlaceholderColor = Color.FromHex("#9E9E9E"),
                 HeightRequest = 48
             };
-            barcodeStack_flx.Children.Add(barcode);
-            barcodeStack_flx.Children.Add(new BoxView {
+            barcodeStack.Children.Add(barcode);
+            barcodeStack.Children.Add(new BoxView {
                 HeightRequest = 1.2,
                 BackgroundColor = Color.FromHex("#BDBDBD"),
                 HorizontalOptions = LayoutOptions.FillAndExpand
             });
-            itemdetail_attr.Children.Add(barcodeStack_flx, 1, 0);
-            itemNameStack.Children.Add(itemdetail_attr);
+            qtyBarcodeRow.Children.Add(barcodeStack, 1, 0);
+            itemNameStack.Children.Add(qtyBarcodeRow);
 
             var itemOtherDetailsButtons = new StackLayout { Spacing = 8, Margin = new Thickness(0, 6, 0, 0) };
             itemOtherDetailsButtons.Children.Add(new Label {
@@ -532,8 +531,7 @@ namespace miraVan {
                 HeightRequest = 260
             };
             MyListView.ItemSelected += this.MyListView_ItemSelected;
-            var mylistdata = CreatePersonTemplate();
-            MyListView.ItemTemplate = mylistdata;
+            MyListView.ItemTemplate = CreatePersonTemplate();
             itemListStack.Children.Add(MyListView);
             itemListFrame.Content = itemListStack;
             innerGridRowStack.Children.Add(itemListFrame);
