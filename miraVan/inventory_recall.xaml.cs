@@ -26,7 +26,7 @@ namespace miraVan
 		public inventory_recall()
 		{
 			InitializeComponent();
-			_sqLiteConnection = DependencyService.Get<miraVan.SQLite.iSQLite>().GetConnection();
+			_sqLiteConnection = DependencyService.Get<iSQLite>().GetConnection();
 			LoadCompanyInfo();
 		
 			

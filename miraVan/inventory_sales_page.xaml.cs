@@ -21,7 +21,7 @@ namespace miraVan
         /// Connection comes from the platform-specific iSQLite implementation through
         /// DependencyService and is opened once, in the constructor.
         /// </summary>
-        private readonly global::SQLite.SQLiteConnection _sqLiteConnection;
+        private readonly SQLiteConnection _sqLiteConnection;
 
         // Class to represent a sale item
         public class SaleItem2
@@ -103,48 +103,48 @@ namespace miraVan
             // it holds rows.
             activ.IsRunning = true;
             // Retrieve description and company ID
-            string _param2 = Salesinfo_class.description2;
+            string description2 = Salesinfo_class.description2;
             // Set by LoadCompanyInfo in the constructor, which runs before OnAppearing; with no
             // companyinfo row the static keeps whatever value it already had.
-            string _param3 = CompanyInfoClass.companyxid_class;
+            string companyxid = CompanyInfoClass.companyxid_class;
 
             // Check if description is not empty
-            if (!String.IsNullOrEmpty(_param2))
+            if (!String.IsNullOrEmpty(description2))
             {
               
 
                 // Create an HttpClient
                 var httpClient = new HttpClient();
                 // Define the URL to fetch data from the server
-                var _myurl = CompanyInfoClass.ServerUrl("https://www.inventory-service.example/inventory_sales.ashx?term1=") + Uri.EscapeDataString(_param2) + "&term2=" + Uri.EscapeDataString(_param3 ?? "");
+                var url = CompanyInfoClass.ServerUrl("https://www.inventory-service.example/inventory_sales.ashx?term1=") + Uri.EscapeDataString(description2) + "&term2=" + Uri.EscapeDataString(companyxid ?? "");
 
                 // Make an HTTP GET request to the server
-                var response = await httpClient.GetAsync(_myurl);
+                var response = await httpClient.GetAsync(url);
 
                 // Check if the response is successful
                 if (response.IsSuccessStatusCode)
                 {
                     // Read the content of the response
-                    var _bookTitles = JsonConvert.DeserializeObject<List<string>>(await response.Content.ReadAsStringAsync());
+                    var results = JsonConvert.DeserializeObject<List<string>>(await response.Content.ReadAsStringAsync());
 
                     // Check if the retrieved data is not empty
-                    if (_bookTitles != null && _bookTitles.Count > 0)
+                    if (results != null && results.Count > 0)
                     {
                         // Create a list to store sale items
                         List<SaleItem2> saleItems = new List<SaleItem2>();
 
                         // Iterate through the retrieved data and create sale items
-                        for (var i = 0; i < _bookTitles.Count; i += 4)
+                        for (var i = 0; i < results.Count; i += 4)
                         {
                             // The response is a flat list read four strings per row in the order
                             // invoice, item, date, quantity, so its length must be a multiple of
                             // four; eight strings give two rows.
                             SaleItem2 saleItem = new SaleItem2
                             {
-                                _Invoiceno = _bookTitles[i],
-                                _Description2 = _bookTitles[i + 1],
-                                _InvDate = _bookTitles[i + 2],
-                                _Quantity = _bookTitles[i + 3]
+                                _Invoiceno = results[i],
+                                _Description2 = results[i + 1],
+                                _InvDate = results[i + 2],
+                                _Quantity = results[i + 3]
                             };
 
                             saleItems.Add(saleItem);
@@ -219,8 +219,7 @@ namespace miraVan
             Salesinfo_class.quantity = datarow._Quantity;
 
             // Navigate to another page with the selected item
-            var inventory_recall = new inventory_recall();
-            await Navigation.PushModalAsync(inventory_recall);
+            await Navigation.PushModalAsync(new inventory_recall());
 
         }
 
