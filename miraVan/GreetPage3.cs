@@ -109,7 +109,7 @@ namespace miraVan
             {
                 InitializeComponent();
                 nameSuggestions = new List<string>();
-                _sqLiteConnection = DependencyService.Get<miraVan.SQLite.iSQLite>().GetConnection();
+                _sqLiteConnection = DependencyService.Get<iSQLite>().GetConnection();
 
                 LoadCompanyInfo();
                 Deleteall();
@@ -120,7 +120,7 @@ namespace miraVan
             }
             catch (Exception ex)
             {
-                System.Console.WriteLine($"Error : {ex.Message}");
+                Console.WriteLine($"Error : {ex.Message}");
             }
         }
 
@@ -156,7 +156,7 @@ namespace miraVan
             }
             catch (Exception ex)
             {
-                System.Console.WriteLine($"Error in SelectDevice method: {ex.Message}");
+                Console.WriteLine($"Error in SelectDevice method: {ex.Message}");
             }
         }
 
@@ -168,20 +168,20 @@ namespace miraVan
             {
                 // Only the first companyinfo row is used; nulls become empty strings so that the
                 // shared fields are never null.
-                var key_tag = await Task.Run(() => _sqLiteConnection.Table<miraVan.Models.companyinfo>().ToList());
-                if (key_tag.Any())
+                var companyRows = await Task.Run(() => _sqLiteConnection.Table<companyinfo>().ToList());
+                if (companyRows.Any())
                 {
-                    var investor = key_tag.First();
-                    CompanyInfoClass.companyxid_class = investor.companyxid ?? "";
-                    CompanyInfoClass.companyx_class = investor.companyx ?? "";
-                    CompanyInfoClass.address_class = investor.address ?? "";
-                    CompanyInfoClass.telephone_class = investor.telephone ?? "";
-                    CompanyInfoClass.email_class = investor.email ?? "";
+                    var company = companyRows.First();
+                    CompanyInfoClass.companyxid_class = company.companyxid ?? "";
+                    CompanyInfoClass.companyx_class = company.companyx ?? "";
+                    CompanyInfoClass.address_class = company.address ?? "";
+                    CompanyInfoClass.telephone_class = company.telephone ?? "";
+                    CompanyInfoClass.email_class = company.email ?? "";
                 }
             }
             catch (Exception ex)
             {
-                System.Console.WriteLine($"Error in Loading Company Info: {ex.Message}");
+                Console.WriteLine($"Error in Loading Company Info: {ex.Message}");
             }
         }
         public async Task<string> GenerateRandomInvoiceNumber()
@@ -198,7 +198,7 @@ namespace miraVan
             }
             catch (Exception ex)
             {
-                System.Console.WriteLine($"Error in Generate InvoiceNumber method: {ex.Message}");
+                Console.WriteLine($"Error in Generate InvoiceNumber method: {ex.Message}");
                 return string.Empty;
             }
         }
@@ -216,7 +216,7 @@ namespace miraVan
             }
             catch (Exception ex)
             {
-                System.Console.WriteLine($"Error in SaveUser(): {ex.Message}");
+                Console.WriteLine($"Error in SaveUser(): {ex.Message}");
             }
         }
 
@@ -225,13 +225,13 @@ namespace miraVan
         {
             try
             {
-                var preloadkeytag = _sqLiteConnection.Table<miraVan.Models.userinfo>().ToList();
-                if (preloadkeytag.Any())
+                var userRows = _sqLiteConnection.Table<userinfo>().ToList();
+                if (userRows.Any())
                 {
-                    var investor = preloadkeytag.First();
-                    UserInfo_Class.username = investor.username ?? "";
-                    UserInfo_Class.password = investor.password ?? "";
-                    username.Text = investor.username ?? "";
+                    var user = userRows.First();
+                    UserInfo_Class.username = user.username ?? "";
+                    UserInfo_Class.password = user.password ?? "";
+                    username.Text = user.username ?? "";
                 }
 
 
@@ -239,7 +239,7 @@ namespace miraVan
             }
             catch (Exception ex)
             {
-                System.Console.WriteLine($"Error in LoadUser method: {ex.Message}");
+                Console.WriteLine($"Error in LoadUser method: {ex.Message}");
 
 
             }
@@ -250,14 +250,13 @@ namespace miraVan
         {
             try
             {
-                var preloadkeytag = _sqLiteConnection.Table<miraVan.Models.PrinterTable>().ToList();
-                if (preloadkeytag.Any())
+                var printerRows = _sqLiteConnection.Table<PrinterTable>().ToList();
+                if (printerRows.Any())
                 {
-                    var records = preloadkeytag.First();
+                    var printer = printerRows.First();
 
-                    printerNameEntry.Text = records.printername ?? "";
-                    string printerName = printerNameEntry.Text;
-                    SelectDevice(printerName);
+                    printerNameEntry.Text = printer.printername ?? "";
+                    SelectDevice(printerNameEntry.Text);
                 }
                 else
                 {
@@ -272,7 +271,7 @@ namespace miraVan
             }
             catch (Exception ex)
             {
-                System.Console.WriteLine($"Error in LoadPrinter method: {ex.Message}");
+                Console.WriteLine($"Error in LoadPrinter method: {ex.Message}");
 
 
             }
@@ -292,7 +291,7 @@ namespace miraVan
             }
             catch (Exception ex)
             {
-                System.Console.WriteLine($"Error in OnprinterNameEntryTextChanged method: {ex.Message}");
+                Console.WriteLine($"Error in OnprinterNameEntryTextChanged method: {ex.Message}");
             }
 
         }
@@ -301,19 +300,19 @@ namespace miraVan
         {
             try
             {
-                var save_paytable = new miraVan.Models.PrinterTable()
+                var printerRow = new PrinterTable()
                 {
                     printername = printerNameEntry.Text,
                 };
                 // Clears the table before inserting, so PrinterTable holds one row at most, the
                 // one LoadPrinter reads.
-                _sqLiteConnection.DeleteAll<miraVan.Models.PrinterTable>();
+                _sqLiteConnection.DeleteAll<PrinterTable>();
 
-                var id = _sqLiteConnection.Insert(save_paytable);
+                var id = _sqLiteConnection.Insert(printerRow);
 
                 if (id != 0)
                 {
-                    var preloadkeytag = _sqLiteConnection.Table<miraVan.Models.PrinterTable>()
+                    var printerRows = _sqLiteConnection.Table<PrinterTable>()
                                              .OrderByDescending(x => x.ID)
                                              .ToList();
 
@@ -323,7 +322,7 @@ namespace miraVan
             }
             catch (Exception ex)
             {
-                System.Console.WriteLine($"Error in Saveprinter method: {ex.Message}");
+                Console.WriteLine($"Error in Saveprinter method: {ex.Message}");
             }
 
         }
@@ -356,13 +355,13 @@ namespace miraVan
 
                 await UPdateStaffTable_save();
                 activ.IsRunning = false;
-                miraVan.Classes.Salesinfo_class._customername = "";
-                miraVan.Classes.Salesinfo_class.Discount = "0.00";
+                Salesinfo_class._customername = "";
+                Salesinfo_class.Discount = "0.00";
                 total.Text = "0.00";
-                miraVan.Classes.Salesinfo_class.total_paid = "0.00";
-                miraVan.Classes.Salesinfo_class.current_balance = "0.00";
-                miraVan.Classes.Salesinfo_class.previous_balance = "0.00";
-                miraVan.Classes.Salesinfo_class.total_balance = "0.00";
+                Salesinfo_class.total_paid = "0.00";
+                Salesinfo_class.current_balance = "0.00";
+                Salesinfo_class.previous_balance = "0.00";
+                Salesinfo_class.total_balance = "0.00";
                 EnterList_Class.invoiceno = "";
                 await Deleteall();
 
@@ -374,7 +373,7 @@ namespace miraVan
             catch (Exception ex)
             {
 
-                System.Console.WriteLine($"Error in save method: {ex.Message}");
+                Console.WriteLine($"Error in save method: {ex.Message}");
 
             }
 
@@ -632,7 +631,7 @@ namespace miraVan
                            unitprice = item.unitprice,
                            unitqty = item.unitqty,
                            unittotal = item.unittotal,
-                           totalpayable = miraVan.Classes.Salesinfo_class.total_payable,
+                           totalpayable = Salesinfo_class.total_payable,
                            description2 = item.description2,
                            ddate = item.ddate.ToString("yyyy-MM-dd"),
                            invoiceno = item.invoiceno,
@@ -673,7 +672,7 @@ namespace miraVan
                 }
                 catch (Exception ex)
                 {
-                    System.Diagnostics.Debug.WriteLine($"Error : {ex.Message}");
+                    Debug.WriteLine($"Error : {ex.Message}");
                 }
                 finally
                 {
@@ -728,7 +727,7 @@ namespace miraVan
                     {
                         // get one invoice that's still "done"
                         var invoiceNoQuery = _sqLiteConnection
-                                              .Table<miraVan.Models.pelvatra_acct_arrangement>()
+                                              .Table<pelvatra_acct_arrangement>()
                                               .Where(x => x.invoiceno != null && x.accounttype == "done")
                                               .Select(x => x.invoiceno)
                                               .FirstOrDefault();
@@ -737,7 +736,7 @@ namespace miraVan
 
                         // fetch all lines for this invoice
                         var lines = _sqLiteConnection
-                            .Table<miraVan.Models.pelvatra_acct_arrangement>()
+                            .Table<pelvatra_acct_arrangement>()
                             .Where(x => x.invoiceno == invoiceNoQuery && x.accounttype == "done")
                             .ToList();
 
@@ -775,7 +774,7 @@ namespace miraVan
                                 invoiceno = item.invoiceno,
                                 companyxid = item.companyxid,
                                 users = item.users,
-                                clientname = string.IsNullOrEmpty(miraVan.Classes.Salesinfo_class._customername) ? "General Customer" : miraVan.Classes.Salesinfo_class._customername,
+                                clientname = string.IsNullOrEmpty(Salesinfo_class._customername) ? "General Customer" : Salesinfo_class._customername,
                                 companyx = item.companyx
                             };
 
@@ -785,7 +784,7 @@ namespace miraVan
                             // Wrapping the anonymous object serializes it as {"clientunit":{...}},
                             // one level deeper than the direct object posted by
                             // DeleteSelectedInvoicesAsync.
-                            var jsonContent = Newtonsoft.Json.JsonConvert.SerializeObject(new { clientunit });
+                            var jsonContent = JsonConvert.SerializeObject(new { clientunit });
 
                             using (var content = new StringContent(jsonContent, Encoding.UTF8, "application/json"))
                             {
@@ -918,7 +917,7 @@ namespace miraVan
             catch (Exception ex)
             {
                 // Handle errors silently or show a subtle notification
-                System.Diagnostics.Debug.WriteLine($"Error in AutoRefresh: {ex.Message}");
+                Debug.WriteLine($"Error in AutoRefresh: {ex.Message}");
             }
             finally
             {
