@@ -89,7 +89,7 @@ public partial class GreetPage3 : ContentPage
             {
                 // The token is passed to the delay so that cancelling stops the wait right away
                 // instead of after up to 10 seconds.
-                await Task.Delay(TimeSpan.FromSeconds(10), token);
+                await Task.Delay(TimeSpan.FromSeconds(AutoRefreshIntervalSeconds), token);
             }
             catch (OperationCanceledException)
             {
@@ -354,8 +354,8 @@ public partial class GreetPage3 : ContentPage
             var json = JsonConvert.SerializeObject(payload);
 
             var stringContent = new StringContent(json, Encoding.UTF8, "application/json");
-            var ddd = await httpClient.PostAsync(Url3, stringContent);
-            if (!ddd.IsSuccessStatusCode)
+            var response = await httpClient.PostAsync(Url3, stringContent);
+            if (!response.IsSuccessStatusCode)
             {
                 await DisplayAlert("Contact your software vendor", "Error code IPAM 00218", "OK");
             }
@@ -489,25 +489,25 @@ public partial class GreetPage3 : ContentPage
             // thread, and each row overwrites them, so the last row's description wins.
             await Task.Run(new Action(() =>
             {
-                var eligibleStaffData2 = _sqLiteConnection.Table<StaffTable_save>()
+                var savedRows = _sqLiteConnection.Table<StaffTable_save>()
                     .Where(x => x.Address == EnterList_Class.invoiceno)
                     .ToList();
 
-                foreach (var record in eligibleStaffData2)
+                foreach (var record in savedRows)
                 {
-                    var StaffInstance3 = new StaffTable
+                    var staffRow = new StaffTable
                     {
                         Address = record.Address,
                         FullName = record.FullName
                     };
 
-                    this._sqLiteConnection.Insert(StaffInstance3);
+                    this._sqLiteConnection.Insert(staffRow);
 
                     // Update the UI on the main thread
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        this.total.Text = record.description?.ToString() ?? "0.00";
-                        this.subtotal.Text = record.description?.ToString() ?? "0.00";
+                        this.total.Text = record.description ?? "0.00";
+                        this.subtotal.Text = record.description ?? "0.00";
                     });
                 }
             }));

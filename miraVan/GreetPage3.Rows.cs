@@ -59,7 +59,7 @@ namespace miraVan
                 // Only rows for the current invoice whose accounttype is exactly "started" or
                 // "done" are removed. Rows with any other accounttype, or rows from other
                 // invoices, stay in local storage.
-                _sqLiteConnection.Table<miraVan.Models.pelvatra_acct_arrangement_save>().Where(x => x.invoiceno == selectedInvoiceNo2_save && (x.accounttype == "started" || x.accounttype == "done")).Delete();
+                _sqLiteConnection.Table<pelvatra_acct_arrangement_save>().Where(x => x.invoiceno == selectedInvoiceNo2_save && (x.accounttype == "started" || x.accounttype == "done")).Delete();
             }
             catch (Exception)
             {
@@ -73,7 +73,7 @@ namespace miraVan
             {
                 // This deletes every StaffTable row, not just the current sale's, so the whole
                 // cart is emptied.
-                _sqLiteConnection.DeleteAll<miraVan.Models.StaffTable>();
+                _sqLiteConnection.DeleteAll<StaffTable>();
                 // The total label shows "00.00" and the other two labels show "0.00", so the
                 // displayed formats are not the same.
                 total.Text = "00.00";
