@@ -67,13 +67,13 @@ namespace miraVan.Helpers
                 if (string.IsNullOrEmpty(selectedInvoiceNo)) break;
 
                 // Get all records for this invoice
-                var infoQuery = _db.Table<pelvatra_acct_arrangement>()
+                var invoiceLines = _db.Table<pelvatra_acct_arrangement>()
                     .Where(item => item.invoiceno == selectedInvoiceNo && item.accounttype == "done")
                     .ToList();
 
-                if (infoQuery.Any())
+                if (invoiceLines.Any())
                 {
-                    foreach (var item in infoQuery)
+                    foreach (var item in invoiceLines)
                     {
                         save_table.unitprice = item.unitprice;
                         save_table.unitqty = item.unitqty;
@@ -120,7 +120,7 @@ namespace miraVan.Helpers
                     }
 
                     // Insert to sales table once, then delete the uploaded invoice
-                    await InsertToSalesTable(infoQuery.Last());
+                    await InsertToSalesTable(invoiceLines.Last());
                     DeleteInvoice(selectedInvoiceNo);
                     uniqueInvoiceCount--;
                 }
