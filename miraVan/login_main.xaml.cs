@@ -27,7 +27,7 @@ namespace miraVan
             {
                 InitializeComponent();
 
-                _sqLiteConnection = DependencyService.Get<miraVan.SQLite.iSQLite>().GetConnection();
+                _sqLiteConnection = DependencyService.Get<iSQLite>().GetConnection();
 
                 NavigationPage.SetHasNavigationBar(this, false);
 
@@ -227,9 +227,7 @@ namespace miraVan
                     //API URL for Loading New Company Info
                     string apiUrl = CompanyInfoClass.ServerUrl($"https://www.login-service.example/Login1.ashx?term1={Uri.EscapeDataString(companyxid)}&term2={Uri.EscapeDataString(username)}&term3={Uri.EscapeDataString(password ?? "")}");
 
-                    var client = httpClient;
-                    
-                    HttpResponseMessage response = await client.GetAsync(apiUrl);
+                    HttpResponseMessage response = await httpClient.GetAsync(apiUrl);
                     
                     if (response.IsSuccessStatusCode)
                     {
