@@ -16,7 +16,7 @@ namespace miraVan
         {
             InitializeComponent();
             _sqLiteConnection = DependencyService.Get<iSQLite>().GetConnection();
-            LoadUser();
+            LoadCompanyInfo();
         }
 
         private async void OnAddUserClicked(object sender, EventArgs e)
@@ -44,13 +44,13 @@ namespace miraVan
             }
         }
 
-        public void LoadUser()
+        public void LoadCompanyInfo()
         {
             var _list = _sqLiteConnection.Table<companyinfo>().ToList();
             if (_list.Any())
             {
-                var _main = _list.First();
-                companyid.Text = _main.companyxid ?? "";
+                var company = _list.First();
+                companyid.Text = company.companyxid ?? "";
                 companyx.Text = CompanyInfoClass.companyx_class;
                 companyxgroup.Text = "Group";
                 fileno.Text = "File";

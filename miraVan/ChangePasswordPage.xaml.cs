@@ -19,16 +19,16 @@ namespace miraVan
 
             _sqLiteConnection = DependencyService.Get<iSQLite>().GetConnection();
 
-            LoadUser(); // Call the new LoadUser() to prefill the company ID
+            LoadCompanyInfo(); // Call LoadCompanyInfo() to prefill the company ID
         }
 
-        public void LoadUser()
+        public void LoadCompanyInfo()
         {
-            var users = _sqLiteConnection.Table<companyinfo>().ToList();
-            if (users.Any())
+            var companies = _sqLiteConnection.Table<companyinfo>().ToList();
+            if (companies.Any())
             {
-                var user = users.First();
-                CompanyIdEntry.Text = user.companyxid ?? "";
+                var company = companies.First();
+                CompanyIdEntry.Text = company.companyxid ?? "";
             }
         }
 

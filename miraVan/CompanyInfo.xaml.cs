@@ -24,7 +24,7 @@ namespace miraVan
         {
             InitializeComponent();
             _sqLiteConnection = DependencyService.Get<iSQLite>().GetConnection();
-            LoadUser();
+            LoadCompanyInfo();
             LoadUserInfo();
             LoadUser2();
         }
@@ -93,7 +93,7 @@ namespace miraVan
                 }
             }
         }
-        public void LoadUser()
+        public void LoadCompanyInfo()
         {
             var companyinfodetails = _sqLiteConnection.Table<companyinfo>().ToList();
             if (companyinfodetails.Any())
@@ -115,10 +115,10 @@ namespace miraVan
                 var userinfodetails = _sqLiteConnection.Table<userinfo>().ToList();
                 if (userinfodetails.Any())
                 {
-                    var companyinfoDetails = userinfodetails.FirstOrDefault();
+                    var userDetails = userinfodetails.FirstOrDefault();
 
-                    varusername = companyinfoDetails.username ?? "";
-                    varpassword = companyinfoDetails.password ?? "";
+                    varusername = userDetails.username ?? "";
+                    varpassword = userDetails.password ?? "";
 
                 }
 
@@ -292,10 +292,10 @@ namespace miraVan
                 var userinfodetails = _sqLiteConnection.Table<userinfo>().ToList();
                 if (userinfodetails.Any())
                 {
-                    var companyinfodetails = userinfodetails.FirstOrDefault();
+                    var userDetails = userinfodetails.FirstOrDefault();
 
-                    varusername = companyinfodetails.username ?? "";
-                    varpassword = companyinfodetails.password ?? "";
+                    varusername = userDetails.username ?? "";
+                    varpassword = userDetails.password ?? "";
 
                 }
 
