@@ -20,7 +20,7 @@ namespace miraVan
             _sqLiteConnection = DependencyService.Get<iSQLite>().GetConnection();
         }
 
-        public void RefeshListView()
+        public void RefreshListView()
         {
             // Reads every userinfo row, so the list always mirrors the table at the moment of the
             // call.
@@ -31,14 +31,14 @@ namespace miraVan
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            RefeshListView();
+            RefreshListView();
 
         }
 
         /// <summary>
         /// The alert shows after Deleteall returns, even when the delete failed.
         /// </summary>
-        void ImageButton_Clicked(object sender, System.EventArgs e)
+        void ImageButton_Clicked(object sender, EventArgs e)
         {
             Deleteall();
             DisplayAlert("Delete", "Delete all: All users deleted", "OK");
@@ -52,7 +52,7 @@ namespace miraVan
             try
             {
                 this._sqLiteConnection.DeleteAll <userinfo> ();
-                RefeshListView();
+                RefreshListView();
             }
             catch(Exception)
             {
