@@ -60,7 +60,7 @@ namespace miraVan
                     var url = CompanyInfoClass.ServerUrl($"https://portal.example/ChangePasswordHandler.ashx?companyid={Uri.EscapeDataString(companyId)}&username={Uri.EscapeDataString(username)}&oldpassword={Uri.EscapeDataString(oldPassword)}&newpassword={Uri.EscapeDataString(newPassword)}");
 
                     var httpResponse = await client.GetStringAsync(url);
-                    var response = Newtonsoft.Json.Linq.JObject.Parse(httpResponse);
+                    var response = JObject.Parse(httpResponse);
 
                     if (response["status"].ToString() == "success")
                     {
@@ -73,7 +73,7 @@ namespace miraVan
                         ResultLabel.Text = response["message"].ToString();
                     }
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     ResultLabel.TextColor = Color.Red;
                     ResultLabel.Text = "Error: " + ex.Message;

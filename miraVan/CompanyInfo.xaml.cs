@@ -176,7 +176,7 @@ namespace miraVan
                             await SaveCompanyinfo();
                             await this.CountAndClearDatabaseAsync();
 
-                            await Classes.fetchinventory_helper.FetchAndSaveDataAsync(_sqLiteConnection, activ);
+                            await fetchinventory_helper.FetchAndSaveDataAsync(_sqLiteConnection, activ);
 
                             await Navigation.PushModalAsync(new NavigationPage(new GreetPage()));
                         }

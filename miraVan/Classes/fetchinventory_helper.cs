@@ -36,7 +36,7 @@ namespace miraVan.Classes
                             }
                             catch (Exception ex)
                             {
-                                System.Console.WriteLine($"SQLite Insert Error: {ex.Message}");
+                                Console.WriteLine($"SQLite Insert Error: {ex.Message}");
                             }
                         }
 
@@ -48,7 +48,7 @@ namespace miraVan.Classes
                         }
                         catch (SQLiteException ex)
                         {
-                            System.Console.WriteLine($"SQLite Index Error: {ex.Message}");
+                            Console.WriteLine($"SQLite Index Error: {ex.Message}");
                         }
 
                         await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Success", "Data synced successfully.", "OK");

@@ -16,7 +16,7 @@ namespace miraVan.Model
         /// <summary>
         /// Map clicks are accepted and ignored.
         /// </summary>
-        public void OnMapClicked(object sender, System.EventArgs e)
+        public void OnMapClicked(object sender, EventArgs e)
         {
 
         }

@@ -44,7 +44,7 @@ frame.Content = extendedSplash;
 Window.Current.Content = frame;
 }
 Windows.UI.Xaml.Media.Animation.DrillInThemeAnimation transition = new Windows.UI.Xaml.Media.Animation.DrillInThemeAnimation();
-transition.EntranceTarget = frame.Content as Windows.UI.Xaml.FrameworkElement;
+transition.EntranceTarget = frame.Content as FrameworkElement;
 Frame root = Window.Current.Content as Frame;
 // The root may not be a Frame if window content was set elsewhere; then no transition is attached.
 if (root == null)

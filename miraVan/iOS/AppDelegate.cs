@@ -13,7 +13,7 @@ namespace miraVan.iOS
     {
         public static UIWindow MainWindow;
 
-        public override bool FinishedLaunching(UIKit.UIApplication app, Foundation.NSDictionary options)
+        public override bool FinishedLaunching(UIApplication app, NSDictionary options)
         {
             // Forms must be initialised before the shared app is loaded.
             global::Xamarin.Forms.Forms.Init();

@@ -55,7 +55,7 @@ namespace miraVan.iOS
         }
 
         [Foundation.Export (@"handleOpenURL:")]
-        public static bool HandleOpenUrl (UIKit.UIApplication app, Foundation.NSUrl url)
+        public static bool HandleOpenUrl (UIApplication app, NSUrl url)
         {
             Xamarin.Essentials.Platform.OpenUrl(app, url, null);
             return (true);
