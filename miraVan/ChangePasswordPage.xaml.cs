@@ -19,16 +19,16 @@ namespace miraVan
 
             _sqLiteConnection = DependencyService.Get<iSQLite>().GetConnection();
 
-            LoadUser(); // Call the new LoadUser() to prefill the company ID
+            LoadCompanyInfo(); // Call LoadCompanyInfo() to prefill the company ID
         }
 
-        public void LoadUser()
+        public void LoadCompanyInfo()
         {
-            var users = _sqLiteConnection.Table<companyinfo>().ToList();
-            if (users.Any())
+            var companies = _sqLiteConnection.Table<companyinfo>().ToList();
+            if (companies.Any())
             {
-                var user = users.First();
-                CompanyIdEntry.Text = user.companyxid ?? "";
+                var company = companies.First();
+                CompanyIdEntry.Text = company.companyxid ?? "";
             }
         }
 
@@ -60,7 +60,7 @@ namespace miraVan
                     var url = CompanyInfoClass.ServerUrl($"https://portal.example/ChangePasswordHandler.ashx?companyid={Uri.EscapeDataString(companyId)}&username={Uri.EscapeDataString(username)}&oldpassword={Uri.EscapeDataString(oldPassword)}&newpassword={Uri.EscapeDataString(newPassword)}");
 
                     var httpResponse = await client.GetStringAsync(url);
-                    var response = Newtonsoft.Json.Linq.JObject.Parse(httpResponse);
+                    var response = JObject.Parse(httpResponse);
 
                     if (response["status"].ToString() == "success")
                     {
@@ -73,7 +73,7 @@ namespace miraVan
                         ResultLabel.Text = response["message"].ToString();
                     }
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     ResultLabel.TextColor = Color.Red;
                     ResultLabel.Text = "Error: " + ex.Message;
