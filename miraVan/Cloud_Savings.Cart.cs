@@ -82,7 +82,7 @@ namespace miraVan
                 recordToUpdate.FullName = newLine;
                 // Saves the new text and then reloads the list so the tagged line shows.
                 _sqLiteConnection.Update(recordToUpdate);
-                await RefeshListView();
+                await RefreshListView();
             }
             catch (Exception ex)
             {
@@ -209,7 +209,7 @@ namespace miraVan
 
                 recordToUpdate.FullName = newLine;
                 _sqLiteConnection.Update(recordToUpdate);
-                await RefeshListView();
+                await RefreshListView();
             }
             catch (Exception ex)
             {

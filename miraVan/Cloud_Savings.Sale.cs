@@ -187,7 +187,7 @@ namespace miraVan
                     await insertstafftable();
             }
 
-            await RefeshListView();
+            await RefreshListView();
         }
 
 
@@ -510,7 +510,7 @@ namespace miraVan
 
 
 
-        private async Task RefeshListView()
+        private async Task RefreshListView()
         {
             var records = _sqLiteConnection.Table<StaffTable>().OrderByDescending(x => x.ID).ToList();
 
@@ -699,7 +699,7 @@ namespace miraVan
                 await SavePelvatra_Arrangement_save();
 
                 // Refresh ListView
-                await RefeshListView();
+                await RefreshListView();
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     EntryFullName.Text = "Search";
@@ -981,7 +981,7 @@ namespace miraVan
                 total.Text = subtotal.Text;
                 others.Text = "0.00";
 
-                await RefeshListView();
+                await RefreshListView();
             }
             catch (Exception ex)
             {
@@ -1000,7 +1000,7 @@ namespace miraVan
                 total.Text = "00.00";
                 subtotal.Text = "0.00";
                 others.Text = "0.00";
-                await RefeshListView();
+                await RefreshListView();
             }
             catch (Exception)
             {
