@@ -267,7 +267,7 @@ namespace miraVan
 
 			save_record.SetValue(global::Xamarin.Forms.Button.TextProperty, (object)"Save and Print");
 
-			save_record.Clicked += SavePrinterButton_Clicked;
+			save_record.Clicked += save_record_Clicked;
 
 			save_record.SetValue(global::Xamarin.Forms.View.HorizontalOptionsProperty, (object)(global::Xamarin.Forms.LayoutOptions.Start));
 
@@ -480,7 +480,7 @@ namespace miraVan
 
 			menu_click.SetValue(global::Xamarin.Forms.Button.BorderColorProperty, (object)global::Xamarin.Forms.Color.White);
 
-			menu_click.Clicked += SelectPrinterButton_Clicked;
+			menu_click.Clicked += plusButton_Clicked;
 
 			menu_click.SetValue(global::Xamarin.Forms.View.HorizontalOptionsProperty, (object)(global::Xamarin.Forms.LayoutOptions.Center));
 

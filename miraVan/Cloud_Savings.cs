@@ -381,7 +381,7 @@ namespace miraVan
             }
         }
 
-        async void SavePrinterButton_Clicked(object sender, EventArgs e)
+        async void save_record_Clicked(object sender, EventArgs e)
         {
 
             // Nothing is printed or saved until an invoice number has been generated for the sale.
@@ -504,7 +504,7 @@ namespace miraVan
         }
 
 
-        void SelectPrinterButton_Clicked(object sender, EventArgs e)
+        void plusButton_Clicked(object sender, EventArgs e)
         {
             try
             {
