@@ -504,7 +504,7 @@ namespace miraVan
 
         /// <summary>
         /// Darkens the frame for 100 ms as press feedback, then restores the colour before running
-        /// the delete action.
+        /// the menu action.
         /// </summary>
         private async void MenuButton_Tapped(object sender, EventArgs e)
         {
@@ -516,7 +516,7 @@ namespace miraVan
 
             // Revert the background color back to normal
             MenuFrame.BackgroundColor = Color.FromHex("#3464a4"); // Normal color
-            ButtonDelete_OnClicked(sender, e);
+            ButtonMenu_OnClicked(sender, e);
         }
 
         private void uploadCheckbox_CheckedChanged(object sender, CheckedChangedEventArgs e)

@@ -753,7 +753,7 @@ namespace miraVan
            
         }
 
-        private async void ButtonDelete_OnClicked(object sender, EventArgs e)
+        private async void ButtonMenu_OnClicked(object sender, EventArgs e)
         {
             try
             {
