@@ -377,7 +377,7 @@ namespace miraVan
         /// Removes the saved arrangement rows for the current invoice number. The delete runs off
         /// the UI thread, and the count is read only after it finishes.
         /// </summary>
-        public async Task DeleteStaffTableInvoiceno_Save()
+        public async Task DeleteArrangementInvoiceno_Save()
         {
             int deleteCount = 0;
             await Task.Run(() =>

@@ -224,7 +224,7 @@ namespace miraVan
             if (EnterList_Class.print_request == "Print")
             {
                 await printdoc();
-                await DeleteStaffTableInvoiceno_Save();
+                await DeleteArrangementInvoiceno_Save();
                 await DeleteStaffTable_Save();
                 EnterList_Class.print_request = "Done";
                 EnterList_Class.invoiceno = "";
