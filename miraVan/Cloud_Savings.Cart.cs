@@ -21,9 +21,9 @@ namespace miraVan
         {
              
 
-            var result2 = await DisplayAlert("Delete Record", "Delete all record", "Yes", "No");
+            var confirmed = await DisplayAlert("Delete Record", "Delete all record", "Yes", "No");
 
-            if (result2)
+            if (confirmed)
             {
                 // Sets the print flag and generates a new invoice number before any records are
                 // deleted.

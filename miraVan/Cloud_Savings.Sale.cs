@@ -440,7 +440,7 @@ namespace miraVan
             }
         }
 
-        public async Task DeleteSelectedInvoicesAsync_save(string selectedInvoiceNo2_save)
+        public async Task DeleteSelectedInvoicesAsync_save(string invoiceNo)
         {
 
             try
@@ -448,7 +448,7 @@ namespace miraVan
                 await Task.Run(() =>
                 {
                     _sqLiteConnection.Table<pelvatra_acct_arrangement_save>()
-                        .Where(x => x.invoiceno == selectedInvoiceNo2_save && (x.accounttype == "started" || x.accounttype == "done"))
+                        .Where(x => x.invoiceno == invoiceNo && (x.accounttype == "started" || x.accounttype == "done"))
                         .Delete();
                 });
             }
@@ -459,7 +459,7 @@ namespace miraVan
 
 
 
-        public async Task DeleteSelectedInvoicesAsync(string selectedInvoiceNo2)
+        public async Task DeleteSelectedInvoicesAsync(string invoiceNo)
         {
 
             try
@@ -467,7 +467,7 @@ namespace miraVan
                 await Task.Run(() =>
                 {
                     _sqLiteConnection.Table<pelvatra_acct_arrangement>()
-                        .Where(x => x.invoiceno == selectedInvoiceNo2 && (x.accounttype == "started" || x.accounttype == "done"))
+                        .Where(x => x.invoiceno == invoiceNo && (x.accounttype == "started" || x.accounttype == "done"))
                         .Delete();
                 });
             }
