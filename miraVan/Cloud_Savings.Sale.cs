@@ -238,13 +238,13 @@ namespace miraVan
         public async Task PrintReceiptAsync()
         {
             activ.IsRunning = true;
-            var dlista = await Task.Run(() => _sqLiteConnection.Table<StaffTable>().OrderBy(x => x.ID).ToList());
-            MyListView.ItemsSource = dlista;
+            var staffRecords = await Task.Run(() => _sqLiteConnection.Table<StaffTable>().OrderBy(x => x.ID).ToList());
+            MyListView.ItemsSource = staffRecords;
 
-            var dlist = MyListView.ItemsSource as List<StaffTable>;
+            var receiptLines = MyListView.ItemsSource as List<StaffTable>;
             companyinfo selectedcompany = new companyinfo();
 
-            if (dlist != null)
+            if (receiptLines != null)
             {
                 var printText = new System.Text.StringBuilder();
                 printText.AppendLine(print_type);
@@ -264,7 +264,7 @@ namespace miraVan
 
                 printText.AppendLine("--------------------------------");
 
-                foreach (var item in dlist)
+                foreach (var item in receiptLines)
                 {
                     printText.AppendLine($"{item.FullName}");
                     printText.AppendLine($"----");
