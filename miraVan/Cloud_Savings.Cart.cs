@@ -115,7 +115,7 @@ namespace miraVan
                     async (color, size) => await AddItemToReceiptRight(item, color, size),
                     async (deletedLine) =>
                     await Deleteselection(deletedLine),
-                    CompanyInfoClass.currencystaff.ToString() +"" + item.Price2,
+                    CompanyInfoClass.currencystaff +"" + item.Price2,
                     item.FullName2
                     );
             }
@@ -145,7 +145,7 @@ namespace miraVan
                     async (color, size) => await AddItemToReceipt(item, color, size),
                     async (deletedLine) =>
                     await Deleteselection(deletedLine),
-                    CompanyInfoClass.currencystaff.ToString() +"" + item.Price1,
+                    CompanyInfoClass.currencystaff +"" + item.Price1,
                     item.FullName1
                     );
             }
@@ -268,11 +268,9 @@ namespace miraVan
             {
                 try
                 {
-                    var client = searchHttpClient;
-
                     // Both terms are URL-escaped, so spaces and symbols in a name reach the server
                     // intact.
-                    var response = await client.GetAsync(CompanyInfoClass.ServerUrl("https://www.search-service.example/SeachHandler3y.ashx?term1=") + Uri.EscapeDataString(term1) + "&term2=" + Uri.EscapeDataString(term2));
+                    var response = await searchHttpClient.GetAsync(CompanyInfoClass.ServerUrl("https://www.search-service.example/SeachHandler3y.ashx?term1=") + Uri.EscapeDataString(term1) + "&term2=" + Uri.EscapeDataString(term2));
                     // If the status is not a success, the list keeps whatever it showed before.
                     if (response.IsSuccessStatusCode)
                     {

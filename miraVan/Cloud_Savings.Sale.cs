@@ -734,8 +734,8 @@ namespace miraVan
 
 							Device.BeginInvokeOnMainThread(() =>
 							{
-								total.Text = record.description?.ToString() ?? "0.00";
-								subtotal.Text = record.description?.ToString() ?? "0.00";
+								total.Text = record.description ?? "0.00";
+								subtotal.Text = record.description ?? "0.00";
 							});
 						}
 

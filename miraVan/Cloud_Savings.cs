@@ -265,8 +265,7 @@ namespace miraVan
                     var record = _existingRecord.First(); // Assuming there is only one record
                     printerNameEntry.Text = record.printername ?? "";
 
-                    string textname = printerNameEntry.Text;
-                    SelectDevice(textname);
+                    SelectDevice(printerNameEntry.Text);
                 }
                 else
                 {
