@@ -36,13 +36,13 @@ namespace miraVan
         /// Handles the right-hand card of a row. It works like AddItemToReceipt but matches
         /// FullName2 instead of FullName1.
         /// </summary>
-        private async System.Threading.Tasks.Task AddItemToReceiptRight(TwoCardsRow item, string color, string size)
+        private async Task AddItemToReceiptRight(TwoCardsRow item, string color, string size)
         {
             try
             {
                 // Matches on the exact full line text and takes the first match only. If two lines
                 // have the same text, only the first one is tagged.
-                var recordToUpdate = _sqLiteConnection.Table<miraVan.Models.StaffTable>()
+                var recordToUpdate = _sqLiteConnection.Table<StaffTable>()
                     .FirstOrDefault(r => r.FullName == item.FullName2);
 
                 if (recordToUpdate == null)
@@ -173,11 +173,11 @@ namespace miraVan
         /// Left-hand counterpart of AddItemToReceiptRight. It uses the same tagging rules but
         /// matches on FullName1.
         /// </summary>
-        private async System.Threading.Tasks.Task AddItemToReceipt(TwoCardsRow item, string color, string size)
+        private async Task AddItemToReceipt(TwoCardsRow item, string color, string size)
         {
             try
             {
-                var recordToUpdate = _sqLiteConnection.Table<miraVan.Models.StaffTable>()
+                var recordToUpdate = _sqLiteConnection.Table<StaffTable>()
                     .FirstOrDefault(r => r.FullName == item.FullName1);
 
                 if (recordToUpdate == null)
@@ -427,7 +427,7 @@ namespace miraVan
                {
                    
                     // เลือกรายการทั้งหมดใน `StaffTable` ที่มี `Address` ตรงกับ `EnterList_Class.invoiceno`
-                    var staffRecords = _sqLiteConnection.Table<miraVan.Models.StaffTable>()
+                    var staffRecords = _sqLiteConnection.Table<StaffTable>()
                                                         .Where(x => x.Address == EnterList_Class.invoiceno)
                                                         .ToList();
                 

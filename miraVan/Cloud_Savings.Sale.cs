@@ -246,7 +246,7 @@ namespace miraVan
 
             if (receiptLines != null)
             {
-                var printText = new System.Text.StringBuilder();
+                var printText = new StringBuilder();
                 printText.AppendLine(print_type);
                 printText.AppendLine("********************************");
                 printText.AppendLine((CompanyInfoClass.companyx_class));
@@ -357,7 +357,7 @@ namespace miraVan
                 };
 
                 // Serialize your data object into JSON
-                var content = new StringContent(JsonConvert.SerializeObject(data), System.Text.Encoding.UTF8, "application/json");
+                var content = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
 
                 // Send the HTTP POST request
                 HttpResponseMessage response = await client.PostAsync(Url3, content);
@@ -397,7 +397,7 @@ namespace miraVan
                 };
 
                 // Serialize your data object into JSON
-                var content = new StringContent(JsonConvert.SerializeObject(data), System.Text.Encoding.UTF8, "application/json");
+                var content = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
 
                 // Send the HTTP POST request
                 HttpResponseMessage response = await client.PostAsync(Url4, content);
@@ -428,7 +428,7 @@ namespace miraVan
 
                 };
 
-                var content = new StringContent(JsonConvert.SerializeObject(new { jsonData = cache_header }), System.Text.Encoding.UTF8, "application/json");
+                var content = new StringContent(JsonConvert.SerializeObject(new { jsonData = cache_header }), Encoding.UTF8, "application/json");
 
                 // Send the HTTP POST request
                 HttpResponseMessage response = await client.PostAsync(Url2, content);

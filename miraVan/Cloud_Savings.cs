@@ -75,7 +75,7 @@ namespace miraVan
                                                             "Settings", "Cancel");
                 if (shouldOpenSettings)
                 {
-                    var service = Xamarin.Forms.DependencyService.Get<ILocationSettingsService>();
+                    var service = DependencyService.Get<ILocationSettingsService>();
                     service?.OpenLocationSettings();
                 }
                 return false;
@@ -364,13 +364,13 @@ namespace miraVan
                 // The totals and invoice number are reset only after the copy and updates, which
                 // still read them.
                 activ.IsRunning = false;
-                Classes.Salesinfo_class._customername = "";
-                Classes.Salesinfo_class.Discount = "0.00";
+                Salesinfo_class._customername = "";
+                Salesinfo_class.Discount = "0.00";
                 total.Text = "0.00";
-                Classes.Salesinfo_class.total_paid = "0.00";
-                Classes.Salesinfo_class.current_balance = "0.00";
-                Classes.Salesinfo_class.previous_balance = "0.00";
-                Classes.Salesinfo_class.total_balance = "0.00";
+                Salesinfo_class.total_paid = "0.00";
+                Salesinfo_class.current_balance = "0.00";
+                Salesinfo_class.previous_balance = "0.00";
+                Salesinfo_class.total_balance = "0.00";
                 EnterList_Class.invoiceno = "";
                 await Deleteall();
             }
@@ -465,7 +465,7 @@ namespace miraVan
 
 
                 // Display an ActionSheet for printer selection (including "No Printer" option).
-                string selectedPrinter = await Xamarin.Forms.Application.Current.MainPage.DisplayActionSheet(
+                string selectedPrinter = await Application.Current.MainPage.DisplayActionSheet(
                     "Select printer device.",
                     "Cancel",
                     null,
@@ -493,7 +493,7 @@ namespace miraVan
                 // Handle case where the user cancels the selection.
                 if (selectedPrinter != "Cancel")
                 {
-                    await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Select Printer", "Invalid selection.", "OK");
+                    await Application.Current.MainPage.DisplayAlert("Select Printer", "Invalid selection.", "OK");
                 }
             }
             catch (Exception ex)
@@ -525,7 +525,7 @@ namespace miraVan
             }
             catch (Exception ex)
             {
-                System.Console.WriteLine("Error: "+ex.Message);  
+                Console.WriteLine("Error: "+ex.Message);  
             }
         }
 
@@ -792,11 +792,11 @@ namespace miraVan
             // Text is set on the main thread because this continuation may resume off it.
             Device.BeginInvokeOnMainThread(() =>
             {
-                EntryFullName.Text = miraVan.Classes.insert_inventory_class.description2;
+                EntryFullName.Text = insert_inventory_class.description2;
             });
             // An empty result or the "Search" placeholder means nothing was picked, so no line is
             // added.
-            if (!string.IsNullOrEmpty(miraVan.Classes.insert_inventory_class.description2) && miraVan.Classes.insert_inventory_class.description2 != "Search")
+            if (!string.IsNullOrEmpty(insert_inventory_class.description2) && insert_inventory_class.description2 != "Search")
             {
 
                 await Enterlist();
