@@ -91,7 +91,7 @@ namespace miraVan
         }
         /// <summary>
         /// Popup for the right-hand card. Picking an option tags the line through
-        /// AddItemToReceiptRight, and deleting goes through deleteLetest with the line that was
+        /// AddItemToReceiptRight, and deleting goes through Deleteselection with the line that was
         /// chosen.
         /// </summary>
         private async void OnSecondCardTapped(object sender, EventArgs e)
