@@ -21,9 +21,9 @@ namespace miraVan
         {
              
 
-            var result2 = await DisplayAlert("Delete Record", "Delete all record", "Yes", "No");
+            var confirmed = await DisplayAlert("Delete Record", "Delete all record", "Yes", "No");
 
-            if (result2)
+            if (confirmed)
             {
                 // Sets the print flag and generates a new invoice number before any records are
                 // deleted.
@@ -36,13 +36,13 @@ namespace miraVan
         /// Handles the right-hand card of a row. It works like AddItemToReceipt but matches
         /// FullName2 instead of FullName1.
         /// </summary>
-        private async System.Threading.Tasks.Task AddItemToReceiptRight(TwoCardsRow item, string color, string size)
+        private async Task AddItemToReceiptRight(TwoCardsRow item, string color, string size)
         {
             try
             {
                 // Matches on the exact full line text and takes the first match only. If two lines
                 // have the same text, only the first one is tagged.
-                var recordToUpdate = _sqLiteConnection.Table<miraVan.Models.StaffTable>()
+                var recordToUpdate = _sqLiteConnection.Table<StaffTable>()
                     .FirstOrDefault(r => r.FullName == item.FullName2);
 
                 if (recordToUpdate == null)
@@ -82,7 +82,7 @@ namespace miraVan
                 recordToUpdate.FullName = newLine;
                 // Saves the new text and then reloads the list so the tagged line shows.
                 _sqLiteConnection.Update(recordToUpdate);
-                await RefeshListView();
+                await RefreshListView();
             }
             catch (Exception ex)
             {
@@ -91,7 +91,7 @@ namespace miraVan
         }
         /// <summary>
         /// Popup for the right-hand card. Picking an option tags the line through
-        /// AddItemToReceiptRight, and deleting goes through deleteLetest with the line that was
+        /// AddItemToReceiptRight, and deleting goes through Deleteselection with the line that was
         /// chosen.
         /// </summary>
         private async void OnSecondCardTapped(object sender, EventArgs e)
@@ -115,7 +115,7 @@ namespace miraVan
                     async (color, size) => await AddItemToReceiptRight(item, color, size),
                     async (deletedLine) =>
                     await Deleteselection(deletedLine),
-                    CompanyInfoClass.currencystaff.ToString() +"" + item.Price2,
+                    CompanyInfoClass.currencystaff +"" + item.Price2,
                     item.FullName2
                     );
             }
@@ -145,7 +145,7 @@ namespace miraVan
                     async (color, size) => await AddItemToReceipt(item, color, size),
                     async (deletedLine) =>
                     await Deleteselection(deletedLine),
-                    CompanyInfoClass.currencystaff.ToString() +"" + item.Price1,
+                    CompanyInfoClass.currencystaff +"" + item.Price1,
                     item.FullName1
                     );
             }
@@ -173,11 +173,11 @@ namespace miraVan
         /// Left-hand counterpart of AddItemToReceiptRight. It uses the same tagging rules but
         /// matches on FullName1.
         /// </summary>
-        private async System.Threading.Tasks.Task AddItemToReceipt(TwoCardsRow item, string color, string size)
+        private async Task AddItemToReceipt(TwoCardsRow item, string color, string size)
         {
             try
             {
-                var recordToUpdate = _sqLiteConnection.Table<miraVan.Models.StaffTable>()
+                var recordToUpdate = _sqLiteConnection.Table<StaffTable>()
                     .FirstOrDefault(r => r.FullName == item.FullName1);
 
                 if (recordToUpdate == null)
@@ -209,7 +209,7 @@ namespace miraVan
 
                 recordToUpdate.FullName = newLine;
                 _sqLiteConnection.Update(recordToUpdate);
-                await RefeshListView();
+                await RefreshListView();
             }
             catch (Exception ex)
             {
@@ -268,11 +268,9 @@ namespace miraVan
             {
                 try
                 {
-                    var client = searchHttpClient;
-
                     // Both terms are URL-escaped, so spaces and symbols in a name reach the server
                     // intact.
-                    var response = await client.GetAsync(CompanyInfoClass.ServerUrl("https://www.search-service.example/SeachHandler3y.ashx?term1=") + Uri.EscapeDataString(term1) + "&term2=" + Uri.EscapeDataString(term2));
+                    var response = await searchHttpClient.GetAsync(CompanyInfoClass.ServerUrl("https://www.search-service.example/SeachHandler3y.ashx?term1=") + Uri.EscapeDataString(term1) + "&term2=" + Uri.EscapeDataString(term2));
                     // If the status is not a success, the list keeps whatever it showed before.
                     if (response.IsSuccessStatusCode)
                     {
@@ -377,7 +375,7 @@ namespace miraVan
         /// Removes the saved arrangement rows for the current invoice number. The delete runs off
         /// the UI thread, and the count is read only after it finishes.
         /// </summary>
-        public async Task DeleteStaffTableInvoiceno_Save()
+        public async Task DeleteArrangementInvoiceno_Save()
         {
             int deleteCount = 0;
             await Task.Run(() =>
@@ -429,7 +427,7 @@ namespace miraVan
                {
                    
                     // เลือกรายการทั้งหมดใน `StaffTable` ที่มี `Address` ตรงกับ `EnterList_Class.invoiceno`
-                    var staffRecords = _sqLiteConnection.Table<miraVan.Models.StaffTable>()
+                    var staffRecords = _sqLiteConnection.Table<StaffTable>()
                                                         .Where(x => x.Address == EnterList_Class.invoiceno)
                                                         .ToList();
                 
@@ -504,7 +502,7 @@ namespace miraVan
 
         /// <summary>
         /// Darkens the frame for 100 ms as press feedback, then restores the colour before running
-        /// the delete action.
+        /// the menu action.
         /// </summary>
         private async void MenuButton_Tapped(object sender, EventArgs e)
         {
@@ -516,7 +514,7 @@ namespace miraVan
 
             // Revert the background color back to normal
             MenuFrame.BackgroundColor = Color.FromHex("#3464a4"); // Normal color
-            ButtonDelete_OnClicked(sender, e);
+            ButtonMenu_OnClicked(sender, e);
         }
 
         private void uploadCheckbox_CheckedChanged(object sender, CheckedChangedEventArgs e)

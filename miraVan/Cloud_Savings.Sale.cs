@@ -187,7 +187,7 @@ namespace miraVan
                     await insertstafftable();
             }
 
-            await RefeshListView();
+            await RefreshListView();
         }
 
 
@@ -224,7 +224,7 @@ namespace miraVan
             if (EnterList_Class.print_request == "Print")
             {
                 await printdoc();
-                await DeleteStaffTableInvoiceno_Save();
+                await DeleteArrangementInvoiceno_Save();
                 await DeleteStaffTable_Save();
                 EnterList_Class.print_request = "Done";
                 EnterList_Class.invoiceno = "";
@@ -238,15 +238,15 @@ namespace miraVan
         public async Task PrintReceiptAsync()
         {
             activ.IsRunning = true;
-            var dlista = await Task.Run(() => _sqLiteConnection.Table<StaffTable>().OrderBy(x => x.ID).ToList());
-            MyListView.ItemsSource = dlista;
+            var staffRecords = await Task.Run(() => _sqLiteConnection.Table<StaffTable>().OrderBy(x => x.ID).ToList());
+            MyListView.ItemsSource = staffRecords;
 
-            var dlist = MyListView.ItemsSource as List<StaffTable>;
+            var receiptLines = MyListView.ItemsSource as List<StaffTable>;
             companyinfo selectedcompany = new companyinfo();
 
-            if (dlist != null)
+            if (receiptLines != null)
             {
-                var printText = new System.Text.StringBuilder();
+                var printText = new StringBuilder();
                 printText.AppendLine(print_type);
                 printText.AppendLine("********************************");
                 printText.AppendLine((CompanyInfoClass.companyx_class));
@@ -264,7 +264,7 @@ namespace miraVan
 
                 printText.AppendLine("--------------------------------");
 
-                foreach (var item in dlist)
+                foreach (var item in receiptLines)
                 {
                     printText.AppendLine($"{item.FullName}");
                     printText.AppendLine($"----");
@@ -357,7 +357,7 @@ namespace miraVan
                 };
 
                 // Serialize your data object into JSON
-                var content = new StringContent(JsonConvert.SerializeObject(data), System.Text.Encoding.UTF8, "application/json");
+                var content = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
 
                 // Send the HTTP POST request
                 HttpResponseMessage response = await client.PostAsync(Url3, content);
@@ -397,7 +397,7 @@ namespace miraVan
                 };
 
                 // Serialize your data object into JSON
-                var content = new StringContent(JsonConvert.SerializeObject(data), System.Text.Encoding.UTF8, "application/json");
+                var content = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
 
                 // Send the HTTP POST request
                 HttpResponseMessage response = await client.PostAsync(Url4, content);
@@ -428,7 +428,7 @@ namespace miraVan
 
                 };
 
-                var content = new StringContent(JsonConvert.SerializeObject(new { jsonData = cache_header }), System.Text.Encoding.UTF8, "application/json");
+                var content = new StringContent(JsonConvert.SerializeObject(new { jsonData = cache_header }), Encoding.UTF8, "application/json");
 
                 // Send the HTTP POST request
                 HttpResponseMessage response = await client.PostAsync(Url2, content);
@@ -440,7 +440,7 @@ namespace miraVan
             }
         }
 
-        public async Task DeleteSelectedInvoicesAsync_save(string selectedInvoiceNo2_save)
+        public async Task DeleteSelectedInvoicesAsync_save(string invoiceNo)
         {
 
             try
@@ -448,7 +448,7 @@ namespace miraVan
                 await Task.Run(() =>
                 {
                     _sqLiteConnection.Table<pelvatra_acct_arrangement_save>()
-                        .Where(x => x.invoiceno == selectedInvoiceNo2_save && (x.accounttype == "started" || x.accounttype == "done"))
+                        .Where(x => x.invoiceno == invoiceNo && (x.accounttype == "started" || x.accounttype == "done"))
                         .Delete();
                 });
             }
@@ -459,7 +459,7 @@ namespace miraVan
 
 
 
-        public async Task DeleteSelectedInvoicesAsync(string selectedInvoiceNo2)
+        public async Task DeleteSelectedInvoicesAsync(string invoiceNo)
         {
 
             try
@@ -467,7 +467,7 @@ namespace miraVan
                 await Task.Run(() =>
                 {
                     _sqLiteConnection.Table<pelvatra_acct_arrangement>()
-                        .Where(x => x.invoiceno == selectedInvoiceNo2 && (x.accounttype == "started" || x.accounttype == "done"))
+                        .Where(x => x.invoiceno == invoiceNo && (x.accounttype == "started" || x.accounttype == "done"))
                         .Delete();
                 });
             }
@@ -510,7 +510,7 @@ namespace miraVan
 
 
 
-        private async Task RefeshListView()
+        private async Task RefreshListView()
         {
             var records = _sqLiteConnection.Table<StaffTable>().OrderByDescending(x => x.ID).ToList();
 
@@ -699,7 +699,7 @@ namespace miraVan
                 await SavePelvatra_Arrangement_save();
 
                 // Refresh ListView
-                await RefeshListView();
+                await RefreshListView();
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     EntryFullName.Text = "Search";
@@ -734,8 +734,8 @@ namespace miraVan
 
 							Device.BeginInvokeOnMainThread(() =>
 							{
-								total.Text = record.description?.ToString() ?? "0.00";
-								subtotal.Text = record.description?.ToString() ?? "0.00";
+								total.Text = record.description ?? "0.00";
+								subtotal.Text = record.description ?? "0.00";
 							});
 						}
 
@@ -753,7 +753,7 @@ namespace miraVan
            
         }
 
-        private async void ButtonDelete_OnClicked(object sender, EventArgs e)
+        private async void ButtonMenu_OnClicked(object sender, EventArgs e)
         {
             try
             {
@@ -981,7 +981,7 @@ namespace miraVan
                 total.Text = subtotal.Text;
                 others.Text = "0.00";
 
-                await RefeshListView();
+                await RefreshListView();
             }
             catch (Exception ex)
             {
@@ -1000,7 +1000,7 @@ namespace miraVan
                 total.Text = "00.00";
                 subtotal.Text = "0.00";
                 others.Text = "0.00";
-                await RefeshListView();
+                await RefreshListView();
             }
             catch (Exception)
             {
