@@ -391,7 +391,7 @@ namespace miraVan
         }
 
 
-        private async Task RefeshListView()
+        private async Task RefreshListView()
         {
             var tbl_data = _sqLiteConnection.Table<StaffTable>()
                 .OrderByDescending(x => x.ID)
@@ -456,7 +456,7 @@ namespace miraVan
                 }
                 
                 await RecalculateTotals();
-                await RefeshListView();
+                await RefreshListView();
            }
             catch (Exception ex)
             {
@@ -536,7 +536,7 @@ namespace miraVan
                total.Text = $"00.00";
                subtotal.Text = $"0.00";
                others.Text = $"0.00";
-               await RefeshListView();
+               await RefreshListView();
             }
             catch (Exception ex)
             {
@@ -1044,7 +1044,7 @@ namespace miraVan
                 await RecalculateTotals();
     
                 // Refresh the display
-                await RefeshListView();
+                await RefreshListView();
             }
             catch (Exception ex)
             {

@@ -32,7 +32,7 @@ namespace miraVan
             public string _sn { get; set; }
         }
 
-        async Task ViewSales()
+        async Task DeleteSavedInvoiceRows()
         {
             try
             {

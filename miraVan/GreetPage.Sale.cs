@@ -280,7 +280,7 @@ namespace miraVan
                     EnterList_Class.print_request = "Done";
                 }
 
-                await RefeshListView();
+                await RefreshListView();
                 
             }
            
@@ -976,7 +976,7 @@ namespace miraVan
                 await SavePelvatra_Arrangement();
                 await SavePelvatra_Arrangement_save();
                 selectedQty = varqty;
-                await RefeshListView();
+                await RefreshListView();
                 // "Search" is the placeholder that blockpage_method treats as no pick.
                 Device.BeginInvokeOnMainThread(() => EntryFullName.Text = "Search");
                 Device.BeginInvokeOnMainThread(() => qty.Text = selectedQty.ToString());
