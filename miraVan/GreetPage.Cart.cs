@@ -46,7 +46,7 @@ namespace miraVan
 
                         // The labels are set once per copied row, so the description of the last
                         // row is what remains on screen.
-                        Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
+                        Device.BeginInvokeOnMainThread(() =>
                         {
                             total.Text = record.description?.ToString() ?? "0.00";
                             subtotal.Text = record.description?.ToString() ?? "0.00";
@@ -277,13 +277,13 @@ namespace miraVan
                 await Deleteselection(item.SerialNumber1);
 
                 // Prepare for adding to receipt
-                miraVan.Classes.insert_inventory_class.description2 = productName + " [" + color + "/" + size + "] -|- " + unitPrice;
+                insert_inventory_class.description2 = productName + " [" + color + "/" + size + "] -|- " + unitPrice;
                 // Enterlist reads the quantity from this field and the item text from
                 // EntryFullName, so both have to be set before it is called.
                 this.qty.Text = qty.ToString();
 
                 // Copy to Entry for AddTOReceipt logic
-                EntryFullName.Text = miraVan.Classes.insert_inventory_class.description2;
+                EntryFullName.Text = insert_inventory_class.description2;
 
                 await Enterlist();
             }
@@ -325,11 +325,11 @@ namespace miraVan
                 await Deleteselection(item.SerialNumber2);
 
                 // Prepare for adding to receipt
-                miraVan.Classes.insert_inventory_class.description2 = productName + " [" + color + "/" + size + "] -|- " + unitPrice;
+                insert_inventory_class.description2 = productName + " [" + color + "/" + size + "] -|- " + unitPrice;
                 this.qty.Text = qty.ToString();
 
                 // Copy to Entry for AddTOReceipt logic
-                EntryFullName.Text = miraVan.Classes.insert_inventory_class.description2;
+                EntryFullName.Text = insert_inventory_class.description2;
 
                 await Enterlist();
             }
@@ -921,7 +921,7 @@ namespace miraVan
                 EntryFullName.Text = newEnteredName;
 
                 // Store in global
-                miraVan.Classes.insert_inventory_class.description2 = newEnteredName;
+                insert_inventory_class.description2 = newEnteredName;
 
                 await Enterlist();
 
@@ -953,7 +953,7 @@ namespace miraVan
                 }
                 else
                 {
-                    await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Info",
+                    await Application.Current.MainPage.DisplayAlert("Info",
                         "No records found in the database.",
                         "OK");
                 }
@@ -961,7 +961,7 @@ namespace miraVan
             catch (Exception ex)
             {
                 // Display an error message if an exception occurs
-                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error",
+                await Application.Current.MainPage.DisplayAlert("Error",
                     "Error while counting or clearing the database: " + ex.Message, "OK");
             }
         }

@@ -2,7 +2,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace miraVan
 {
-public partial class GreetPage : global::Xamarin.Forms.ContentPage
+public partial class GreetPage : ContentPage
 {
 /// <summary>
 /// Builds one row per bound item: the item itself is the label text, shown in blue with 10 units of

@@ -39,9 +39,9 @@ namespace miraVan
 
         TaskCompletionSource<bool> _pageClosedTCS;
 
-        System.Threading.Timer _uploadTimer_save;
+        Timer _uploadTimer_save;
 
-        System.Threading.Timer _uploadTimer;
+        Timer _uploadTimer;
 
         private static string Url3 => CompanyInfoClass.ServerUrl("https://www.sales-server.example/insert_into_payment_from_arrangement.asmx/Insertpay");
 
@@ -234,7 +234,7 @@ namespace miraVan
                 int randomNumber = random.Next(1000, 9999); // Generates a random number between 1000 and 9999
 
                 // Combine the components to form the invoice number
-                EnterList_Class.invoiceno = $"{randomNumber}-{miraVan.CompanyInfoClass.companyxid_class}-{timestamp}";
+                EnterList_Class.invoiceno = $"{randomNumber}-{CompanyInfoClass.companyxid_class}-{timestamp}";
                 await Task.CompletedTask;
 
                 return EnterList_Class.invoiceno;
@@ -372,13 +372,13 @@ namespace miraVan
 
                 activ.IsRunning = false;
 
-                miraVan.Classes.Salesinfo_class._customername = "";
-                miraVan.Classes.Salesinfo_class.Discount = "0.00";
+                Salesinfo_class._customername = "";
+                Salesinfo_class.Discount = "0.00";
                 total.Text = "0.00";
-                miraVan.Classes.Salesinfo_class.total_paid = "0.00";
-                miraVan.Classes.Salesinfo_class.current_balance = "0.00";
-                miraVan.Classes.Salesinfo_class.previous_balance = "0.00";
-                miraVan.Classes.Salesinfo_class.total_balance = "0.00";
+                Salesinfo_class.total_paid = "0.00";
+                Salesinfo_class.current_balance = "0.00";
+                Salesinfo_class.previous_balance = "0.00";
+                Salesinfo_class.total_balance = "0.00";
                 EnterList_Class.invoiceno = "";
                 await Deleteall();
             }
