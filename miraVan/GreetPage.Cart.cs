@@ -48,8 +48,8 @@ namespace miraVan
                         // row is what remains on screen.
                         Device.BeginInvokeOnMainThread(() =>
                         {
-                            total.Text = record.description?.ToString() ?? "0.00";
-                            subtotal.Text = record.description?.ToString() ?? "0.00";
+                            total.Text = record.description ?? "0.00";
+                            subtotal.Text = record.description ?? "0.00";
                         });
                     }
                 });

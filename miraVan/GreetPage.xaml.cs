@@ -539,9 +539,9 @@ namespace miraVan
             PageClosedTask = new TaskCompletionSource<bool>();
 
             EnterList_Class.total = total.Text;
-            var pagesbtn = new Sales_pay();
-            pagesbtn.Disappearing += OnPageBClosed;
-            await Navigation.PushModalAsync(pagesbtn);
+            var payPage = new Sales_pay();
+            payPage.Disappearing += OnPageBClosed;
+            await Navigation.PushModalAsync(payPage);
             await PageClosedTask.Task;
         }
 
@@ -558,9 +558,9 @@ namespace miraVan
                 PageClosedTask = new TaskCompletionSource<bool>();
 
                 EnterList_Class.total = total.Text;
-                var wins = new Pay_later();
-                wins.Disappearing += OnPageBClosed;
-                await Navigation.PushModalAsync(wins);
+                var payLaterPage = new Pay_later();
+                payLaterPage.Disappearing += OnPageBClosed;
+                await Navigation.PushModalAsync(payLaterPage);
 
                 await PageClosedTask.Task;
 
@@ -578,8 +578,7 @@ namespace miraVan
         public async Task Discount_method()
         {
             EnterList_Class.total = total.Text;
-            var Discount = new Discount();
-            await Navigation.PushModalAsync(Discount);
+            await Navigation.PushModalAsync(new Discount());
         }
 
         /// <summary>
