@@ -754,7 +754,7 @@ namespace miraVan
         }
      
 
-        public async Task DeleteSelectedInvoicesAsync_save(string selectedInvoiceNo2_save)
+        public async Task DeleteSelectedInvoicesAsync_save(string invoiceNo)
         {
             try
             {
@@ -763,7 +763,7 @@ namespace miraVan
                     // Both "started" and "done" rows of the invoice go, so a half-claimed invoice
                     // is removed too.
                     _sqLiteConnection.Table<pelvatra_acct_arrangement_save>()
-                        .Where(x => x.invoiceno == selectedInvoiceNo2_save &&
+                        .Where(x => x.invoiceno == invoiceNo &&
                                     (x.accounttype == "started" || x.accounttype == "done"))
                         .Delete();
                 });
@@ -773,14 +773,14 @@ namespace miraVan
             }
         }
 
-        public async Task DeleteSelectedInvoicesAsync(string selectedInvoiceNo2)
+        public async Task DeleteSelectedInvoicesAsync(string invoiceNo)
         {
             try
             {
                 await Task.Run(() =>
                 {
                     _sqLiteConnection.Table<pelvatra_acct_arrangement>()
-                        .Where(x => x.invoiceno == selectedInvoiceNo2 &&
+                        .Where(x => x.invoiceno == invoiceNo &&
                                     (x.accounttype == "started" || x.accounttype == "done"))
                         .Delete();
                 });
@@ -892,13 +892,13 @@ namespace miraVan
                     // On an empty table Max gives null, which falls back to 1, so the first serial
                     // is 2. The printed prefix uses the old max. Example: max 5 gives serial 6 and
                     // label "5. ".
-                    var getmaxrec = _sqLiteConnection.Table<StaffTable>().Max(x => (int?)x.SerialNumber) ?? 1;
+                    var maxSerial = _sqLiteConnection.Table<StaffTable>().Max(x => (int?)x.SerialNumber) ?? 1;
 
                     var mydata = new StaffTable
                     {
                         Address = EnterList_Class.invoiceno,
-                        SerialNumber = getmaxrec + 1,
-                        FullName = getmaxrec.ToString() + ". " + 
+                        SerialNumber = maxSerial + 1,
+                        FullName = maxSerial.ToString() + ". " + 
                         EntryFullName.Text + 
                         " x " + varqty.ToString() + 
                         " = " + answer2, 
@@ -972,7 +972,7 @@ namespace miraVan
                 // only after both saves.
                 await insertintostafftable();
 
-                // Step 2: Insert into local pelvatra_acct_arrangement
+                // Insert into local pelvatra_acct_arrangement
                 await SavePelvatra_Arrangement();
                 await SavePelvatra_Arrangement_save();
                 selectedQty = varqty;
