@@ -683,7 +683,7 @@ namespace miraVan
             await Navigation.PushModalAsync(new customer_list());
         }
 
-        public async Task DeleteStaffTableInvoiceno_Save()
+        public async Task DeleteArrangementInvoiceno_Save()
         {
             int deleteCount = 0;
 

@@ -56,7 +56,7 @@ namespace miraVan
             {
                 while (true)
                 {
-                    await ShowRecordCount();
+                    await RefreshRecordCount();
                     if (uniqueInvoiceCount <= 0)
                         break;
 
@@ -82,7 +82,7 @@ namespace miraVan
                         {
                             // Only "done" rows are picked by the query above. Flipping them to
                             // "started" takes this invoice out of later picks and out of the
-                            // ShowRecordCount total until it is flipped back or deleted.
+                            // RefreshRecordCount total until it is flipped back or deleted.
                             _sqLiteConnection.Execute(
                                 "UPDATE pelvatra_acct_arrangement SET accounttype = ? WHERE invoiceno = ? AND accounttype = ?",
                                 "started", invoiceNo, "done");
@@ -176,7 +176,7 @@ namespace miraVan
                     }
 
                     // Recount so the outer loop ends once no "done" invoices are left.
-                    await ShowRecordCount();
+                    await RefreshRecordCount();
                 }
             }
             finally
@@ -339,7 +339,7 @@ namespace miraVan
                 // sale are removed. The invoice number is cleared last so the next sale generates
                 // a new one.
                 await printdoc();
-                await DeleteStaffTableInvoiceno_Save();
+                await DeleteArrangementInvoiceno_Save();
                 await DeleteStaffTable_Save();
                 EnterList_Class.print_request = "Done";
                 EnterList_Class.invoiceno = "";
@@ -790,7 +790,7 @@ namespace miraVan
             }
         }
 
-        private async Task ShowRecordCount()
+        private async Task RefreshRecordCount()
         {
             try
             {
