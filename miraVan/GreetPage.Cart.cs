@@ -46,10 +46,10 @@ namespace miraVan
 
                         // The labels are set once per copied row, so the description of the last
                         // row is what remains on screen.
-                        Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
+                        Device.BeginInvokeOnMainThread(() =>
                         {
-                            total.Text = record.description?.ToString() ?? "0.00";
-                            subtotal.Text = record.description?.ToString() ?? "0.00";
+                            total.Text = record.description ?? "0.00";
+                            subtotal.Text = record.description ?? "0.00";
                         });
                     }
                 });
@@ -277,13 +277,13 @@ namespace miraVan
                 await Deleteselection(item.SerialNumber1);
 
                 // Prepare for adding to receipt
-                miraVan.Classes.insert_inventory_class.description2 = productName + " [" + color + "/" + size + "] -|- " + unitPrice;
+                insert_inventory_class.description2 = productName + " [" + color + "/" + size + "] -|- " + unitPrice;
                 // Enterlist reads the quantity from this field and the item text from
                 // EntryFullName, so both have to be set before it is called.
                 this.qty.Text = qty.ToString();
 
                 // Copy to Entry for AddTOReceipt logic
-                EntryFullName.Text = miraVan.Classes.insert_inventory_class.description2;
+                EntryFullName.Text = insert_inventory_class.description2;
 
                 await Enterlist();
             }
@@ -325,11 +325,11 @@ namespace miraVan
                 await Deleteselection(item.SerialNumber2);
 
                 // Prepare for adding to receipt
-                miraVan.Classes.insert_inventory_class.description2 = productName + " [" + color + "/" + size + "] -|- " + unitPrice;
+                insert_inventory_class.description2 = productName + " [" + color + "/" + size + "] -|- " + unitPrice;
                 this.qty.Text = qty.ToString();
 
                 // Copy to Entry for AddTOReceipt logic
-                EntryFullName.Text = miraVan.Classes.insert_inventory_class.description2;
+                EntryFullName.Text = insert_inventory_class.description2;
 
                 await Enterlist();
             }
@@ -391,7 +391,7 @@ namespace miraVan
         }
 
 
-        private async Task RefeshListView()
+        private async Task RefreshListView()
         {
             var tbl_data = _sqLiteConnection.Table<StaffTable>()
                 .OrderByDescending(x => x.ID)
@@ -456,7 +456,7 @@ namespace miraVan
                 }
                 
                 await RecalculateTotals();
-                await RefeshListView();
+                await RefreshListView();
            }
             catch (Exception ex)
             {
@@ -536,7 +536,7 @@ namespace miraVan
                total.Text = $"00.00";
                subtotal.Text = $"0.00";
                others.Text = $"0.00";
-               await RefeshListView();
+               await RefreshListView();
             }
             catch (Exception ex)
             {
@@ -683,7 +683,7 @@ namespace miraVan
             await Navigation.PushModalAsync(new customer_list());
         }
 
-        public async Task DeleteStaffTableInvoiceno_Save()
+        public async Task DeleteArrangementInvoiceno_Save()
         {
             int deleteCount = 0;
 
@@ -921,7 +921,7 @@ namespace miraVan
                 EntryFullName.Text = newEnteredName;
 
                 // Store in global
-                miraVan.Classes.insert_inventory_class.description2 = newEnteredName;
+                insert_inventory_class.description2 = newEnteredName;
 
                 await Enterlist();
 
@@ -953,7 +953,7 @@ namespace miraVan
                 }
                 else
                 {
-                    await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Info",
+                    await Application.Current.MainPage.DisplayAlert("Info",
                         "No records found in the database.",
                         "OK");
                 }
@@ -961,7 +961,7 @@ namespace miraVan
             catch (Exception ex)
             {
                 // Display an error message if an exception occurs
-                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error",
+                await Application.Current.MainPage.DisplayAlert("Error",
                     "Error while counting or clearing the database: " + ex.Message, "OK");
             }
         }
@@ -1044,7 +1044,7 @@ namespace miraVan
                 await RecalculateTotals();
     
                 // Refresh the display
-                await RefeshListView();
+                await RefreshListView();
             }
             catch (Exception ex)
             {

@@ -56,7 +56,7 @@ namespace miraVan
             {
                 while (true)
                 {
-                    await ShowRecordCount();
+                    await RefreshRecordCount();
                     if (uniqueInvoiceCount <= 0)
                         break;
 
@@ -82,7 +82,7 @@ namespace miraVan
                         {
                             // Only "done" rows are picked by the query above. Flipping them to
                             // "started" takes this invoice out of later picks and out of the
-                            // ShowRecordCount total until it is flipped back or deleted.
+                            // RefreshRecordCount total until it is flipped back or deleted.
                             _sqLiteConnection.Execute(
                                 "UPDATE pelvatra_acct_arrangement SET accounttype = ? WHERE invoiceno = ? AND accounttype = ?",
                                 "started", invoiceNo, "done");
@@ -176,7 +176,7 @@ namespace miraVan
                     }
 
                     // Recount so the outer loop ends once no "done" invoices are left.
-                    await ShowRecordCount();
+                    await RefreshRecordCount();
                 }
             }
             finally
@@ -280,7 +280,7 @@ namespace miraVan
                     EnterList_Class.print_request = "Done";
                 }
 
-                await RefeshListView();
+                await RefreshListView();
                 
             }
            
@@ -339,7 +339,7 @@ namespace miraVan
                 // sale are removed. The invoice number is cleared last so the next sale generates
                 // a new one.
                 await printdoc();
-                await DeleteStaffTableInvoiceno_Save();
+                await DeleteArrangementInvoiceno_Save();
                 await DeleteStaffTable_Save();
                 EnterList_Class.print_request = "Done";
                 EnterList_Class.invoiceno = "";
@@ -754,7 +754,7 @@ namespace miraVan
         }
      
 
-        public async Task DeleteSelectedInvoicesAsync_save(string selectedInvoiceNo2_save)
+        public async Task DeleteSelectedInvoicesAsync_save(string invoiceNo)
         {
             try
             {
@@ -763,7 +763,7 @@ namespace miraVan
                     // Both "started" and "done" rows of the invoice go, so a half-claimed invoice
                     // is removed too.
                     _sqLiteConnection.Table<pelvatra_acct_arrangement_save>()
-                        .Where(x => x.invoiceno == selectedInvoiceNo2_save &&
+                        .Where(x => x.invoiceno == invoiceNo &&
                                     (x.accounttype == "started" || x.accounttype == "done"))
                         .Delete();
                 });
@@ -773,14 +773,14 @@ namespace miraVan
             }
         }
 
-        public async Task DeleteSelectedInvoicesAsync(string selectedInvoiceNo2)
+        public async Task DeleteSelectedInvoicesAsync(string invoiceNo)
         {
             try
             {
                 await Task.Run(() =>
                 {
                     _sqLiteConnection.Table<pelvatra_acct_arrangement>()
-                        .Where(x => x.invoiceno == selectedInvoiceNo2 &&
+                        .Where(x => x.invoiceno == invoiceNo &&
                                     (x.accounttype == "started" || x.accounttype == "done"))
                         .Delete();
                 });
@@ -790,7 +790,7 @@ namespace miraVan
             }
         }
 
-        private async Task ShowRecordCount()
+        private async Task RefreshRecordCount()
         {
             try
             {
@@ -892,13 +892,13 @@ namespace miraVan
                     // On an empty table Max gives null, which falls back to 1, so the first serial
                     // is 2. The printed prefix uses the old max. Example: max 5 gives serial 6 and
                     // label "5. ".
-                    var getmaxrec = _sqLiteConnection.Table<StaffTable>().Max(x => (int?)x.SerialNumber) ?? 1;
+                    var maxSerial = _sqLiteConnection.Table<StaffTable>().Max(x => (int?)x.SerialNumber) ?? 1;
 
                     var mydata = new StaffTable
                     {
                         Address = EnterList_Class.invoiceno,
-                        SerialNumber = getmaxrec + 1,
-                        FullName = getmaxrec.ToString() + ". " + 
+                        SerialNumber = maxSerial + 1,
+                        FullName = maxSerial.ToString() + ". " + 
                         EntryFullName.Text + 
                         " x " + varqty.ToString() + 
                         " = " + answer2, 
@@ -972,11 +972,11 @@ namespace miraVan
                 // only after both saves.
                 await insertintostafftable();
 
-                // Step 2: Insert into local pelvatra_acct_arrangement
+                // Insert into local pelvatra_acct_arrangement
                 await SavePelvatra_Arrangement();
                 await SavePelvatra_Arrangement_save();
                 selectedQty = varqty;
-                await RefeshListView();
+                await RefreshListView();
                 // "Search" is the placeholder that blockpage_method treats as no pick.
                 Device.BeginInvokeOnMainThread(() => EntryFullName.Text = "Search");
                 Device.BeginInvokeOnMainThread(() => qty.Text = selectedQty.ToString());

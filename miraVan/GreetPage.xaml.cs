@@ -39,9 +39,9 @@ namespace miraVan
 
         TaskCompletionSource<bool> _pageClosedTCS;
 
-        System.Threading.Timer _uploadTimer_save;
+        Timer _uploadTimer_save;
 
-        System.Threading.Timer _uploadTimer;
+        Timer _uploadTimer;
 
         private static string Url3 => CompanyInfoClass.ServerUrl("https://www.sales-server.example/insert_into_payment_from_arrangement.asmx/Insertpay");
 
@@ -234,7 +234,7 @@ namespace miraVan
                 int randomNumber = random.Next(1000, 9999); // Generates a random number between 1000 and 9999
 
                 // Combine the components to form the invoice number
-                EnterList_Class.invoiceno = $"{randomNumber}-{miraVan.CompanyInfoClass.companyxid_class}-{timestamp}";
+                EnterList_Class.invoiceno = $"{randomNumber}-{CompanyInfoClass.companyxid_class}-{timestamp}";
                 await Task.CompletedTask;
 
                 return EnterList_Class.invoiceno;
@@ -372,13 +372,13 @@ namespace miraVan
 
                 activ.IsRunning = false;
 
-                miraVan.Classes.Salesinfo_class._customername = "";
-                miraVan.Classes.Salesinfo_class.Discount = "0.00";
+                Salesinfo_class._customername = "";
+                Salesinfo_class.Discount = "0.00";
                 total.Text = "0.00";
-                miraVan.Classes.Salesinfo_class.total_paid = "0.00";
-                miraVan.Classes.Salesinfo_class.current_balance = "0.00";
-                miraVan.Classes.Salesinfo_class.previous_balance = "0.00";
-                miraVan.Classes.Salesinfo_class.total_balance = "0.00";
+                Salesinfo_class.total_paid = "0.00";
+                Salesinfo_class.current_balance = "0.00";
+                Salesinfo_class.previous_balance = "0.00";
+                Salesinfo_class.total_balance = "0.00";
                 EnterList_Class.invoiceno = "";
                 await Deleteall();
             }
@@ -539,9 +539,9 @@ namespace miraVan
             PageClosedTask = new TaskCompletionSource<bool>();
 
             EnterList_Class.total = total.Text;
-            var pagesbtn = new Sales_pay();
-            pagesbtn.Disappearing += OnPageBClosed;
-            await Navigation.PushModalAsync(pagesbtn);
+            var payPage = new Sales_pay();
+            payPage.Disappearing += OnPageBClosed;
+            await Navigation.PushModalAsync(payPage);
             await PageClosedTask.Task;
         }
 
@@ -558,9 +558,9 @@ namespace miraVan
                 PageClosedTask = new TaskCompletionSource<bool>();
 
                 EnterList_Class.total = total.Text;
-                var wins = new Pay_later();
-                wins.Disappearing += OnPageBClosed;
-                await Navigation.PushModalAsync(wins);
+                var payLaterPage = new Pay_later();
+                payLaterPage.Disappearing += OnPageBClosed;
+                await Navigation.PushModalAsync(payLaterPage);
 
                 await PageClosedTask.Task;
 
@@ -578,15 +578,14 @@ namespace miraVan
         public async Task Discount_method()
         {
             EnterList_Class.total = total.Text;
-            var Discount = new Discount();
-            await Navigation.PushModalAsync(Discount);
+            await Navigation.PushModalAsync(new Discount());
         }
 
         /// <summary>
         /// This counts distinct invoice numbers in "started" or "done". On error the count keeps
         /// its previous value and an alert is shown.
         /// </summary>
-        async Task ShowRecordCount_save()
+        async Task RefreshRecordCount_save()
         {
             try
             {
@@ -622,7 +621,7 @@ namespace miraVan
                 while (true)
                 {
                     // refresh count
-                    await ShowRecordCount_save();
+                    await RefreshRecordCount_save();
                     if (uniqueInvoiceCount_save <= 0) break;
 
                     // 1) Pick ONE invoice that's "done"
@@ -772,7 +771,7 @@ namespace miraVan
                 {
                     await UPdateholdrecords(invoiceNo);
                     await DeleteInvoiceHeaderAndStaffRecordsAsync(invoiceNo);
-                    await ShowRecordCount();
+                    await RefreshRecordCount();
                 }
             }
         }
