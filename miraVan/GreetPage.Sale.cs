@@ -56,7 +56,7 @@ namespace miraVan
             {
                 while (true)
                 {
-                    await RefreshRecordCount();
+                    await ShowRecordCount();
                     if (uniqueInvoiceCount <= 0)
                         break;
 
@@ -82,7 +82,7 @@ namespace miraVan
                         {
                             // Only "done" rows are picked by the query above. Flipping them to
                             // "started" takes this invoice out of later picks and out of the
-                            // RefreshRecordCount total until it is flipped back or deleted.
+                            // ShowRecordCount total until it is flipped back or deleted.
                             _sqLiteConnection.Execute(
                                 "UPDATE pelvatra_acct_arrangement SET accounttype = ? WHERE invoiceno = ? AND accounttype = ?",
                                 "started", invoiceNo, "done");
@@ -176,7 +176,7 @@ namespace miraVan
                     }
 
                     // Recount so the outer loop ends once no "done" invoices are left.
-                    await RefreshRecordCount();
+                    await ShowRecordCount();
                 }
             }
             finally
@@ -790,7 +790,7 @@ namespace miraVan
             }
         }
 
-        private async Task RefreshRecordCount()
+        private async Task ShowRecordCount()
         {
             try
             {

@@ -585,7 +585,7 @@ namespace miraVan
         /// This counts distinct invoice numbers in "started" or "done". On error the count keeps
         /// its previous value and an alert is shown.
         /// </summary>
-        async Task RefreshRecordCount_save()
+        async Task ShowRecordCount_save()
         {
             try
             {
@@ -621,7 +621,7 @@ namespace miraVan
                 while (true)
                 {
                     // refresh count
-                    await RefreshRecordCount_save();
+                    await ShowRecordCount_save();
                     if (uniqueInvoiceCount_save <= 0) break;
 
                     // 1) Pick ONE invoice that's "done"
@@ -771,7 +771,7 @@ namespace miraVan
                 {
                     await UPdateholdrecords(invoiceNo);
                     await DeleteInvoiceHeaderAndStaffRecordsAsync(invoiceNo);
-                    await RefreshRecordCount();
+                    await ShowRecordCount();
                 }
             }
         }

@@ -336,7 +336,7 @@ public partial class GreetPage3 : ContentPage
         {
             // Both deletes use EnterList_Class.invoiceno, so they have to run before that value is
             // cleared two lines below.
-            await DeleteStaffTableInvoiceno_Save();
+            await DeleteArrangementInvoiceno_Save();
             await DeleteStaffTable_Save();
             EnterList_Class.print_request = "Done";
             EnterList_Class.invoiceno = "";
@@ -522,7 +522,7 @@ public partial class GreetPage3 : ContentPage
     {
     }
 
-    private async void ButtonDelete_OnClicked(object sender, EventArgs e)
+    private async void ButtonMenu_OnClicked(object sender, EventArgs e)
     {
         try
         {
@@ -690,7 +690,7 @@ public partial class GreetPage3 : ContentPage
         await Navigation.PushModalAsync(new customer_list());
     }
 
-    public async Task DeleteStaffTableInvoiceno_Save()
+    public async Task DeleteArrangementInvoiceno_Save()
     {
         var deleteCount = 0;
 
@@ -799,7 +799,7 @@ public partial class GreetPage3 : ContentPage
         MenuFrame.BackgroundColor = Color.FromHex("#2c5491");
         await Task.Delay(100); // Simulate button press duration
         MenuFrame.BackgroundColor = Color.FromHex("#3464a4");
-        ButtonDelete_OnClicked(sender, e);
+        ButtonMenu_OnClicked(sender, e);
     }
 
     private void uploadCheckbox_CheckedChanged(object sender, CheckedChangedEventArgs e)

@@ -88,7 +88,7 @@ namespace miraVan
             }
         }
 
-        public void LoadCompanyFields()
+        public void LoadCompanyInfo()
         {
             var companies = _sqLiteConnection.Table<companyinfo>().ToList();
             if (companies.Any())
@@ -103,9 +103,9 @@ namespace miraVan
 
         public async Task UpdatePelvatraCompanyFieldsAsync()
         {
-            // If companyinfo has no rows, LoadCompanyFields leaves companyx and companyxid as they were,
+            // If companyinfo has no rows, LoadCompanyInfo leaves companyx and companyxid as they were,
             // possibly null, and those values are written to every row.
-            LoadCompanyFields();
+            LoadCompanyInfo();
             await Task.Run(() =>
             {
                 // There is no WHERE clause, so every row in the table, pending or not, is stamped

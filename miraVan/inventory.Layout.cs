@@ -210,7 +210,7 @@ namespace miraVan {
                 HorizontalOptions = LayoutOptions.Fill,
                 VerticalOptions = LayoutOptions.Center
             };
-            menu_click.Clicked += this.SelectPrinterButton_Clicked;
+            menu_click.Clicked += this.menu_click_Clicked;
             search_row.Children.Add(menu_click, 0, 0);
             qty = new Entry {
                 StyleId = "qty",

@@ -242,7 +242,7 @@ namespace miraVan
         }
 
 
-        private async void SelectPrinterButton_Clicked(object sender, EventArgs e)
+        private async void menu_click_Clicked(object sender, EventArgs e)
         {
             await cleartext();
         }
